@@ -1,0 +1,22 @@
+using System.Windows.Input;
+
+namespace CMS.ViewModels.Ribbon
+{
+    public class ButtonDefinition : ResizableRibbonItem
+    {
+        /// <summary>
+        /// This overload always creates a TooltipDefinition, even when the tooltip text is null.
+        /// </summary>
+        public ButtonDefinition(string header, ICommand command, string iconID, RibbonItemSize size, string toolTip, int weight = 0)
+            : this(header, command, iconID, size, new TooltipDefinition(header, toolTip), weight)
+        { }
+
+        public ButtonDefinition(string header, ICommand command, string iconID, RibbonItemSize size, TooltipDefinition toolTip = null, int weight = 0)
+            : base(header, iconID, size, toolTip, weight)
+        {
+            Command = command;
+        }
+
+        public ICommand Command { get; }
+    }
+}

@@ -1,0 +1,21 @@
+using CMS.Model;
+using ES.Tools.Core.MVVM;
+using CMS.Infrastructure.Model;
+using CMS.Model.Extensions;
+using CMS.Infrastructure.UserNotifications;
+using CMS.Infrastructure.Invocation;
+using CMS.ResX;
+using CMS.Infrastructure.Repository;
+
+namespace CMS.ViewModels.Admin {
+    /// <summary>
+    /// Holds the letter template being edited and exposes it for binding.
+    /// </summary>
+    public class EditLetterViewModel : ViewModel {
+        public EditLetterViewModel(LetterTemplate letter) {
+            Letter = letter;
+        }
+
+        public LetterTemplate Letter { get; }
+    }
+}

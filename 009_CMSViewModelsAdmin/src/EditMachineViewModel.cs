@@ -1,0 +1,22 @@
+using CMS.Model;
+using ES.Tools.Core.MVVM;
+using CMS.Infrastructure.Model;
+using CMS.Model.Extensions;
+using CMS.Infrastructure.UserNotifications;
+using CMS.Infrastructure.Invocation;
+using CMS.ResX;
+using CMS.Infrastructure.Repository;
+
+namespace CMS.ViewModels.Admin {
+    /// <summary>
+    /// Holds the machine being edited and exposes it for binding.
+    /// </summary>
+    public class EditMachineViewModel : ViewModel {
+        public EditMachineViewModel(Machine machine) {
+            Machine = machine;
+        }
+
+        public Machine Machine { get; }
+
+    }
+}

@@ -1,0 +1,11 @@
+namespace CMS.ViewModels.QC
+{
+    /// <summary>
+    /// Order of levels in the QC tree: phase then trade, or trade then phase.
+    /// </summary>
+    public enum QCTreeViewSort
+    {
+        PhaseTrade,
+        TradePhase
+    }
+}

@@ -1,0 +1,131 @@
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Markup;
+using ES.Tools.Core.MVVM;
+using CMS.Views;
+
+namespace CMS.Views.ConcreteReports
+{
+	public class WindowPlacement : Window, IView, IComponentConnector
+	{
+		private bool _contentLoaded;
+
+		public WindowPlacement()
+		{
+			this.InitializeComponent();
+			base.Title = CMS.ResX.CMS.ConcretePlacement;
+		}
+
+		public IViewModel ViewModel
+		{
+			get
+			{
+				return base.DataContext as IViewModel;
+			}
+			set
+			{
+				base.DataContext = value;
+			}
+		}
+
+		private void buttonCancel_Click(object sender, RoutedEventArgs e)
+		{
+			this.DialogResult = new bool?(false);
+		}
+
+		private void buttonOK_Click(object sender, RoutedEventArgs e)
+		{
+			this.DialogResult = new bool?(true);
+		}
+
+		private void ComboBox_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.Delete)
+			{
+                  (sender as ComboBox).SelectedItem = null;
+                  (sender as ComboBox).IsDropDownOpen = false;
+			}
+		}
+
+		[DebuggerNonUserCode]
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		public void InitializeComponent()
+		{
+			bool contentLoaded = this._contentLoaded;
+			if (!contentLoaded)
+			{
+				this._contentLoaded = true;
+				Uri resourceLocator = new Uri("/CMS.Views.ConcreteReports;component/windowplacement.xaml", UriKind.Relative);
+				Application.LoadComponent(this, resourceLocator);
+			}
+		}
+
+		[DebuggerNonUserCode]
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		void IComponentConnector.Connect(int connectionId, object target)
+		{
+			switch (connectionId)
+			{
+			case 1:
+				((Button)target).Click += new RoutedEventHandler(this.buttonOK_Click);
+				break;
+			case 2:
+				((Button)target).Click += new RoutedEventHandler(this.buttonCancel_Click);
+				break;
+			default:
+				this._contentLoaded = true;
+				break;
+			}
+		}
+
+		bool? IView.ShowDialog()
+		{
+			return base.ShowDialog();
+		}
+
+		Window IView.Owner
+		{
+			get
+			{
+				return base.Owner;
+			}
+			set
+			{
+				base.Owner = value;
+			}
+		}
+
+		bool IView.Topmost
+		{
+			get
+			{
+				return base.Topmost;
+			}
+			set
+			{
+				base.Topmost = value;
+			}
+		}
+
+		void IView.Show()
+		{
+			base.Show();
+		}
+
+		void IView.Hide()
+		{
+			base.Hide();
+		}
+
+		void IView.Close()
+		{
+			base.Close();
+		}
+	}
+}

@@ -1,0 +1,126 @@
+using ES.Tools.Core.MVVM;
+using CMS.ViewModels;
+using CMS.Views;
+using System;
+using System.CodeDom.Compiler;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+
+namespace CMS.Views.ConcreteReports
+{
+	public class WindowSplitDeliverySlip : Window, IView, IComponentConnector
+	{
+		private bool _contentLoaded;
+
+		public WindowSplitDeliverySlip()
+		{
+			this.InitializeComponent();
+			base.Title = CMS.ResX.CMS.SplitDeliverySlip;
+		}
+
+		public IViewModel ViewModel
+		{
+			get
+			{
+				return base.DataContext as IViewModel;
+			}
+			set
+			{
+				base.DataContext = value;
+			}
+		}
+
+		private void buttonCancel_Click(object sender, RoutedEventArgs e)
+		{
+			this.DialogResult = new bool?(false);
+		}
+
+		private void buttonOK_Click(object sender, RoutedEventArgs e)
+		{
+			bool flag = (this.DataContext as IValidatingViewModel).Validate();
+			if (flag)
+			{
+				this.DialogResult = new bool?(true);
+			}
+		}
+
+		[DebuggerNonUserCode]
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		public void InitializeComponent()
+		{
+			bool contentLoaded = this._contentLoaded;
+			if (!contentLoaded)
+			{
+				this._contentLoaded = true;
+				Uri resourceLocator = new Uri("/CMS.Views.ConcreteReports;component/windowsplitdeliveryslip.xaml", UriKind.Relative);
+				Application.LoadComponent(this, resourceLocator);
+			}
+		}
+
+		[DebuggerNonUserCode]
+		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		void IComponentConnector.Connect(int connectionId, object target)
+		{
+			switch (connectionId)
+			{
+			case 1:
+				((Button)target).Click += new RoutedEventHandler(this.buttonOK_Click);
+				break;
+			case 2:
+				((Button)target).Click += new RoutedEventHandler(this.buttonCancel_Click);
+				break;
+			default:
+				this._contentLoaded = true;
+				break;
+			}
+		}
+
+		bool? IView.ShowDialog()
+		{
+			return base.ShowDialog();
+		}
+
+		Window IView.Owner
+		{
+			get
+			{
+				return base.Owner;
+			}
+			set
+			{
+				base.Owner = value;
+			}
+		}
+
+		bool IView.Topmost
+		{
+			get
+			{
+				return base.Topmost;
+			}
+			set
+			{
+				base.Topmost = value;
+			}
+		}
+
+		void IView.Show()
+		{
+			base.Show();
+		}
+
+		void IView.Hide()
+		{
+			base.Hide();
+		}
+
+		void IView.Close()
+		{
+			base.Close();
+		}
+	}
+}

@@ -1,0 +1,50 @@
+using CMS.ViewModels;
+using ES.Tools.Core.MVVM;
+using System.Windows;
+using System.Windows.Input;
+using CMS.ResX;
+using Controls = System.Windows.Controls;
+
+namespace CMS.Views.QC
+{
+  /// <summary>
+  /// Interaction logic for WindowQCItem.xaml
+  /// </summary>
+  public partial class WindowQCItem : Window, IView
+  {
+    public WindowQCItem ()
+    {
+      InitializeComponent();
+
+      Title = CMS.ResX.CMS.QCItem;
+    }
+
+    public IViewModel ViewModel
+    {
+      get { return DataContext as IViewModel; }
+      set { DataContext = value; }
+    }
+
+    private void buttonCancel_Click( object sender , RoutedEventArgs e )
+    {
+      DialogResult = false;
+    }
+
+    private void buttonOK_Click( object sender , RoutedEventArgs e )
+    {
+      DialogResult = true;
+    }
+
+    /// <summary>
+    /// Delete clears the selection and closes the dropdown, so a field can be set back to no value.
+    /// </summary>
+    private void ComboBox_KeyDown( object sender, KeyEventArgs e )
+    {
+      if( e.Key == Key.Delete )
+      {
+        ( sender as Controls.ComboBox ).SelectedItem = null;
+        ( sender as Controls.ComboBox ).IsDropDownOpen = false;
+      }
+    }
+  }
+}
