@@ -7,7 +7,14 @@ namespace CMS.Log
 	{
 		None,
 		Error,
+		User,
 		Information,
+		Normal,
+		Detailed,
+		Debug,
+		SQL,
+		Extreme,
+		Full,
 		Any
 	}
 }

@@ -5,7 +5,7 @@ using System.IO;
 namespace CMS.Log.Loggers
 {
 	/// <summary>
-	/// Messages are buffered in memory and only reach the file when Flush appends them.
+	/// Messages are buffered in memory and reach the file when Flush appends them, which each Add does.
 	/// </summary>
 	public class SimpleFileLogger : LoggerBase
 	{
@@ -49,9 +49,8 @@ namespace CMS.Log.Loggers
 
 		protected override void ProtectedAdd(string message)
 		{
-			// The buffer is never emptied, so each Flush appends every message collected so far,
-			// including ones written before.
 			_messages.Add(message);
+			Flush();
 		}
 
 		public override void Clear()
@@ -96,6 +95,7 @@ namespace CMS.Log.Loggers
 						{
 							logFile.WriteLine(message);
 						}
+						_messages.Clear();
 					}
 				}
 				catch (Exception)
