@@ -1,0 +1,9 @@
+namespace ES.Tools.Core.MVVM
+{
+    /// <summary>
+    /// What a view holds as its view model.
+    /// </summary>
+    public interface IViewModel
+    {
+    }
+}
