@@ -1,0 +1,7 @@
+namespace CMS.Tools.Data
+{
+    public enum AddressType
+    {
+        PostalAddress
+    }
+}

@@ -1,0 +1,9 @@
+namespace CMS.Tools.Data
+{
+    public enum TelephoneNumberType
+    {
+        Work,
+        Mobile,
+        Fax
+    }
+}
