@@ -1,5 +1,4 @@
 using CMS.Controllers.General;
-using CMS.Execute;
 using CMS.Model;
 using CMS.Tools;
 using System;

@@ -2,7 +2,6 @@ using System.Windows;
 using CMS.Controllers.Acquisition;
 using CMS.Model;
 using CMS.ViewModels.General;
-using CMS.Views.WPF;
 using ES.Tools.Core.MVVM;
 
 namespace CMS.ViewModels.Acquisition

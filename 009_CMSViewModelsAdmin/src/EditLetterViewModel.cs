@@ -1,11 +1,8 @@
 using CMS.Model;
 using ES.Tools.Core.MVVM;
-using CMS.Infrastructure.Model;
 using CMS.Model.Extensions;
 using CMS.Infrastructure.UserNotifications;
-using CMS.Infrastructure.Invocation;
 using CMS.ResX;
-using CMS.Infrastructure.Repository;
 
 namespace CMS.ViewModels.Admin {
     /// <summary>

@@ -7,8 +7,6 @@ using ES.Tools.Core.MVVM;
 using CMS.Model;
 using CMS.Controllers.Admin;
 using CMS.ViewModels.General;
-using CMS.Properties;
-using CMS.Helpers.Logic;
 
 namespace CMS.ViewModels.Admin
 {

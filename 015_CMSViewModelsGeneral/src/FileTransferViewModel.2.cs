@@ -1,5 +1,4 @@
 using System;
-using CMS.Infrastructure.Logging;
 using System.Windows.Input;
 
 namespace CMS.ViewModels.General

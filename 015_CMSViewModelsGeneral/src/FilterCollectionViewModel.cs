@@ -2,7 +2,6 @@ using CMS.Infrastructure.UserNotifications;
 using CMS.Model;
 using CMS.ResX;
 using ES.Tools.Core.MVVM;
-using CMS.ViewModels.Attributes;
 using System.Linq.Expressions;
 using System.Timers;
 

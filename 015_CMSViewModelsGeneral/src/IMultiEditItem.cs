@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using CMS.ResX;
 using ES.Tools.Core.MVVM;
-using CMS.ViewModels.Attributes;
 using CMS.Model;
 
 namespace CMS.ViewModels.General

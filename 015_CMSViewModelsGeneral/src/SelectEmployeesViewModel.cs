@@ -8,7 +8,6 @@ using CMS.Infrastructure.UserNotifications;
 using CMS.Model;
 using CMS.ResX;
 using ES.Tools.Core.MVVM;
-using CMS.ViewModels.Attributes;
 using System.Windows.Data;
 
 namespace CMS.ViewModels.General

@@ -10,7 +10,6 @@ namespace CMS.ViewModels.Photos
 	using System.Collections.ObjectModel;
 	using CMS.Tools;
 	using System.Windows.Input;
-	using CMS.ResX;
 	using CMS.ViewModels.General;
 
 	/// <summary>

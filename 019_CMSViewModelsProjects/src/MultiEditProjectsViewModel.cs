@@ -5,7 +5,6 @@ using System.Windows.Input;
 using CMS.Controllers.Projects;
 using CMS.Model;
 using CMS.ResX;
-using CMS.Tools.Extensions;
 using CMS.ViewModels.General;
 using ES.Tools.Core.MVVM;
 

@@ -17,7 +17,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using CMS.ViewModels.Ribbon;
-using ES.Tools.Core.MVVM.General.Tools;
 using Resource = CMS.ResX.CMS;
 
 namespace CMS.ViewModels.Projects

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using ES.Tools.Core.MVVM;
 
-using CMS.Infrastructure.Roles;
 using CMS.Infrastructure.UserNotifications;
 using CMS.Controllers.QC;
 using CMS.Model;

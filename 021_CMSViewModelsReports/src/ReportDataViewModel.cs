@@ -2,7 +2,6 @@ using CMS.Controllers;
 using CMS.Model;
 using CMS.ResX;
 using CMS.ViewModels.General;
-using ES.Tools.Core.Extensions;
 using ES.Tools.Core.MVVM;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using CMS.ViewModels;
 using CMS.Views;
 using CMS.Views.Controls;
 using CMS.Views.Helpers;
-using CMS.Views.WPF.Interfaces;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -18,7 +18,6 @@ using ES.Tools.Core.MVVM;
 using CMS.Model;
 using CMS.Tools.General;
 using CMS.ViewModels.QC;
-using CMS.Views.WPF;
 #endregion
 
 #endregion

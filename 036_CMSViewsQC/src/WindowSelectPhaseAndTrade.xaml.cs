@@ -9,7 +9,6 @@ using ES.Tools.Core.MVVM;
 #endregion
 
 #region CMS
-using CMS.Views.WPF;
 using CMS.ViewModels;
 #endregion
 

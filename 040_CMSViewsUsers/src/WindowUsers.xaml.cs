@@ -1,5 +1,4 @@
 using System.Windows;
-using CMS.Views.Interfaces;
 
 namespace CMS.Views.Users
 {

@@ -2,13 +2,11 @@ namespace CMS2
 {
 #pragma warning disable 0618
     using CMS.Config.Controllers;
-    using CMS.Infrastructure.Modules;
     using CMS.Infrastructure.UserNotifications;
     using CMS.Log;
     using CMS.Log.Loggers;
     using CMS.Log.Providers;
     using CMS.Model;
-    using CMS.ThirdParty.Utilities;
     using CMS.Views.Acquisition;
     using CMS.Views.Addresses;
     using CMS.Views.Admin;

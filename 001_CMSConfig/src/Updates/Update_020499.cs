@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
-using ES.Tools.Logging.Extensions;
 using CMS.DB;
 
 namespace CMS.Config.Updates {

@@ -1,7 +1,6 @@
 using CMS.Controllers.Configuration;
 using CMS.Model;
 using CMS.Tools;
-using ES.Tools.Abstractions.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
