@@ -82,7 +82,7 @@ namespace CMS.Tests.Log
 		}
 
 		[Fact]
-		public void FileLoggerEntriesReachItsFile()
+		public void FileLoggerEntriesReachItsFileUntilTheLogIsCleared()
 		{
 			var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString(), "cms.log");
 			var fileLogger = new SimpleFileLogger(file, true);
@@ -91,13 +91,17 @@ namespace CMS.Tests.Log
 			{
 				LogBook.Instance.Add("first", LogDetail.Error);
 				LogBook.Instance.Add("second", LogDetail.Information);
+				Assert.Equal(new[] { "first", "second" }, File.ReadAllLines(file));
+
+				LogBook.Instance.Clear();
+				LogBook.Instance.Add("third", LogDetail.Error);
 			}
 			finally
 			{
 				LogBook.Instance.UnregisterLogger(fileLogger.ID);
 			}
 
-			Assert.Equal(new[] { "first", "second" }, File.ReadAllLines(file));
+			Assert.Equal(new[] { "third" }, File.ReadAllLines(file));
 		}
 
 		[Fact]
