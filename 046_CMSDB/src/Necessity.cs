@@ -1,0 +1,10 @@
+namespace CMS.DB
+{
+    /// <summary>
+    /// Whether a field of a connection must be filled.
+    /// </summary>
+    public enum Necessity
+    {
+        Required
+    }
+}

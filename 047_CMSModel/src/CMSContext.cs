@@ -1,0 +1,214 @@
+using System;
+using System.Data.Common;
+using System.Data.Entity;
+using System.Data.Entity.Infrastructure;
+using System.Data.Entity.ModelConfiguration.Conventions;
+using System.Data.Entity.Core.Metadata.Edm;
+using System.Linq;
+using System.Text.RegularExpressions;
+using CMS.DB;
+
+namespace CMS.Model
+{
+    /// <summary>
+    /// The database of the suite. Tables and columns are named in snake case: as the update steps
+    /// of the configuration tool name them where they do (attributes), else by the property and
+    /// class names (a convention).
+    /// </summary>
+    [DbConfigurationType(typeof(SQLiteDbConfiguration))]
+    public class CMSContext : DbContext, IContextExtensions
+    {
+        /// <summary>
+        /// The entities no DbSet names.
+        /// </summary>
+        private static readonly Type[] OtherEntities =
+        {
+            typeof(ApplicationTemplate), typeof(Certificate), typeof(CertificateAttachment), typeof(CompanyAttachment), typeof(Concrete),
+            typeof(ConcreteAdditive), typeof(ConcreteAdmixture), typeof(ConcreteAggregate), typeof(ConcreteCement),
+            typeof(ConcreteDeliverySlip), typeof(ConcretePlacement), typeof(ConcretePlacementDeliverySlip), typeof(ConcreteTest),
+            typeof(ConcreteWater), typeof(Currency), typeof(DailyReportAttachment), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
+            typeof(DeficiencyOccasion), typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem), typeof(Department),
+            typeof(Designer), typeof(Drawing), typeof(DrawingAttachment), typeof(DrawingChange), typeof(DrawingFile),
+            typeof(DrawingVersion), typeof(Email), typeof(EmailAttachment), typeof(EmployeeCertificate),
+            typeof(EmployeeCertificateAttachment), typeof(IncomingSendingItem), typeof(Link), typeof(MachineOperation),
+            typeof(MaterialDelivery), typeof(Meeting), typeof(MeetingAttachment), typeof(MeetingAttendee), typeof(MeetingDistributionItem),
+            typeof(MeetingHistoryItem), typeof(MeetingItemBase), typeof(MeetingTodoItem), typeof(MeetingType), typeof(Modification),
+            typeof(ModificationAttachment), typeof(OpportunityAttachment), typeof(OpportunityContractingPointOfContact),
+            typeof(OpportunityItem), typeof(OpportunityTechnicalPointOfContact), typeof(OutgoingSendingItem), typeof(Performance),
+            typeof(PerformanceMonth), typeof(ProjectAttachment), typeof(ProjectContractingPointOfContact),
+            typeof(ProjectTechnicalPointOfContact), typeof(QCList), typeof(QCTemplate), typeof(Report), typeof(SendingDrawing),
+            typeof(SendingItem), typeof(Subcontract), typeof(SubmissionResult), typeof(TimeDay), typeof(TimePerformance),
+            typeof(TimeStandard), typeof(TodoItem), typeof(Topic), typeof(Warranty), typeof(Worker)
+        };
+
+        public CMSContext(DbConnection existingConnection, bool contextOwnsConnection) : base(existingConnection, contextOwnsConnection)
+        {
+        }
+
+        public DbSet<ApplicationSetting> ApplicationSettings { get; set; }
+
+        public DbSet<BuildingType> BuildingTypes { get; set; }
+
+        public DbSet<CertificateType> CertificateTypes { get; set; }
+
+        public DbSet<Company> Companies { get; set; }
+
+        public DbSet<CompanyCategory> CompanyCategories { get; set; }
+
+        public DbSet<Contract> Contracts { get; set; }
+
+        public DbSet<ContractStatus> ContractStatuses { get; set; }
+
+        public DbSet<ContractType> ContractTypes { get; set; }
+
+        public DbSet<Country> Countries { get; set; }
+
+        public DbSet<DailyReport> DailyReports { get; set; }
+
+        public DbSet<Deficiency> Deficiencies { get; set; }
+
+        public DbSet<DeficiencyStatus> DeficiencyStatuses { get; set; }
+
+        public DbSet<DeficiencyType> DeficiencyTypes { get; set; }
+
+        public DbSet<DesignPhase> DesignPhases { get; set; }
+
+        public DbSet<DesignPhaseTemplate> DesignPhaseTemplates { get; set; }
+
+        public DbSet<DesignState> DesignStates { get; set; }
+
+        public DbSet<DesignStateTemplate> DesignStateTemplates { get; set; }
+
+        public DbSet<DrawingCustomAttribute> DrawingCustomAttributes { get; set; }
+
+        public DbSet<DrawingKind> DrawingKinds { get; set; }
+
+        public DbSet<DrawingKindTemplate> DrawingKindTemplates { get; set; }
+
+        public DbSet<DrawingType> DrawingTypes { get; set; }
+
+        public DbSet<DrawingTypeTemplate> DrawingTypeTemplates { get; set; }
+
+        public DbSet<EmailListItem> EmailListItems { get; set; }
+
+        public DbSet<EmailList> EmailLists { get; set; }
+
+        public DbSet<Employee> Employees { get; set; }
+
+        public DbSet<Language> Languages { get; set; }
+
+        public DbSet<LetterTemplate> LetterTemplates { get; set; }
+
+        public DbSet<Logo> Logos { get; set; }
+
+        public DbSet<Machine> Machines { get; set; }
+
+        public DbSet<MeetingTemplate> MeetingTemplates { get; set; }
+
+        public DbSet<MeetingTopicTemplate> MeetingTopicTemplates { get; set; }
+
+        public DbSet<Module> Modules { get; set; }
+
+        public DbSet<Opportunity> Opportunities { get; set; }
+
+        public DbSet<OpportunityStatus> OpportunityStatuses { get; set; }
+
+        public DbSet<PhotoResponsible> PhotoResponsibles { get; set; }
+
+        public DbSet<Photo> Photos { get; set; }
+
+        public DbSet<ProjectCompany> ProjectCompanies { get; set; }
+
+        public DbSet<ProjectEmployee> ProjectEmployees { get; set; }
+
+        public DbSet<ProjectLetter> ProjectLetters { get; set; }
+
+        public DbSet<Project> Projects { get; set; }
+
+        public DbSet<ProjectStatus> ProjectStatuses { get; set; }
+
+        public DbSet<QCItem> QCItems { get; set; }
+
+        public DbSet<QCPhase> QCPhases { get; set; }
+
+        public DbSet<QCTrade> QCTrades { get; set; }
+
+        public DbSet<Region> Regions { get; set; }
+
+        public DbSet<ReportTemplate> ReportTemplates { get; set; }
+
+        public DbSet<Role> Roles { get; set; }
+
+        public DbSet<SpecialRight> SpecialRights { get; set; }
+
+        public DbSet<TenderType> TenderTypes { get; set; }
+
+        public DbSet<TimeCategory> TimeCategories { get; set; }
+
+        public DbSet<TodoPriority> TodoPriorities { get; set; }
+
+        public DbSet<TodoStatus> TodoStatuses { get; set; }
+
+        public DbSet<User> Users { get; set; }
+
+        public DbSet<VisibleProject> VisibleProjects { get; set; }
+
+        public DbSet<WBSItem> WBSItems { get; set; }
+
+        public DbSet<WorkItem> WorkItems { get; set; }
+
+        /// <summary>
+        /// Stamps an added or changed entity that has the properties: ModifiedOn (and CreatedOn
+        /// when added) with the time, ModifiedBy with the user when one is given.
+        /// </summary>
+        public void UpdateEntityBeforeSaving(DbEntityEntry entry, string userName)
+        {
+            if (entry.State != EntityState.Added && entry.State != EntityState.Modified) return;
+            var names = entry.CurrentValues.PropertyNames;
+            var now = DateTime.Now;
+            if (entry.State == EntityState.Added && names.Contains("CreatedOn")) entry.CurrentValues["CreatedOn"] = now;
+            if (names.Contains("ModifiedOn")) entry.CurrentValues["ModifiedOn"] = now;
+            if (userName != null && names.Contains("ModifiedBy")) entry.CurrentValues["ModifiedBy"] = userName;
+        }
+
+        protected override void OnModelCreating(DbModelBuilder modelBuilder)
+        {
+            foreach (var type in OtherEntities) modelBuilder.RegisterEntityType(type);
+            modelBuilder.Conventions.Add(new SnakeCaseConvention());
+
+            modelBuilder.Entity<User>().HasMany(x => x.GeneralRoles).WithMany();
+            modelBuilder.Entity<VisibleProject>().HasMany(x => x.Roles).WithMany();
+            modelBuilder.Entity<Role>().HasMany(x => x.Rights).WithMany();
+            modelBuilder.Entity<Opportunity>().HasMany(x => x.BuildingTypes).WithMany();
+            modelBuilder.Entity<Project>().HasMany(x => x.Currencies).WithMany();
+            modelBuilder.Entity<MeetingItemBase>().HasMany(x => x.Responsibles).WithMany();
+            modelBuilder.Entity<MeetingItemBase>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));
+            modelBuilder.Entity<ConcretePlacement>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));
+            modelBuilder.Entity<Drawing>().HasOptional(x => x.CurrentVersion).WithMany();
+            modelBuilder.Entity<DrawingVersion>().HasOptional(x => x.Drawing).WithMany();
+        }
+
+        /// <summary>
+        /// Names tables and columns in snake case: "BuildingTypes" becomes building_types, "NameDE"
+        /// name_de and the key column "WBSItem_ID" of a navigation wbs_item_id. Names given in
+        /// snake case stay as they are.
+        /// </summary>
+        private class SnakeCaseConvention : IStoreModelConvention<EntitySet>, IStoreModelConvention<EdmProperty>
+        {
+            public void Apply(EntitySet item, DbModel model)
+            {
+                item.Table = ToSnakeCase(item.Table);
+            }
+
+            public void Apply(EdmProperty item, DbModel model)
+            {
+                item.Name = ToSnakeCase(item.Name);
+            }
+
+            private static string ToSnakeCase(string name)
+            {
+                return Regex.Replace(name, "(?<=[a-z0-9])(?=[A-Z])|(?<=[A-Z])(?=[A-Z][a-z])", "_").ToLowerInvariant();
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// A building type of opportunities.
+    /// </summary>
+    public class BuildingType : OptionBase
+    {
+
+    }
+}

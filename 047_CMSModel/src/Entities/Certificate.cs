@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CMS.Model
+{
+    /// <summary>
+    /// A certificate of a company.
+    /// </summary>
+    [Table("company_certificates")]
+    public class Certificate
+    {
+        public Certificate()
+        {
+            Attachments = new HashSet<CertificateAttachment>();
+        }
+
+        public int ID { get; set; }
+
+        public Company Company { get; set; }
+
+        public ICollection<CertificateAttachment> Attachments { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// A kind of certificate.
+    /// </summary>
+    public class CertificateType : OptionBase
+    {
+
+    }
+}

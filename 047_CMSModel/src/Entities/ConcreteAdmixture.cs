@@ -1,0 +1,15 @@
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CMS.Model
+{
+    /// <summary>
+    /// A line of a delivery slip.
+    /// </summary>
+    [Table("concrete_admixtures")]
+    public class ConcreteAdmixture
+    {
+        public int ID { get; set; }
+
+        public ConcreteDeliverySlip DeliverySlip { get; set; }
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CMS.Model
+{
+    /// <summary>
+    /// A delivery slip of concrete.
+    /// </summary>
+    [Table("concrete_delivery_slips")]
+    public class ConcreteDeliverySlip : NotifyingEntity
+    {
+        private double? deliverySlipQuantity;
+        private string concreteSpecification;
+
+        public ConcreteDeliverySlip()
+        {
+            Placements = new HashSet<ConcretePlacementDeliverySlip>();
+        }
+
+        public int ID { get; set; }
+
+        public int ProjectID { get; set; }
+
+        public Company Supplier { get; set; }
+
+        public string SlipNumber { get; set; }
+
+        public DateTime? DeliveryDate { get; set; }
+
+        public string ConcreteType { get; set; }
+
+        public double? DeliverySlipQuantity
+        {
+            get => deliverySlipQuantity;
+            set => Set(ref deliverySlipQuantity, value);
+        }
+
+        /// <summary>
+        /// The specification, a name of <see cref="Model.ConcreteSpecification"/>.
+        /// </summary>
+        public string ConcreteSpecification
+        {
+            get => concreteSpecification;
+            set => Set(ref concreteSpecification, value);
+        }
+
+        public ICollection<ConcretePlacementDeliverySlip> Placements { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// A status of contracts.
+    /// </summary>
+    public class ContractStatus : OptionBase
+    {
+
+    }
+}

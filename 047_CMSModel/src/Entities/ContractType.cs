@@ -1,0 +1,10 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// A kind of contract of opportunities.
+    /// </summary>
+    public class ContractType : OptionBase
+    {
+
+    }
+}

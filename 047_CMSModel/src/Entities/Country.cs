@@ -1,0 +1,10 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// A country.
+    /// </summary>
+    public class Country : OptionBase
+    {
+
+    }
+}

@@ -1,0 +1,12 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// An employee who attended an inspection.
+    /// </summary>
+    public class DeficiencyOccasionAttendee
+    {
+        public int ID { get; set; }
+
+        public Employee Employee { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// A discipline of deficiencies.
+    /// </summary>
+    public class DeficiencyType : OptionBase
+    {
+
+    }
+}

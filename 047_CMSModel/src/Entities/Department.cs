@@ -1,0 +1,14 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// A department of a company.
+    /// </summary>
+    public class Department
+    {
+        public int ID { get; set; }
+
+        public string Name { get; set; }
+
+        public Company Company { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// A language.
+    /// </summary>
+    public class Language : OptionBase
+    {
+
+    }
+}

@@ -1,0 +1,12 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// The use of a machine on the day of a daily report.
+    /// </summary>
+    public class MachineOperation
+    {
+        public int ID { get; set; }
+
+        public Machine Machine { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// An employee who attended a meeting.
+    /// </summary>
+    public class MeetingAttendee
+    {
+        public int ID { get; set; }
+
+        public Employee Employee { get; set; }
+    }
+}

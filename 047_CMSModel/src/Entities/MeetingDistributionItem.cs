@@ -1,0 +1,12 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// An employee who gets the minutes of a meeting.
+    /// </summary>
+    public class MeetingDistributionItem
+    {
+        public int ID { get; set; }
+
+        public Employee Employee { get; set; }
+    }
+}

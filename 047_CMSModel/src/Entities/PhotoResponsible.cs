@@ -1,0 +1,16 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// A company responsible for what a photo shows.
+    /// </summary>
+    public class PhotoResponsible
+    {
+        public int ID { get; set; }
+
+        public Photo Photo { get; set; }
+
+        public int CompanyID { get; set; }
+
+        public Company Company { get; set; }
+    }
+}

@@ -1,0 +1,173 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CMS.Model
+{
+    /// <summary>
+    /// A construction project with everything that belongs to it.
+    /// </summary>
+    [Table("projects")]
+    public class Project
+    {
+        public Project()
+        {
+            Currencies = new HashSet<Currency>();
+            WBSItems = new ObservableCollection<WBSItem>();
+            ProjectCompanies = new HashSet<ProjectCompany>();
+            ProjectEmployees = new HashSet<ProjectEmployee>();
+            ContractingPointsOfContact = new HashSet<ProjectContractingPointOfContact>();
+            TechnicalPointsOfContact = new HashSet<ProjectTechnicalPointOfContact>();
+            Modifications = new HashSet<Modification>();
+            Warranty = new HashSet<Warranty>();
+            DailyReports = new HashSet<DailyReport>();
+            Deficiencies = new HashSet<Deficiency>();
+            Photos = new HashSet<Photo>();
+            Drawings = new HashSet<Drawing>();
+            DesignPhases = new HashSet<DesignPhase>();
+            DesignStates = new HashSet<DesignState>();
+            DrawingKinds = new HashSet<DrawingKind>();
+            DrawingTypes = new HashSet<DrawingType>();
+            DrawingCustomAttributes = new HashSet<DrawingCustomAttribute>();
+            EmailLists = new HashSet<EmailList>();
+            Letters = new HashSet<ProjectLetter>();
+            ReportTemplates = new HashSet<ReportTemplate>();
+            Machines = new HashSet<Machine>();
+            MeetingTypes = new HashSet<MeetingType>();
+            Attachments = new HashSet<ProjectAttachment>();
+        }
+
+        public int ID { get; set; }
+
+        public string Name { get; set; }
+
+        public string ProjectNumber { get; set; }
+
+        public string SolicitationNumber { get; set; }
+
+        public string CostAccount { get; set; }
+
+        public string Description { get; set; }
+
+        public string Street { get; set; }
+
+        public string Zip { get; set; }
+
+        public string Town { get; set; }
+
+        public Country Country { get; set; }
+
+        public int? RegionID { get; set; }
+
+        public Region Region { get; set; }
+
+        public string Phone { get; set; }
+
+        public string Fax { get; set; }
+
+        public ProjectStatus Status { get; set; }
+
+        public Employee ProjectManager { get; set; }
+
+        public Contract Contract { get; set; }
+
+        public ICollection<Currency> Currencies { get; set; }
+
+        public decimal Amount { get; set; }
+
+        public decimal ModificationsAmount { get; set; }
+
+        public decimal TotalAmount { get; set; }
+
+        public int PercentComplete { get; set; }
+
+        public DateTime? AwardDate { get; set; }
+
+        public DateTime? ContractualStartDate { get; set; }
+
+        public DateTime ContractualEndDate { get; set; }
+
+        public DateTime? ActualStartDate { get; set; }
+
+        public DateTime ActualEndDate { get; set; }
+
+        public DateTime? TotalEndDate { get; set; }
+
+        /// <summary>
+        /// Whether the project is in the recycle bin.
+        /// </summary>
+        public bool Deleted { get; set; }
+
+        public bool InArchive { get; set; }
+
+        /// <summary>
+        /// The caption of the work breakdown structure.
+        /// </summary>
+        public string WBSName { get; set; }
+
+        /// <summary>
+        /// The caption of the locations.
+        /// </summary>
+        public string LocationName { get; set; }
+
+        /// <summary>
+        /// How drawing numbers are made.
+        /// </summary>
+        public string DrawingNumberDefinition { get; set; }
+
+        public string DesignPhasesName { get; set; }
+
+        public string DesignStatesName { get; set; }
+
+        public string DrawingKindsName { get; set; }
+
+        public string DrawingTypesName { get; set; }
+
+        public string DrawingCustomAttributesName { get; set; }
+
+        public ObservableCollection<WBSItem> WBSItems { get; set; }
+
+        public ICollection<ProjectCompany> ProjectCompanies { get; set; }
+
+        public ICollection<ProjectEmployee> ProjectEmployees { get; set; }
+
+        public ICollection<ProjectContractingPointOfContact> ContractingPointsOfContact { get; set; }
+
+        public ICollection<ProjectTechnicalPointOfContact> TechnicalPointsOfContact { get; set; }
+
+        public ICollection<Modification> Modifications { get; set; }
+
+        public ICollection<Warranty> Warranty { get; set; }
+
+        public ICollection<DailyReport> DailyReports { get; set; }
+
+        public ICollection<Deficiency> Deficiencies { get; set; }
+
+        public ICollection<Photo> Photos { get; set; }
+
+        public ICollection<Drawing> Drawings { get; set; }
+
+        public ICollection<DesignPhase> DesignPhases { get; set; }
+
+        public ICollection<DesignState> DesignStates { get; set; }
+
+        public ICollection<DrawingKind> DrawingKinds { get; set; }
+
+        public ICollection<DrawingType> DrawingTypes { get; set; }
+
+        public ICollection<DrawingCustomAttribute> DrawingCustomAttributes { get; set; }
+
+        public ICollection<EmailList> EmailLists { get; set; }
+
+        public ICollection<ProjectLetter> Letters { get; set; }
+
+        public ICollection<ReportTemplate> ReportTemplates { get; set; }
+
+        public ICollection<Machine> Machines { get; set; }
+
+        public ICollection<MeetingType> MeetingTypes { get; set; }
+
+        public ICollection<ProjectAttachment> Attachments { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// A contact for the contract of a project.
+    /// </summary>
+    public class ProjectContractingPointOfContact
+    {
+        public int ID { get; set; }
+
+        public Company Company { get; set; }
+
+        public Employee Employee { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// A kind of tender of opportunities.
+    /// </summary>
+    public class TenderType : OptionBase
+    {
+
+    }
+}

@@ -1,0 +1,32 @@
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace CMS.Model
+{
+    /// <summary>
+    /// A topic of a meeting.
+    /// </summary>
+    public class Topic : NotifyingEntity
+    {
+        private string name;
+        private int sort;
+
+        public int ID { get; set; }
+
+        public Meeting Meeting { get; set; }
+
+        public string Name
+        {
+            get => name;
+            set => Set(ref name, value);
+        }
+
+        public int Sort
+        {
+            get => sort;
+            set => Set(ref sort, value);
+        }
+
+        [NotMapped]
+        public string FullName => Sort + " " + Name;
+    }
+}

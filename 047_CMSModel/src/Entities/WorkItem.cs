@@ -1,0 +1,20 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// Work done on the day of a daily report.
+    /// </summary>
+    public class WorkItem
+    {
+        public int ID { get; set; }
+
+        public DailyReport DailyReport { get; set; }
+
+        public Company Company { get; set; }
+
+        public WBSItem WBSItem { get; set; }
+
+        public string Description { get; set; }
+
+        public string Location { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// The progress of the program.
+    /// </summary>
+    public class ProgressProvider : IProgressProvider
+    {
+    }
+}

@@ -1,0 +1,22 @@
+namespace CMS.Model
+{
+    /// <summary>
+    /// The settings of the program on this computer (see <see cref="ProgramSettingsHelper"/>).
+    /// </summary>
+    public class ApplicationSettings
+    {
+        /// <summary>
+        /// Gets or sets whether files from the file server are kept in <see cref="FileCachePath"/>.
+        /// </summary>
+        public bool UseFileCache { get; set; }
+
+        public string FileCachePath { get; set; }
+
+        /// <summary>
+        /// Gets or sets the largest file that can be uploaded, in megabytes.
+        /// </summary>
+        public int MaxFileSize { get; set; } = 100;
+
+        public int MaxImageSize { get; set; }
+    }
+}
