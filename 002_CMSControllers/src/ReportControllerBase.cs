@@ -6,7 +6,6 @@ using FastReport;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CMS.Model.Contracts.DTO;
 
 namespace CMS.Controllers
 {

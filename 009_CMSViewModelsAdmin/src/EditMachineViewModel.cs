@@ -1,7 +1,6 @@
 using CMS.Model;
 using ES.Tools.Core.MVVM;
 using CMS.Infrastructure.Model;
-using CMS.Model.Extensions;
 using CMS.Infrastructure.UserNotifications;
 using CMS.Infrastructure.Invocation;
 using CMS.ResX;

@@ -93,7 +93,7 @@ namespace CMS.ViewModels.Emails
             }
         }
 
-        public override ModuleType Module => ModuleType.Email;
+        public override ModuleType Module => ModuleType.Emails;
 
         #region Command - Add Email
 

@@ -173,7 +173,7 @@ public class EditColumnsViewModel : ViewModel, IDropTarget
                 Order = modelColumn?.Order ?? modelColumns.Count + nextOrder++
             };
 
-            if (column.Module == ModuleType.Project)
+            if (column.Module == ModuleType.Projects)
             {
                 // Check if column name starts with "Employee"
                 if (column.ColumnType.ToString().StartsWith("Employee"))

@@ -8,7 +8,7 @@ using System.ComponentModel;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Input;
-using License = CMS.Controllers.License.License;
+using License = CMS.Model.License;
 
 namespace CMS.ViewModels.General
 {

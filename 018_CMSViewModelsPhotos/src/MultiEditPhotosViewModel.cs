@@ -4,7 +4,6 @@ namespace CMS.ViewModels.Photos
 	using ES.Tools.Core.MVVM;
 	using CMS.Controllers.Photos;
 	using CMS.Model;
-	using CMS.Model.DataProv;
 	using System;
 	using System.Collections.Generic;
 	using System.Collections.ObjectModel;

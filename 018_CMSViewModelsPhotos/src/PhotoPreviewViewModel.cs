@@ -4,7 +4,6 @@ namespace CMS.ViewModels.Photos
 	using CMS.Controllers;
 	using CMS.Controllers.Photos;
 	using CMS.Model;
-	using CMS.Model.DataProv;
 	using CMS.Tools;
 
 	/// <summary>

@@ -59,7 +59,7 @@ namespace CMS.ViewModels.Projects
 		}
 
 
-		public override ModuleType Module => ModuleType.Project;
+		public override ModuleType Module => ModuleType.Projects;
 
 		#region -=[ AddContractCommand ]=-;
 

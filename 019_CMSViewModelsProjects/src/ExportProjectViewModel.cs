@@ -68,7 +68,7 @@ namespace CMS.ViewModels.Projects
       {
         reportsManager = new ReportsController(null, UserSession.Instance.UserName);
 
-        ProjectReports = reportsManager.GetReports(ModuleType.Project).ConvertAll(x => new SelectableItem<Report>(x));
+        ProjectReports = reportsManager.GetReports(ModuleType.Projects).ConvertAll(x => new SelectableItem<Report>(x));
         DailyReportsReports = reportsManager.GetReports(ModuleType.DailyReports).ConvertAll(x => new SelectableItem<Report>(x));
         DeficienciesReports = reportsManager.GetReports(ModuleType.Deficiencies).ConvertAll(x => new SelectableItem<Report>(x));
         DrawingsReports = reportsManager.GetReports(ModuleType.Drawings).ConvertAll(x => new SelectableItem<Report>(x));

@@ -16,6 +16,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
+using FilterDefinition = CMS.ViewModels.General.FilterDefinition;
 
 namespace CMS.ViewModels.Projects
 {

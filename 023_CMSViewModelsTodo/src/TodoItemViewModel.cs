@@ -262,7 +262,7 @@ namespace CMS.ViewModels.Todo
                             }
                         }
                         break;
-                    case ModuleType.Deficiency:
+                    case ModuleType.Deficiencies:
 
                         using (DeficiencyViewModel def = new DeficiencyViewModel(CurrentTodoItem.ProjectID.Value, CurrentTodoItem.ItemSourceID.Value, null))
                         {

@@ -19,6 +19,7 @@ using CMS.Model;
 using CMS.Tools.General;
 using CMS.ViewModels.QC;
 using CMS.Views.WPF;
+using ColumnDefinition = System.Windows.Controls.ColumnDefinition;
 #endregion
 
 #endregion

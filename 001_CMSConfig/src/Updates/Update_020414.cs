@@ -23,7 +23,7 @@ namespace CMS.Config.Updates {
 					new DBUpgradeAction(() => {
 						// Statuses are matched by their German or English display name; renamed
 						// statuses are not flagged as closing.
-						helper.Update("deficiency_statuses", new[] {"deficiency_closed"}, new object[] { true }, new DBMultiFilter(FilterCombinationType.OR, new DBColumnFilter("name_de", "Abgeschlossen"), new DBColumnFilter("name_en", "Finished")));
+						helper.Update("deficiency_statuses", new[] {"deficiency_closed"}, new object[] { true }, new DBMultiFilter(FilterCombinationType.Or, new DBColumnFilter("name_de", "Abgeschlossen"), new DBColumnFilter("name_en", "Finished")));
 					})
 				};
 			}

@@ -301,35 +301,35 @@ namespace CMS.Controllers.License
                 case ModuleType.Subscription:
                 case ModuleType.WeightTicket:
                     return true;
-                case ModuleType.Address:
+                case ModuleType.Addresses:
                     users = LicenseHelper.CountLicenses(context.Users, LicenseHelper.ModuleFlag.Addresses);
                     break;
                 case ModuleType.Acquisition:
                     users = LicenseHelper.CountLicenses(context.Users, LicenseHelper.ModuleFlag.Acquisition);
                     break;
                 case ModuleType.Estimation:
-                case ModuleType.Project:
+                case ModuleType.Projects:
                     users = LicenseHelper.CountLicenses(context.Users, LicenseHelper.ModuleFlag.Projects);
                     break;
-                case ModuleType.ProjectPerformance:
+                case ModuleType.Performance:
                     users = LicenseHelper.CountLicenses(context.Users, LicenseHelper.ModuleFlag.ProjectPerformance);
                     break;
-                case ModuleType.Link:
+                case ModuleType.Links:
                     users = LicenseHelper.CountLicenses(context.Users, LicenseHelper.ModuleFlag.Links);
                     break;
-                case ModuleType.DailyReport:
+                case ModuleType.DailyReports:
                     users = LicenseHelper.CountLicenses(context.Users, LicenseHelper.ModuleFlag.DailyReports);
                     break;
-                case ModuleType.ManagementReport:
+                case ModuleType.ConcreteReports:
                     users = LicenseHelper.CountLicenses(context.Users, LicenseHelper.ModuleFlag.ConcreteReports);
                     break;
-                case ModuleType.Deficiency:
+                case ModuleType.Deficiencies:
                     users = LicenseHelper.CountLicenses(context.Users, LicenseHelper.ModuleFlag.Deficiencies);
                     break;
-                case ModuleType.Drawing:
+                case ModuleType.Drawings:
                     users = LicenseHelper.CountLicenses(context.Users, LicenseHelper.ModuleFlag.Photos);
                     break;
-                case ModuleType.Meeting:
+                case ModuleType.Meetings:
                     users = LicenseHelper.CountLicenses(context.Users, LicenseHelper.ModuleFlag.Meetings);
                     break;
                 case ModuleType.OwnerDrawing:
@@ -339,13 +339,13 @@ namespace CMS.Controllers.License
                 case ModuleType.Time:
                     users = LicenseHelper.CountLicenses(context.Users, LicenseHelper.ModuleFlag.Time);
                     break;
-                case ModuleType.ToDo:
+                case ModuleType.Todo:
                     users = LicenseHelper.CountLicenses(context.Users, LicenseHelper.ModuleFlag.Todo);
                     break;
                 case ModuleType.Schedule:
                     users = LicenseHelper.CountLicenses(context.Users, LicenseHelper.ModuleFlag.Schedules);
                     break;
-                case ModuleType.QualityControl:
+                case ModuleType.QC:
                     users = LicenseHelper.CountLicenses(context.Users, LicenseHelper.ModuleFlag.QC);
                     break;
             }
@@ -370,37 +370,37 @@ namespace CMS.Controllers.License
                 case ModuleType.Subscription:
                 case ModuleType.WeightTicket:
                     return null;
-                case ModuleType.Address:
+                case ModuleType.Addresses:
                     return license.Addresses;
                 case ModuleType.Acquisition:
                     return license.Acquisition;
                 case ModuleType.Estimation:
-                case ModuleType.Project:
+                case ModuleType.Projects:
                     return license.Projects;
-                case ModuleType.ProjectPerformance:
+                case ModuleType.Performance:
                     return license.ProjectPerformance;
-                case ModuleType.Link:
+                case ModuleType.Links:
                     return license.Links;
-                case ModuleType.DailyReport:
+                case ModuleType.DailyReports:
                     return license.DailyReports;
-                case ModuleType.Deficiency:
+                case ModuleType.Deficiencies:
                     return license.Deficiencies;
-                case ModuleType.Drawing:
+                case ModuleType.Drawings:
                     return license.Photos;
-                case ModuleType.Meeting:
+                case ModuleType.Meetings:
                     return license.Meetings;
                 case ModuleType.OwnerDrawing:
                 case ModuleType.TeamDrawing:
                     return license.Drawings;
                 case ModuleType.Time:
                     return license.Time;
-                case ModuleType.ToDo:
+                case ModuleType.Todo:
                     return license.Todo;
                 case ModuleType.Schedule:
                     return license.Schedules;
-                case ModuleType.QualityControl:
+                case ModuleType.QC:
                     return license.QC;
-                case ModuleType.ManagementReport:
+                case ModuleType.ConcreteReports:
                     return license.ConcreteReports;
                 default:
                     return 0;
@@ -429,33 +429,33 @@ namespace CMS.Controllers.License
 
             switch (type)
             {
-                case ModuleType.Address:
+                case ModuleType.Addresses:
                     return modules.HasFlag(LicenseHelper.ModuleFlag.Addresses);
                 case ModuleType.Acquisition:
                     return modules.HasFlag(LicenseHelper.ModuleFlag.Acquisition);
                 case ModuleType.Estimation:
-                case ModuleType.Project:
+                case ModuleType.Projects:
                     return modules.HasFlag(LicenseHelper.ModuleFlag.Projects);
-                case ModuleType.ProjectPerformance:
+                case ModuleType.Performance:
                     return modules.HasFlag(LicenseHelper.ModuleFlag.ProjectPerformance);
-                case ModuleType.Link:
+                case ModuleType.Links:
                     return modules.HasFlag(LicenseHelper.ModuleFlag.Links);
-                case ModuleType.DailyReport:
+                case ModuleType.DailyReports:
                     return modules.HasFlag(LicenseHelper.ModuleFlag.DailyReports);
-                case ModuleType.Deficiency:
+                case ModuleType.Deficiencies:
                     return modules.HasFlag(LicenseHelper.ModuleFlag.Deficiencies);
-                case ModuleType.Drawing:
+                case ModuleType.Drawings:
                     return modules.HasFlag(LicenseHelper.ModuleFlag.Photos);
-                case ModuleType.Meeting:
+                case ModuleType.Meetings:
                     return modules.HasFlag(LicenseHelper.ModuleFlag.Meetings);
                 case ModuleType.OwnerDrawing:
                 case ModuleType.TeamDrawing:
                     return modules.HasFlag(LicenseHelper.ModuleFlag.Drawings);
-                case ModuleType.QualityControl:
+                case ModuleType.QC:
                     return modules.HasFlag(LicenseHelper.ModuleFlag.QC);
                 case ModuleType.Time:
                     return modules.HasFlag(LicenseHelper.ModuleFlag.Time);
-                case ModuleType.ToDo:
+                case ModuleType.Todo:
                     return modules.HasFlag(LicenseHelper.ModuleFlag.Todo);
                 case ModuleType.Schedule:
                     return modules.HasFlag(LicenseHelper.ModuleFlag.Schedules);
@@ -478,48 +478,48 @@ namespace CMS.Controllers.License
 
             switch (type)
             {
-                case ModuleType.Address:
+                case ModuleType.Addresses:
                     modules = LicenseHelper.SetFlag(modules, LicenseHelper.ModuleFlag.Addresses, takeIt);
                     break;
                 case ModuleType.Acquisition:
                     modules = LicenseHelper.SetFlag(modules, LicenseHelper.ModuleFlag.Acquisition, takeIt);
                     break;
                 case ModuleType.Estimation:
-                case ModuleType.Project:
+                case ModuleType.Projects:
                     modules = LicenseHelper.SetFlag(modules, LicenseHelper.ModuleFlag.Projects, takeIt);
                     break;
-                case ModuleType.ProjectPerformance:
+                case ModuleType.Performance:
                     modules = LicenseHelper.SetFlag(modules, LicenseHelper.ModuleFlag.ProjectPerformance, takeIt);
                     break;
-                case ModuleType.Link:
+                case ModuleType.Links:
                     modules = LicenseHelper.SetFlag(modules, LicenseHelper.ModuleFlag.Links, takeIt);
                     break;
-                case ModuleType.DailyReport:
+                case ModuleType.DailyReports:
                     modules = LicenseHelper.SetFlag(modules, LicenseHelper.ModuleFlag.DailyReports, takeIt);
                     break;
-                case ModuleType.ManagementReport:
+                case ModuleType.ConcreteReports:
                     modules = LicenseHelper.SetFlag(modules, LicenseHelper.ModuleFlag.ConcreteReports, takeIt);
                     break;
-                case ModuleType.Deficiency:
+                case ModuleType.Deficiencies:
                     modules = LicenseHelper.SetFlag(modules, LicenseHelper.ModuleFlag.Deficiencies, takeIt);
                     break;
-                case ModuleType.Drawing:
+                case ModuleType.Drawings:
                     modules = LicenseHelper.SetFlag(modules, LicenseHelper.ModuleFlag.Photos, takeIt);
                     break;
-                case ModuleType.Meeting:
+                case ModuleType.Meetings:
                     modules = LicenseHelper.SetFlag(modules, LicenseHelper.ModuleFlag.Meetings, takeIt);
                     break;
                 case ModuleType.OwnerDrawing:
                 case ModuleType.TeamDrawing:
                     modules = LicenseHelper.SetFlag(modules, LicenseHelper.ModuleFlag.Drawings, takeIt);
                     break;
-                case ModuleType.QualityControl:
+                case ModuleType.QC:
                     modules = LicenseHelper.SetFlag(modules, LicenseHelper.ModuleFlag.QC, takeIt);
                     break;
                 case ModuleType.Time:
                     modules = LicenseHelper.SetFlag(modules, LicenseHelper.ModuleFlag.Time, takeIt);
                     break;
-                case ModuleType.ToDo:
+                case ModuleType.Todo:
                     modules = LicenseHelper.SetFlag(modules, LicenseHelper.ModuleFlag.Todo, takeIt);
                     break;
                 case ModuleType.Schedule:
