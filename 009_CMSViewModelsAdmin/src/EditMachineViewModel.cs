@@ -1,6 +1,5 @@
 using CMS.Model;
 using ES.Tools.Core.MVVM;
-using CMS.Model.Extensions;
 using CMS.Infrastructure.UserNotifications;
 using CMS.ResX;
 
