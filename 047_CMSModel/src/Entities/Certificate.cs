@@ -16,8 +16,8 @@ namespace CMS.Model
 
         public int ID { get; set; }
 
-        public Company Company { get; set; }
+        public virtual Company Company { get; set; }
 
-        public ICollection<CertificateAttachment> Attachments { get; set; }
+        public virtual ICollection<CertificateAttachment> Attachments { get; set; }
     }
 }

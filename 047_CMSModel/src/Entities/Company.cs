@@ -33,7 +33,7 @@ namespace CMS.Model
 
         public string Town { get; set; }
 
-        public Country Country { get; set; }
+        public virtual Country Country { get; set; }
 
         public string Phone { get; set; }
 
@@ -50,17 +50,17 @@ namespace CMS.Model
 
         public int? CategoryID { get; set; }
 
-        public CompanyCategory Category { get; set; }
+        public virtual CompanyCategory Category { get; set; }
 
         [InverseProperty(nameof(SubCompanies))]
-        public Company MainCompany { get; set; }
+        public virtual Company MainCompany { get; set; }
 
         [InverseProperty(nameof(MainCompany))]
-        public ICollection<Company> SubCompanies { get; set; }
+        public virtual ICollection<Company> SubCompanies { get; set; }
 
-        public ICollection<Employee> Employees { get; set; }
+        public virtual ICollection<Employee> Employees { get; set; }
 
-        public ICollection<CompanyAttachment> Attachments { get; set; }
+        public virtual ICollection<CompanyAttachment> Attachments { get; set; }
 
         /// <summary>
         /// Whether the company is in the recycle bin.

@@ -10,6 +10,6 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public ConcreteDeliverySlip DeliverySlip { get; set; }
+        public virtual ConcreteDeliverySlip DeliverySlip { get; set; }
     }
 }

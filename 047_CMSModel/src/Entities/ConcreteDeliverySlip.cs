@@ -22,7 +22,7 @@ namespace CMS.Model
 
         public int ProjectID { get; set; }
 
-        public Company Supplier { get; set; }
+        public virtual Company Supplier { get; set; }
 
         public string SlipNumber { get; set; }
 
@@ -45,6 +45,6 @@ namespace CMS.Model
             set => Set(ref concreteSpecification, value);
         }
 
-        public ICollection<ConcretePlacementDeliverySlip> Placements { get; set; }
+        public virtual ICollection<ConcretePlacementDeliverySlip> Placements { get; set; }
     }
 }

@@ -21,13 +21,13 @@ namespace CMS.Model
 
         public DateTime? PlacementDate { get; set; }
 
-        public WBSItem WBSItem { get; set; }
+        public virtual WBSItem WBSItem { get; set; }
 
         public string Location { get; set; }
 
         public string ConstructionElement { get; set; }
 
-        public Concrete Concrete { get; set; }
+        public virtual Concrete Concrete { get; set; }
 
         public string ExposureClass { get; set; }
 
@@ -39,6 +39,6 @@ namespace CMS.Model
         [Column("order_quantity")]
         public double? Quantity { get; set; }
 
-        public ICollection<ConcretePlacementDeliverySlip> DeliverySlips { get; set; }
+        public virtual ICollection<ConcretePlacementDeliverySlip> DeliverySlips { get; set; }
     }
 }

@@ -15,9 +15,9 @@ namespace CMS.Model
         [Key, Column(Order = 1)]
         public int DeliverySlipID { get; set; }
 
-        public ConcretePlacement Placement { get; set; }
+        public virtual ConcretePlacement Placement { get; set; }
 
-        public ConcreteDeliverySlip DeliverySlip { get; set; }
+        public virtual ConcreteDeliverySlip DeliverySlip { get; set; }
 
         /// <summary>
         /// The share, 1 for all of the slip.

@@ -10,8 +10,8 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public ConcretePlacement Placement { get; set; }
+        public virtual ConcretePlacement Placement { get; set; }
 
-        public ConcreteDeliverySlip DeliverySlip { get; set; }
+        public virtual ConcreteDeliverySlip DeliverySlip { get; set; }
     }
 }

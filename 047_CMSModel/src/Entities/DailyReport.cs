@@ -43,17 +43,17 @@ namespace CMS.Model
 
         public string Comments { get; set; }
 
-        public ICollection<Worker> Workers { get; set; }
+        public virtual ICollection<Worker> Workers { get; set; }
 
-        public ICollection<WorkItem> WorkItems { get; set; }
+        public virtual ICollection<WorkItem> WorkItems { get; set; }
 
-        public ICollection<MachineOperation> MachineOperations { get; set; }
+        public virtual ICollection<MachineOperation> MachineOperations { get; set; }
 
-        public ICollection<MaterialDelivery> MaterialDeliveries { get; set; }
+        public virtual ICollection<MaterialDelivery> MaterialDeliveries { get; set; }
 
-        public ICollection<Photo> Photos { get; set; }
+        public virtual ICollection<Photo> Photos { get; set; }
 
-        public ICollection<DailyReportAttachment> Attachments { get; set; }
+        public virtual ICollection<DailyReportAttachment> Attachments { get; set; }
 
         /// <summary>
         /// The workers of all companies.

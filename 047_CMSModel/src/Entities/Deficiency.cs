@@ -24,11 +24,11 @@ namespace CMS.Model
 
         public string Location { get; set; }
 
-        public WBSItem WBSItem { get; set; }
+        public virtual WBSItem WBSItem { get; set; }
 
-        public DeficiencyType DeficiencyType { get; set; }
+        public virtual DeficiencyType DeficiencyType { get; set; }
 
-        public DeficiencyOccasion Occasion { get; set; }
+        public virtual DeficiencyOccasion Occasion { get; set; }
 
         public DateTime DateEntered { get; set; }
 
@@ -38,7 +38,7 @@ namespace CMS.Model
 
         public bool IsSafetyIssue { get; set; }
 
-        public DeficiencyStatus Status { get; set; }
+        public virtual DeficiencyStatus Status { get; set; }
 
         public DateTime? StatusDate { get; set; }
 
@@ -46,8 +46,8 @@ namespace CMS.Model
 
         public string StatusComment { get; set; }
 
-        public ICollection<DeficiencyCauser> Causers { get; set; }
+        public virtual ICollection<DeficiencyCauser> Causers { get; set; }
 
-        public ICollection<DeficiencyAttachment> Attachments { get; set; }
+        public virtual ICollection<DeficiencyAttachment> Attachments { get; set; }
     }
 }

@@ -9,9 +9,9 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public Company Company { get; set; }
+        public virtual Company Company { get; set; }
 
-        public DeficiencyStatus Status { get; set; }
+        public virtual DeficiencyStatus Status { get; set; }
 
         public DateTime? StatusDate { get; set; }
 

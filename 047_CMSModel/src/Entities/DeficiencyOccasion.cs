@@ -21,8 +21,8 @@ namespace CMS.Model
 
         public bool EnteredByClient { get; set; }
 
-        public ICollection<DeficiencyOccasionAttendee> Attendees { get; set; }
+        public virtual ICollection<DeficiencyOccasionAttendee> Attendees { get; set; }
 
-        public ICollection<DeficiencyOccasionDistributionItem> DistributionItems { get; set; }
+        public virtual ICollection<DeficiencyOccasionDistributionItem> DistributionItems { get; set; }
     }
 }

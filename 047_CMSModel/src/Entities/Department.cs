@@ -9,6 +9,6 @@ namespace CMS.Model
 
         public string Name { get; set; }
 
-        public Company Company { get; set; }
+        public virtual Company Company { get; set; }
     }
 }

@@ -25,23 +25,23 @@ namespace CMS.Model
 
         public string Size { get; set; }
 
-        public WBSItem WBSItem { get; set; }
+        public virtual WBSItem WBSItem { get; set; }
 
-        public Designer Designer { get; set; }
+        public virtual Designer Designer { get; set; }
 
-        public DesignPhase DesignPhase { get; set; }
+        public virtual DesignPhase DesignPhase { get; set; }
 
-        public DesignState DesignState { get; set; }
+        public virtual DesignState DesignState { get; set; }
 
-        public DrawingKind DrawingKind { get; set; }
+        public virtual DrawingKind DrawingKind { get; set; }
 
-        public DrawingType DrawingType { get; set; }
+        public virtual DrawingType DrawingType { get; set; }
 
-        public DrawingCustomAttribute CustomAttribute { get; set; }
+        public virtual DrawingCustomAttribute CustomAttribute { get; set; }
 
-        public DrawingVersion CurrentVersion { get; set; }
+        public virtual DrawingVersion CurrentVersion { get; set; }
 
-        public ICollection<DrawingAttachment> Attachments { get; set; }
+        public virtual ICollection<DrawingAttachment> Attachments { get; set; }
 
         /// <summary>
         /// The files of the current version; null without one.

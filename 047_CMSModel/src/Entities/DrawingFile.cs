@@ -11,7 +11,7 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public DrawingVersion DrawingVersion { get; set; }
+        public virtual DrawingVersion DrawingVersion { get; set; }
 
         public string FileName { get; set; }
 

@@ -15,7 +15,7 @@ namespace CMS.Model
 
         public int ID { get; set; }
 
-        public Drawing Drawing { get; set; }
+        public virtual Drawing Drawing { get; set; }
 
         public string Index { get; set; }
 
@@ -27,8 +27,8 @@ namespace CMS.Model
 
         public bool Locked { get; set; }
 
-        public ICollection<DrawingFile> Files { get; set; }
+        public virtual ICollection<DrawingFile> Files { get; set; }
 
-        public ICollection<DrawingChange> Changes { get; set; }
+        public virtual ICollection<DrawingChange> Changes { get; set; }
     }
 }

@@ -20,6 +20,6 @@ namespace CMS.Model
 
         public string ToAddresses { get; set; }
 
-        public ICollection<EmailAttachment> Attachments { get; set; }
+        public virtual ICollection<EmailAttachment> Attachments { get; set; }
     }
 }

@@ -19,7 +19,7 @@ namespace CMS.Model
 
         public string Name { get; set; }
 
-        public ICollection<EmailListItem> Items { get; set; }
+        public virtual ICollection<EmailListItem> Items { get; set; }
 
         /// <summary>
         /// Copies the values into a new item that belongs to no project yet.

@@ -7,7 +7,7 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public EmailList List { get; set; }
+        public virtual EmailList List { get; set; }
 
         public string Name { get; set; }
 

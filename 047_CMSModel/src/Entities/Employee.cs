@@ -23,7 +23,7 @@ namespace CMS.Model
 
         public int CompanyID { get; set; }
 
-        public Company Company { get; set; }
+        public virtual Company Company { get; set; }
 
         public string Phone { get; set; }
 

@@ -14,10 +14,10 @@ namespace CMS.Model
 
         public int ID { get; set; }
 
-        public Employee Employee { get; set; }
+        public virtual Employee Employee { get; set; }
 
-        public CertificateType CertificateType { get; set; }
+        public virtual CertificateType CertificateType { get; set; }
 
-        public ICollection<EmployeeCertificateAttachment> Attachments { get; set; }
+        public virtual ICollection<EmployeeCertificateAttachment> Attachments { get; set; }
     }
 }

@@ -7,6 +7,6 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public Machine Machine { get; set; }
+        public virtual Machine Machine { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public Company Company { get; set; }
+        public virtual Company Company { get; set; }
 
         public string Material { get; set; }
 

@@ -21,7 +21,7 @@ namespace CMS.Model
 
         public int ID { get; set; }
 
-        public MeetingType MeetingType { get; set; }
+        public virtual MeetingType MeetingType { get; set; }
 
         public DateTime? Date { get; set; }
 
@@ -39,12 +39,12 @@ namespace CMS.Model
             set => Set(ref locked, value);
         }
 
-        public ICollection<Topic> Topics { get; set; }
+        public virtual ICollection<Topic> Topics { get; set; }
 
-        public ICollection<MeetingAttendee> Attendees { get; set; }
+        public virtual ICollection<MeetingAttendee> Attendees { get; set; }
 
-        public ICollection<MeetingDistributionItem> DistributionItems { get; set; }
+        public virtual ICollection<MeetingDistributionItem> DistributionItems { get; set; }
 
-        public ICollection<MeetingAttachment> Attachments { get; set; }
+        public virtual ICollection<MeetingAttachment> Attachments { get; set; }
     }
 }

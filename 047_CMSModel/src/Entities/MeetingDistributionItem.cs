@@ -7,6 +7,6 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public Employee Employee { get; set; }
+        public virtual Employee Employee { get; set; }
     }
 }

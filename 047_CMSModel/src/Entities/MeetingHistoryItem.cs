@@ -10,7 +10,7 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public MeetingItemBase Item { get; set; }
+        public virtual MeetingItemBase Item { get; set; }
 
         public string InitiatedBy { get; set; }
     }

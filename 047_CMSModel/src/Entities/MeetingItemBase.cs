@@ -21,7 +21,7 @@ namespace CMS.Model
 
         public int TopicID { get; set; }
 
-        public Topic Topic { get; set; }
+        public virtual Topic Topic { get; set; }
 
         public int Structure { get; set; }
 
@@ -31,11 +31,11 @@ namespace CMS.Model
 
         public DateTime? Date { get; set; }
 
-        public Employee InitiatedBy { get; set; }
+        public virtual Employee InitiatedBy { get; set; }
 
-        public ICollection<Employee> Responsibles { get; set; }
+        public virtual ICollection<Employee> Responsibles { get; set; }
 
-        public WBSItem WBSItem { get; set; }
+        public virtual WBSItem WBSItem { get; set; }
 
         public bool RunningPoint
         {

@@ -16,6 +16,6 @@ namespace CMS.Model
 
         public string Name { get; set; }
 
-        public ICollection<MeetingTopicTemplate> Topics { get; set; }
+        public virtual ICollection<MeetingTopicTemplate> Topics { get; set; }
     }
 }

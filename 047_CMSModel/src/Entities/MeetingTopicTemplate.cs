@@ -7,7 +7,7 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public MeetingTemplate MeetingTemplate { get; set; }
+        public virtual MeetingTemplate MeetingTemplate { get; set; }
 
         public string Name { get; set; }
 

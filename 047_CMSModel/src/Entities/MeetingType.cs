@@ -24,6 +24,6 @@ namespace CMS.Model
 
         public bool IsGeneral { get; set; }
 
-        public ICollection<Meeting> Meetings { get; set; }
+        public virtual ICollection<Meeting> Meetings { get; set; }
     }
 }

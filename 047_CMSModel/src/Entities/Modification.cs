@@ -29,6 +29,6 @@ namespace CMS.Model
 
         public bool IsDisputable { get; set; }
 
-        public ICollection<ModificationAttachment> Attachments { get; set; }
+        public virtual ICollection<ModificationAttachment> Attachments { get; set; }
     }
 }

@@ -31,9 +31,9 @@ namespace CMS.Model
 
         public string Town { get; set; }
 
-        public Country Country { get; set; }
+        public virtual Country Country { get; set; }
 
-        public Region Region { get; set; }
+        public virtual Region Region { get; set; }
 
         public string ProjectNumber { get; set; }
 
@@ -41,19 +41,19 @@ namespace CMS.Model
 
         public string CalculationNumber { get; set; }
 
-        public ContractType ContractType { get; set; }
+        public virtual ContractType ContractType { get; set; }
 
-        public TenderType TenderType { get; set; }
+        public virtual TenderType TenderType { get; set; }
 
-        public OpportunityStatus Status { get; set; }
+        public virtual OpportunityStatus Status { get; set; }
 
-        public ICollection<BuildingType> BuildingTypes { get; set; }
+        public virtual ICollection<BuildingType> BuildingTypes { get; set; }
 
         public DateTime DateIdentified { get; set; }
 
-        public Employee IdentifiedBy { get; set; }
+        public virtual Employee IdentifiedBy { get; set; }
 
-        public Employee ProjectManager { get; set; }
+        public virtual Employee ProjectManager { get; set; }
 
         public int Chance { get; set; }
 
@@ -81,12 +81,12 @@ namespace CMS.Model
 
         public bool InArchive { get; set; }
 
-        public ICollection<OpportunityItem> Items { get; set; }
+        public virtual ICollection<OpportunityItem> Items { get; set; }
 
-        public ICollection<OpportunityContractingPointOfContact> ContractingPointsOfContact { get; set; }
+        public virtual ICollection<OpportunityContractingPointOfContact> ContractingPointsOfContact { get; set; }
 
-        public ICollection<OpportunityTechnicalPointOfContact> TechnicalPointsOfContact { get; set; }
+        public virtual ICollection<OpportunityTechnicalPointOfContact> TechnicalPointsOfContact { get; set; }
 
-        public ICollection<OpportunityAttachment> Attachments { get; set; }
+        public virtual ICollection<OpportunityAttachment> Attachments { get; set; }
     }
 }

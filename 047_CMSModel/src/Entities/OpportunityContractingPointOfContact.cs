@@ -7,8 +7,8 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public Company Company { get; set; }
+        public virtual Company Company { get; set; }
 
-        public Employee Employee { get; set; }
+        public virtual Employee Employee { get; set; }
     }
 }

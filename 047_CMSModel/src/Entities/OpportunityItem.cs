@@ -11,7 +11,7 @@ namespace CMS.Model
 
         public DateTime Date { get; set; }
 
-        public Employee Employee { get; set; }
+        public virtual Employee Employee { get; set; }
 
         public string Location { get; set; }
 

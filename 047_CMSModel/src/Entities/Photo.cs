@@ -19,7 +19,7 @@ namespace CMS.Model
 
         public int ProjectID { get; set; }
 
-        public Project Project { get; set; }
+        public virtual Project Project { get; set; }
 
         public string FileName { get; set; }
 
@@ -41,17 +41,17 @@ namespace CMS.Model
 
         public string Occasion { get; set; }
 
-        public WBSItem WBSItem { get; set; }
+        public virtual WBSItem WBSItem { get; set; }
 
         public DateTime? PhotoTaken { get; set; }
 
-        public Employee PhotoTakenBy { get; set; }
+        public virtual Employee PhotoTakenBy { get; set; }
 
         public bool Internal { get; set; }
 
         public bool EnteredByClient { get; set; }
 
-        public ICollection<PhotoResponsible> Responsibles { get; set; }
+        public virtual ICollection<PhotoResponsible> Responsibles { get; set; }
 
         public int? Width { get; set; }
 

@@ -7,10 +7,10 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public Photo Photo { get; set; }
+        public virtual Photo Photo { get; set; }
 
         public int CompanyID { get; set; }
 
-        public Company Company { get; set; }
+        public virtual Company Company { get; set; }
     }
 }

@@ -56,23 +56,23 @@ namespace CMS.Model
 
         public string Town { get; set; }
 
-        public Country Country { get; set; }
+        public virtual Country Country { get; set; }
 
         public int? RegionID { get; set; }
 
-        public Region Region { get; set; }
+        public virtual Region Region { get; set; }
 
         public string Phone { get; set; }
 
         public string Fax { get; set; }
 
-        public ProjectStatus Status { get; set; }
+        public virtual ProjectStatus Status { get; set; }
 
-        public Employee ProjectManager { get; set; }
+        public virtual Employee ProjectManager { get; set; }
 
-        public Contract Contract { get; set; }
+        public virtual Contract Contract { get; set; }
 
-        public ICollection<Currency> Currencies { get; set; }
+        public virtual ICollection<Currency> Currencies { get; set; }
 
         public decimal Amount { get; set; }
 
@@ -126,48 +126,48 @@ namespace CMS.Model
 
         public string DrawingCustomAttributesName { get; set; }
 
-        public ObservableCollection<WBSItem> WBSItems { get; set; }
+        public virtual ObservableCollection<WBSItem> WBSItems { get; set; }
 
-        public ICollection<ProjectCompany> ProjectCompanies { get; set; }
+        public virtual ICollection<ProjectCompany> ProjectCompanies { get; set; }
 
-        public ICollection<ProjectEmployee> ProjectEmployees { get; set; }
+        public virtual ICollection<ProjectEmployee> ProjectEmployees { get; set; }
 
-        public ICollection<ProjectContractingPointOfContact> ContractingPointsOfContact { get; set; }
+        public virtual ICollection<ProjectContractingPointOfContact> ContractingPointsOfContact { get; set; }
 
-        public ICollection<ProjectTechnicalPointOfContact> TechnicalPointsOfContact { get; set; }
+        public virtual ICollection<ProjectTechnicalPointOfContact> TechnicalPointsOfContact { get; set; }
 
-        public ICollection<Modification> Modifications { get; set; }
+        public virtual ICollection<Modification> Modifications { get; set; }
 
-        public ICollection<Warranty> Warranty { get; set; }
+        public virtual ICollection<Warranty> Warranty { get; set; }
 
-        public ICollection<DailyReport> DailyReports { get; set; }
+        public virtual ICollection<DailyReport> DailyReports { get; set; }
 
-        public ICollection<Deficiency> Deficiencies { get; set; }
+        public virtual ICollection<Deficiency> Deficiencies { get; set; }
 
-        public ICollection<Photo> Photos { get; set; }
+        public virtual ICollection<Photo> Photos { get; set; }
 
-        public ICollection<Drawing> Drawings { get; set; }
+        public virtual ICollection<Drawing> Drawings { get; set; }
 
-        public ICollection<DesignPhase> DesignPhases { get; set; }
+        public virtual ICollection<DesignPhase> DesignPhases { get; set; }
 
-        public ICollection<DesignState> DesignStates { get; set; }
+        public virtual ICollection<DesignState> DesignStates { get; set; }
 
-        public ICollection<DrawingKind> DrawingKinds { get; set; }
+        public virtual ICollection<DrawingKind> DrawingKinds { get; set; }
 
-        public ICollection<DrawingType> DrawingTypes { get; set; }
+        public virtual ICollection<DrawingType> DrawingTypes { get; set; }
 
-        public ICollection<DrawingCustomAttribute> DrawingCustomAttributes { get; set; }
+        public virtual ICollection<DrawingCustomAttribute> DrawingCustomAttributes { get; set; }
 
-        public ICollection<EmailList> EmailLists { get; set; }
+        public virtual ICollection<EmailList> EmailLists { get; set; }
 
-        public ICollection<ProjectLetter> Letters { get; set; }
+        public virtual ICollection<ProjectLetter> Letters { get; set; }
 
-        public ICollection<ReportTemplate> ReportTemplates { get; set; }
+        public virtual ICollection<ReportTemplate> ReportTemplates { get; set; }
 
-        public ICollection<Machine> Machines { get; set; }
+        public virtual ICollection<Machine> Machines { get; set; }
 
-        public ICollection<MeetingType> MeetingTypes { get; set; }
+        public virtual ICollection<MeetingType> MeetingTypes { get; set; }
 
-        public ICollection<ProjectAttachment> Attachments { get; set; }
+        public virtual ICollection<ProjectAttachment> Attachments { get; set; }
     }
 }

@@ -11,15 +11,15 @@ namespace CMS.Model
 
         public int ProjectID { get; set; }
 
-        public Project Project { get; set; }
+        public virtual Project Project { get; set; }
 
         public int CompanyID { get; set; }
 
-        public Company Company { get; set; }
+        public virtual Company Company { get; set; }
 
         public int? CategoryID { get; set; }
 
-        public CompanyCategory Category
+        public virtual CompanyCategory Category
         {
             get => category;
             set => Set(ref category, value);

@@ -9,9 +9,9 @@ namespace CMS.Model
 
         public int ProjectID { get; set; }
 
-        public Project Project { get; set; }
+        public virtual Project Project { get; set; }
 
-        public Employee Employee { get; set; }
+        public virtual Employee Employee { get; set; }
 
         public string Responsibility { get; set; }
 

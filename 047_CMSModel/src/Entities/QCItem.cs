@@ -11,9 +11,9 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public QCList QCList { get; set; }
+        public virtual QCList QCList { get; set; }
 
-        public WBSItem WBSItem { get; set; }
+        public virtual WBSItem WBSItem { get; set; }
 
         public string Location { get; set; }
 

@@ -21,15 +21,15 @@ namespace CMS.Model
 
         public string Name { get; set; }
 
-        public QCPhase QCPhase { get; set; }
+        public virtual QCPhase QCPhase { get; set; }
 
-        public QCTrade QCTrade { get; set; }
+        public virtual QCTrade QCTrade { get; set; }
 
         public bool IsMatrix { get; set; }
 
         public string CheckedBy { get; set; }
 
-        public ICollection<QCItem> QCItems { get; set; }
+        public virtual ICollection<QCItem> QCItems { get; set; }
 
         public DateTime? CreatedOn { get; set; }
 

@@ -11,9 +11,9 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public QCPhase QCPhase { get; set; }
+        public virtual QCPhase QCPhase { get; set; }
 
-        public QCTrade QCTrade { get; set; }
+        public virtual QCTrade QCTrade { get; set; }
 
         public string Check { get; set; }
 

@@ -9,7 +9,7 @@ namespace CMS.Model
 
         public int ProjectID { get; set; }
 
-        public Project Project { get; set; }
+        public virtual Project Project { get; set; }
 
         public byte[] LetterHeader { get; set; }
 

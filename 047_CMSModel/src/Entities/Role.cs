@@ -22,6 +22,6 @@ namespace CMS.Model
 
         public int? RegionID { get; set; }
 
-        public ICollection<SpecialRight> Rights { get; set; }
+        public virtual ICollection<SpecialRight> Rights { get; set; }
     }
 }

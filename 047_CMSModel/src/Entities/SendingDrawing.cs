@@ -7,6 +7,6 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public Drawing Drawing { get; set; }
+        public virtual Drawing Drawing { get; set; }
     }
 }

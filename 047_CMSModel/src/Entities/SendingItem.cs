@@ -20,6 +20,6 @@ namespace CMS.Model
 
         public string SentTo { get; set; }
 
-        public ICollection<SendingDrawing> Drawings { get; set; }
+        public virtual ICollection<SendingDrawing> Drawings { get; set; }
     }
 }

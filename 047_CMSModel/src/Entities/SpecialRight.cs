@@ -12,6 +12,6 @@ namespace CMS.Model
 
         public string Name { get; set; }
 
-        public Module Module { get; set; }
+        public virtual Module Module { get; set; }
     }
 }

@@ -7,6 +7,6 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public ProjectCompany ProjectCompany { get; set; }
+        public virtual ProjectCompany ProjectCompany { get; set; }
     }
 }

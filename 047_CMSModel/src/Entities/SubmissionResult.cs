@@ -7,7 +7,7 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public Opportunity Opportunity { get; set; }
+        public virtual Opportunity Opportunity { get; set; }
 
         public string Company { get; set; }
 

@@ -11,10 +11,10 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public Employee Employee { get; set; }
+        public virtual Employee Employee { get; set; }
 
         public DateTime Day { get; set; }
 
-        public TimeCategory Category { get; set; }
+        public virtual TimeCategory Category { get; set; }
     }
 }

@@ -11,7 +11,7 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public TimeDay Day { get; set; }
+        public virtual TimeDay Day { get; set; }
 
         public string Project { get; set; }
 

@@ -12,15 +12,15 @@ namespace CMS.Model
 
         public string Description { get; set; }
 
-        public Employee Creator { get; set; }
+        public virtual Employee Creator { get; set; }
 
-        public Employee Responsible { get; set; }
+        public virtual Employee Responsible { get; set; }
 
         public DateTime? DueDate { get; set; }
 
-        public TodoPriority Priority { get; set; }
+        public virtual TodoPriority Priority { get; set; }
 
-        public TodoStatus Status { get; set; }
+        public virtual TodoStatus Status { get; set; }
 
         public bool IsFinished { get; set; }
 

@@ -12,7 +12,7 @@ namespace CMS.Model
 
         public int ID { get; set; }
 
-        public Meeting Meeting { get; set; }
+        public virtual Meeting Meeting { get; set; }
 
         public string Name
         {

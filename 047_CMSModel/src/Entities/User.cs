@@ -21,16 +21,16 @@ namespace CMS.Model
 
         public string PasswordHash { get; set; }
 
-        public Employee Employee { get; set; }
+        public virtual Employee Employee { get; set; }
 
-        public ICollection<Role> GeneralRoles { get; set; }
+        public virtual ICollection<Role> GeneralRoles { get; set; }
 
-        public ICollection<VisibleProject> VisibleProjects { get; set; }
+        public virtual ICollection<VisibleProject> VisibleProjects { get; set; }
 
         /// <summary>
         /// The project the user works on.
         /// </summary>
-        public Project Project { get; set; }
+        public virtual Project Project { get; set; }
 
         /// <summary>
         /// The licensed modules, flags.

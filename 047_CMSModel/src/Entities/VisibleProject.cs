@@ -14,12 +14,12 @@ namespace CMS.Model
 
         public int ID { get; set; }
 
-        public User User { get; set; }
+        public virtual User User { get; set; }
 
         public int ProjectID { get; set; }
 
-        public Project Project { get; set; }
+        public virtual Project Project { get; set; }
 
-        public ICollection<Role> Roles { get; set; }
+        public virtual ICollection<Role> Roles { get; set; }
     }
 }

@@ -26,7 +26,7 @@ namespace CMS.Model
 
         public int ProjectID { get; set; }
 
-        public Project Project { get; set; }
+        public virtual Project Project { get; set; }
 
         public string Symbol { get; set; }
 
@@ -39,20 +39,20 @@ namespace CMS.Model
         public int Sort { get; set; }
 
         [InverseProperty(nameof(Children))]
-        public WBSItem Parent { get; set; }
+        public virtual WBSItem Parent { get; set; }
 
         [InverseProperty(nameof(Parent))]
-        public ObservableCollection<WBSItem> Children { get; set; }
+        public virtual ObservableCollection<WBSItem> Children { get; set; }
 
-        public ICollection<Deficiency> Deficiencies { get; set; }
+        public virtual ICollection<Deficiency> Deficiencies { get; set; }
 
-        public ICollection<Drawing> Drawings { get; set; }
+        public virtual ICollection<Drawing> Drawings { get; set; }
 
-        public ICollection<Photo> Photos { get; set; }
+        public virtual ICollection<Photo> Photos { get; set; }
 
-        public ICollection<QCItem> QCItems { get; set; }
+        public virtual ICollection<QCItem> QCItems { get; set; }
 
-        public ICollection<WorkItem> WorkItems { get; set; }
+        public virtual ICollection<WorkItem> WorkItems { get; set; }
 
         [NotMapped]
         public string PrefixAndDescription => Symbol + " " + Name;

@@ -7,11 +7,11 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public DailyReport DailyReport { get; set; }
+        public virtual DailyReport DailyReport { get; set; }
 
-        public Company Company { get; set; }
+        public virtual Company Company { get; set; }
 
-        public WBSItem WBSItem { get; set; }
+        public virtual WBSItem WBSItem { get; set; }
 
         public string Description { get; set; }
 

@@ -9,7 +9,7 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
-        public Company Company { get; set; }
+        public virtual Company Company { get; set; }
 
         public int SiteManagers { get; set; }
 
