@@ -1415,33 +1415,33 @@ namespace CMS.ViewModels.Meetings
 				return false;
 			}
 
-			// Date options combine with AND, so selecting Done and Undone together hides every
+			// Date options combine with AND, so selecting Finished and Pending together hides every
 			// item.
-			if(SelectedFilterDates.Contains(TodoDateFilter.Undone) && item.IsDone)
+			if(SelectedFilterDates.Contains(TodoDateFilter.Pending) && item.IsDone)
 			{
 				return false;
 			}
 
-			if(SelectedFilterDates.Contains(TodoDateFilter.Done) && !item.IsDone)
+			if(SelectedFilterDates.Contains(TodoDateFilter.Finished) && !item.IsDone)
 			{
 				return false;
 			}
 
 			// Date options only hide open items that have a DueInDays value. With DueInDays 10,
-			// MoreThanMonth keeps the item while MoreThanWeek and Overdue hide it. With DueInDays
+			// DueIn1Month keeps the item while DueIn1Week and Overdur hide it. With DueInDays
 			// -2, the item passes all three. Done items and items without DueInDays always pass
 			// these three checks.
-			if(SelectedFilterDates.Contains(TodoDateFilter.MoreThanMonth) && item.DueInDays != null && !item.IsDone && item.DueInDays > 30)
+			if(SelectedFilterDates.Contains(TodoDateFilter.DueIn1Month) && item.DueInDays != null && !item.IsDone && item.DueInDays > 30)
 			{
 				return false;
 			}
 
-			if(SelectedFilterDates.Contains(TodoDateFilter.MoreThanWeek) && item.DueInDays != null && !item.IsDone && item.DueInDays > 7)
+			if(SelectedFilterDates.Contains(TodoDateFilter.DueIn1Week) && item.DueInDays != null && !item.IsDone && item.DueInDays > 7)
 			{
 				return false;
 			}
 
-			if(SelectedFilterDates.Contains(TodoDateFilter.Overdue) && item.DueInDays != null && !item.IsDone && item.DueInDays > 0)
+			if(SelectedFilterDates.Contains(TodoDateFilter.Overdur) && item.DueInDays != null && !item.IsDone && item.DueInDays > 0)
 			{
 				return false;
 			}
