@@ -18,6 +18,7 @@ using ES.Tools.Core.MVVM;
 using CMS.Model;
 using CMS.Tools.General;
 using CMS.ViewModels.QC;
+using ColumnDefinition = System.Windows.Controls.ColumnDefinition;
 #endregion
 
 #endregion
