@@ -6,5 +6,13 @@ namespace CMS.Model
     public class ConcreteClass
     {
         public string Name { get; set; }
+
+        /// <summary>
+        /// The name, as lists show the class (e.g. the exposition classes to select).
+        /// </summary>
+        public override string ToString()
+        {
+            return Name;
+        }
     }
 }

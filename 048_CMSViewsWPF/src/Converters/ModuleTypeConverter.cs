@@ -3,7 +3,7 @@ using CMS.Model.Helpers;
 using System;
 using System.Windows.Data;
 
-namespace CMS.Config.Helpers
+namespace CMS.WPF.Converters
 {
     /// <summary>
     /// Turns a ModuleType, or a string holding its enum name or number, into its display name.
