@@ -4,6 +4,7 @@ using System.Data.Entity;
 using System.Data.Entity.Core.Objects;
 using System.Data.Entity.Infrastructure;
 using System.IO;
+using System.Linq;
 using System.Linq.Expressions;
 using CMS.Model;
 
@@ -15,6 +16,24 @@ namespace CMS.Controllers
     /// </summary>
     public static class Extensions
     {
+        /// <summary>
+        /// Runs the query like <see cref="CommandExecutor.GetList{T}"/>, without its events: the SQL
+        /// is logged, and an error is logged and gives an empty list.
+        /// </summary>
+        public static List<T> GetList<T>(this IQueryable<T> query)
+        {
+            try
+            {
+                Log.LogBook.Instance.Add("SQL: " + query, Log.LogDetail.SQL);
+                return query.ToList();
+            }
+            catch (Exception ex)
+            {
+                Log.LogBook.Instance.Add(new Log.Providers.ExceptionLogProvider(ex));
+                return new List<T>();
+            }
+        }
+
         public static ObjectContext GetObjectContext(this DbContext context)
         {
             return ((IObjectContextAdapter) context).ObjectContext;

@@ -3,6 +3,7 @@ using CMS.Tools.General;
 using CMS.Model;
 using CMS.Model.Helpers;
 using FastReport;
+using Report = CMS.Model.Report;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,6 +5,7 @@ using Dummy = CMS.Controllers.Reports.DTO;
 using CMS.ResX;
 using CMS.Model;
 using FastReport;
+using Report = CMS.Model.Report;
 using CMS.WPF;
 
 namespace CMS.Controllers.Acquisition

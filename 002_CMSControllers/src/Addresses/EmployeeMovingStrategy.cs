@@ -3,6 +3,9 @@ namespace CMS.Controllers.Addresses
     /// <summary>Strategy when moving employee</summary>
     public enum EmployeeMovingStrategy
     {
+        /// <summary>No strategy chosen yet.</summary>
+        None,
+
         /// <summary>Move employee.</summary>
         Move,
 

@@ -328,6 +328,15 @@ namespace CMS.Controllers.Configuration
         }
 
         /// <summary>
+        /// Gets the command for the statement as it is.
+        /// </summary>
+        /// <param name="sql">the command</param>
+        public DbCommand GetCommand(string sql)
+        {
+            return GetCommand(sql, false);
+        }
+
+        /// <summary>
         /// Gets the command
         /// </summary>
         /// <param name="sql">the command</param>

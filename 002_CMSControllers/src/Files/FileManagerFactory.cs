@@ -50,7 +50,7 @@ namespace CMS.Controllers.Files
             {
                 if (fileManager == null)
                 {
-                    DatabaseConnection current = Config.GetCurrentConnection();
+                    DatabaseConnection current = Configuration.Definitions.Config.GetCurrentConnection();
                     if (current == null)
                         return null;
 

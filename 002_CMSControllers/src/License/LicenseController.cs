@@ -7,10 +7,11 @@ using CMS.Model;
 using CMS.Tools.Security;
 using Newtonsoft.Json;
 using RestSharp;
-using ResX = CMS.ResX.CMS;
 
 namespace CMS.Controllers.License
 {
+    using ResX = CMS.ResX.CMS;
+
     public class LicenseController : DBControllerBase<CMSContext>
     {
         private const string EncryptionKey = "ENCRYPTION_KEY_PLACEHOLDER";

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Media.Imaging;
 using System.Data.Entity;
 using CMS.Controllers.Files;
-using CMS.Controllers.Notification;
 using CMS.Model;
 using ExifLib;
 using ResX = CMS.ResX;

@@ -1,7 +1,7 @@
 using CMS.Controllers.Reports;
 using CMS.Model;
 using System.Collections.Generic;
-using DTO = CMS.Controllers.Reports.DTO;
+using Dummy = CMS.Controllers.Reports.DTO;
 
 namespace CMS.Controllers.Projects
 {
@@ -47,7 +47,7 @@ namespace CMS.Controllers.Projects
         private void RegisterMonth(Report report, FastReport.Report fastReport)
         {
             // The month and its indicator list are registered together as one item.
-            RegisterItem(report, fastReport, DTO.DummyHelper.GetDummy(currentMonth, performances));
+            RegisterItem(report, fastReport, Dummy.DummyHelper.GetDummy(currentMonth, performances));
         }
     }
 }
