@@ -4,6 +4,11 @@ using CMS.Tools;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
+using System.Data.Entity.Core.Metadata.Edm;
+using System.Data.Entity.Core.Objects;
+using System.Data.Entity.Core.Objects.DataClasses;
+using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 
@@ -196,6 +201,256 @@ namespace CMS.Controllers {
 		public Employee GetEmployee() {
 			// Null when the user has no linked employee.
 			return User.Employee;
+		}
+		#endregion
+
+		#region E-mail list methods
+		/// <summary>
+		/// The lists of the project, or the global lists for null; by name.
+		/// </summary>
+		public List<EmailList> GetEmailLists(int? projectID = null) {
+			IQueryable<EmailList> query = context.EmailLists.Where(x => x.ProjectID == projectID).OrderBy(x => x.Name);
+			return Executor.GetList(query);
+		}
+
+		/// <summary>
+		/// A new list of the project, or a global list for null; added, not saved.
+		/// </summary>
+		public EmailList AddEmailList(int? projectID = null) {
+			EmailList result = new EmailList() { ProjectID = projectID };
+			context.EmailLists.Add(result);
+			return result;
+		}
+
+		public void DeleteEmailList(EmailList item) {
+			// The list items are copied first so deleting them does not change the sequence being
+			// enumerated. Items are removed before their list.
+			item.Items.ToList().ForEach(x => DeleteEmailListItem(x));
+			DeleteItem(item, context.EmailLists);
+		}
+
+		public EmailListItem AddEmailListItem(EmailList list) {
+			EmailListItem result = new EmailListItem() {
+				List = list
+			};
+			context.EmailListItems.Add(result);
+			return result;
+		}
+
+		public void DeleteEmailListItem(EmailListItem item) {
+			DeleteItem(item, context.EmailListItems);
+		}
+
+		public void RefreshEmailListItem(EmailListItem item) {
+			RefreshItem(item, context.EmailListItems);
+		}
+		#endregion
+
+		#region Lookup lists
+		public List<CompanyCategory> GetCompanyCategories() {
+			return GetOptions(context.CompanyCategories);
+		}
+
+		public List<Language> GetLanguages() {
+			return GetOptions(context.Languages);
+		}
+
+		public List<ProjectStatus> GetProjectStatuses() {
+			return GetOptions(context.ProjectStatuses);
+		}
+
+		public List<OpportunityStatus> GetOpportunityStatuses() {
+			return GetOptions(context.OpportunityStatuses);
+		}
+
+		public List<TenderType> GetTenderTypes() {
+			return GetOptions(context.TenderTypes);
+		}
+
+		public List<Country> GetCountries() {
+			return GetOptions(context.Countries);
+		}
+
+		public List<CertificateType> GetCertificateTypes() {
+			return GetOptions(context.CertificateTypes);
+		}
+
+		public List<DeficiencyType> GetDeficiencyTypes() {
+			return GetOptions(context.DeficiencyTypes);
+		}
+
+		public List<DeficiencyStatus> GetDeficiencyStatuses() {
+			return GetOptions(context.DeficiencyStatuses);
+		}
+
+		public List<ContractType> GetContractTypes() {
+			return GetOptions(context.ContractTypes);
+		}
+
+		public List<ContractStatus> GetContractStatuses() {
+			return GetOptions(context.ContractStatuses);
+		}
+
+		public List<TodoStatus> GetTodoStatuses() {
+			return GetOptions(context.TodoStatuses);
+		}
+
+		public List<TodoPriority> GetTodoPriorities() {
+			return GetOptions(context.TodoPriorities);
+		}
+
+		public List<TimeCategory> GetTimeCategories() {
+			return GetOptions(context.TimeCategories);
+		}
+
+		public List<QCPhase> GetQCPhases() {
+			return GetOptions(context.QCPhases);
+		}
+
+		public List<QCTrade> GetQCTrades() {
+			return GetOptions(context.QCTrades);
+		}
+
+		/// <summary>
+		/// The check templates of the library, pending ones included, by check text.
+		/// </summary>
+		public List<QCTemplate> GetQCTemplates() {
+			IQueryable<QCTemplate> query = context.Set<QCTemplate>().Include(x => x.QCPhase).Include(x => x.QCTrade).OrderBy(x => x.Check);
+			return Executor.GetList(query);
+		}
+
+		/// <summary>
+		/// The entries of an option list in the order the user gave them.
+		/// </summary>
+		protected List<T> GetOptions<T>(DbSet<T> options) where T : OptionBase {
+			return Executor.GetList(options.OrderBy(x => x.Order));
+		}
+		#endregion
+
+		#region Image files
+		/// <summary>
+		/// Reads an image file (jpg, bmp, wmf, emf or png) as bitmap bytes; throws for a missing
+		/// file or another format.
+		/// </summary>
+		protected byte[] LoadFile(string fileName) {
+			// A missing file is reported before the extension is checked.
+			if(!File.Exists(fileName)) {
+				throw new FileNotFoundException(string.Format(CMS.ResX.CMS.FileNotFound, fileName));
+			}
+
+			// The comparison ignores case, so ".PNG" passes. Only these five extensions are
+			// accepted; for example, ".jpeg" and ".gif" are rejected.
+			var ext = Path.GetExtension(fileName).ToLower();
+			if(ext != ".jpg" &&
+				ext != ".bmp" &&
+				ext != ".wmf" &&
+				ext != ".emf" &&
+				ext != ".png") {
+				throw new NotSupportedException("Cannot use file format");
+			} else {
+				// Convert to bitmap
+				Image image = Image.FromFile(fileName);
+				Bitmap originalImage = new Bitmap(image);
+				image.Dispose();
+				return CMS.Tools.Drawing.Images.ImageToByteArray(originalImage);
+			}
+		}
+		#endregion
+
+		#region Purge methods
+		/// <summary>
+		/// Removes the project for good with all its data (WBS, drawings, meetings, daily reports,
+		/// deficiencies, photos, QC, concrete, ...) and queues their stored files; a user whose
+		/// current project it is keeps none. Nothing is saved here.
+		/// </summary>
+		public void AdminDeleteProject(Project item) {
+			var purged = new HashSet<object>();
+			Func<object, bool> owned = x => !(x is User);
+			// A drawing and its current version refer to each other, and no single save can order
+			// their deletes: the links are cleared and saved first.
+			if(item.Drawings.Any(x => x.CurrentVersion != null)) {
+				item.Drawings.ToList().ForEach(x => x.CurrentVersion = null);
+				SaveChanges();
+			}
+			int id = item.ID;
+			// Rows that name the project by its ID alone.
+			PurgeRows(context.Set<QCList>().Where(x => x.ProjectID == id), owned, purged);
+			PurgeRows(context.Set<DeficiencyOccasion>().Where(x => x.ProjectID == id), owned, purged);
+			PurgeRows(context.Set<ConcretePlacement>().Where(x => x.ProjectID == id), owned, purged);
+			PurgeRows(context.Set<ConcreteDeliverySlip>().Where(x => x.ProjectID == id), owned, purged);
+			PurgeRows(context.Set<Concrete>().Where(x => x.ProjectID == id), owned, purged);
+			PurgeRows(context.Set<Performance>().Where(x => x.ProjectID == id), owned, purged);
+			PurgeRows(context.Set<TodoItem>().Where(x => x.ProjectID == id), owned, purged);
+			Purge(item, owned, purged);
+		}
+
+		/// <summary>
+		/// Removes the company for good with its employees, project assignments, departments,
+		/// certificates and attachments; other rows that name it lose the reference. Nothing is
+		/// saved here.
+		/// </summary>
+		public void AdminDeleteCompany(Company item) {
+			Purge(item, OwnedByAddress, new HashSet<object>());
+		}
+
+		/// <summary>
+		/// Removes the employee for good with the project assignments, certificates and
+		/// attachments; other rows that name the employee (a user, a project manager, ...) lose
+		/// the reference. Nothing is saved here.
+		/// </summary>
+		public void AdminDeleteEmployee(Employee item) {
+			Purge(item, OwnedByAddress, new HashSet<object>());
+		}
+
+		private static bool OwnedByAddress(object row) {
+			return row is FileAttachment || row is Certificate || row is EmployeeCertificate || row is ProjectEmployee || row is Department;
+		}
+
+		private void PurgeRows<T>(IQueryable<T> rows, Func<object, bool> owned, HashSet<object> purged) where T : class {
+			foreach(T row in Executor.GetList(rows)) {
+				Purge(row, owned, purged);
+			}
+		}
+
+		/// <summary>
+		/// Deletes the entity and, first, every row that depends on it through a relationship of
+		/// the model: a row that can't stand without it, or that the owned check accepts, is purged
+		/// the same way; any other row loses its reference when the entity is deleted. Stored
+		/// files of purged attachments are queued for deletion.
+		/// </summary>
+		private void Purge(object entity, Func<object, bool> owned, HashSet<object> purged) {
+			if(!purged.Add(entity)) {
+				return;
+			}
+			ObjectContext objectContext = context.GetObjectContext();
+			MetadataWorkspace workspace = objectContext.MetadataWorkspace;
+			var types = (ObjectItemCollection)workspace.GetItemCollection(DataSpace.OSpace);
+			RelationshipManager relationships = objectContext.ObjectStateManager.GetRelationshipManager(entity);
+			bool stored = objectContext.ObjectStateManager.GetObjectStateEntry(entity).State != EntityState.Added;
+			foreach(AssociationType association in workspace.GetItems<AssociationType>(DataSpace.OSpace)) {
+				for(int i = 0; i < 2 && stored; i++) {
+					AssociationEndMember principal = association.AssociationEndMembers[i];
+					AssociationEndMember dependent = association.AssociationEndMembers[1 - i];
+					if(principal.RelationshipMultiplicity == RelationshipMultiplicity.Many || dependent.RelationshipMultiplicity != RelationshipMultiplicity.Many || !types.GetClrType(principal.GetEntityType()).IsInstanceOfType(entity)) {
+						continue;
+					}
+					IRelatedEnd rows = relationships.GetRelatedEnd(association.FullName, dependent.Name);
+					rows.Load();
+					var copy = new List<object>();
+					foreach(object row in rows) {
+						copy.Add(row);
+					}
+					foreach(object row in copy) {
+						if(principal.RelationshipMultiplicity == RelationshipMultiplicity.One || owned(row)) {
+							Purge(row, owned, purged);
+						}
+					}
+				}
+			}
+			if(entity is IFileAttachment file && file.GUID != null) {
+				FilesToDelete.Add(file.GUID.Value);
+			}
+			objectContext.DeleteObject(entity);
 		}
 		#endregion
 	}

@@ -158,34 +158,6 @@ namespace CMS.Controllers
             return result;
         }
 
-        public void DeleteEmailList(EmailList item)
-        {
-            // The list items are copied first so deleting them does not change the sequence being
-            // enumerated. Items are removed before their list.
-            item.Items.ToList().ForEach(x => DeleteEmailListItem(x));
-            DeleteItem(item, context.EmailLists);
-        }
-
-        public EmailListItem AddEmailListItem(EmailList list)
-        {
-            EmailListItem result = new EmailListItem()
-            {
-                List = list
-            };
-            context.EmailListItems.Add(result);
-            return result;
-        }
-
-        public void DeleteEmailListItem(EmailListItem item)
-        {
-            DeleteItem(item, context.EmailListItems);
-        }
-
-        public void RefreshEmailListItem(EmailListItem item)
-        {
-            RefreshItem(item, context.EmailListItems);
-        }
-
     }
     
 }

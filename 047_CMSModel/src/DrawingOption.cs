@@ -3,7 +3,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace CMS.Model
 {
     /// <summary>
-    /// An entry of a list a project describes its drawings with: a symbol and its meaning.
+    /// An entry of a list drawings are described with (a project's, or the library's template):
+    /// a symbol and its meaning.
     /// </summary>
     public abstract class DrawingOption : ISortableItem
     {

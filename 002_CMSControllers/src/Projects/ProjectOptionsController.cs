@@ -275,35 +275,6 @@ namespace CMS.Controllers.Projects
             template.ReportLogo = null;
         }
 
-        private byte[] LoadFile(string fileName)
-        {
-            // A missing file is reported before the extension is checked.
-            if (!File.Exists(fileName))
-            {
-                throw new FileNotFoundException(string.Format(CMS.ResX.CMS.FileNotFound, fileName));
-            }
-
-            // The comparison ignores case, so ".PNG" passes. Only these five extensions are
-            // accepted; for example, ".jpeg" and ".gif" are rejected.
-            var ext = Path.GetExtension(fileName).ToLower();
-            if (ext != ".jpg" && 
-                ext != ".bmp" && 
-                ext != ".wmf" && 
-                ext != ".emf" &&
-                ext != ".png")
-            {
-                throw new NotSupportedException("Cannot use file format");
-            }
-            else
-            {
-                // Convert to bitmap
-                Image image = Image.FromFile(fileName);
-                Bitmap originalImage = new Bitmap(image);
-                image.Dispose();
-                return CMS.Tools.Drawing.Images.ImageToByteArray(originalImage);
-            }
-        }
-
         /// <summary>
         /// The target is always this controller's project and id is the source. The three flags are
         /// independent, and each copies into the target alongside what it already has.

@@ -3,12 +3,7 @@ namespace CMS.Model
     /// <summary>
     /// The company-wide template of a drawing kind, copied into new projects.
     /// </summary>
-    public class DrawingKindTemplate
+    public class DrawingKindTemplate : DrawingOption
     {
-        public int ID { get; set; }
-
-        public string Symbol { get; set; }
-
-        public string Name { get; set; }
     }
 }

@@ -3,7 +3,7 @@ namespace CMS.Model
     /// <summary>
     /// A topic of a meeting template.
     /// </summary>
-    public class MeetingTopicTemplate
+    public class MeetingTopicTemplate : ISortableItem
     {
         public int ID { get; set; }
 

@@ -5,6 +5,7 @@ namespace CMS.Model
     /// </summary>
     public enum Rights
     {
+        Administration,
         ConcreteAdd,
         ConcreteDelete,
         ConcreteEdit,
