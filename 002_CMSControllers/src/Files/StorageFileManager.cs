@@ -52,7 +52,7 @@ namespace CMS.Controllers.Files
             return Upload(File.ReadAllBytes(fileName));
         }
 
-        /// <summary>Uploads the file as a byte[] array under a new id; Guid.Empty on error</summary>
+        /// <summary>Uploads the file as a byte[] array under a new id; Guid.Empty on error or when the progress report is cancelled</summary>
         /// <param name="buffer">Byte array that represents the file data</param>
         public override Guid Upload(byte[] buffer)
         {
@@ -61,7 +61,11 @@ namespace CMS.Controllers.Files
                 OnFileUploading();
                 var id = Guid.NewGuid();
                 Write(id, buffer);
-                OnProgress(100);
+                if (OnProgress(100))
+                {
+                    Remove(id);
+                    return Guid.Empty;
+                }
                 OnFileUploaded(id);
                 return id;
             }
@@ -72,7 +76,7 @@ namespace CMS.Controllers.Files
             }
         }
 
-        /// <summary>Downloads the file and returns it as byte[]; null on error or when the checksum differs</summary>
+        /// <summary>Downloads the file and returns it as byte[]; null on error, when the checksum differs or when the progress report is cancelled</summary>
         /// <param name="id">File unique identifier</param>
         /// <param name="crc">Expected checksum of the file</param>
         public override byte[] Download(Guid id, uint? crc = null)
@@ -83,7 +87,8 @@ namespace CMS.Controllers.Files
                 var buffer = Read(id);
                 if (crc.HasValue && CRC.GetChecksum(buffer) != crc.Value)
                     throw new InvalidDataException("Checksum of file " + id + " does not match.");
-                OnProgress(100);
+                if (OnProgress(100))
+                    return null;
                 OnFileDownloaded(buffer);
                 return buffer;
             }
