@@ -198,5 +198,59 @@ namespace CMS.Controllers {
 			return User.Employee;
 		}
 		#endregion
+
+		#region Project assignments
+		public ProjectEmployee AddEmployeeToProject(Employee employee, Project project) {
+			var item = new ProjectEmployee() {
+				Employee = employee,
+				Project = project,
+				ProjectID = project.ID
+			};
+			context.ProjectEmployees.Add(item);
+			return item;
+		}
+
+		public void RemoveEmployeeFromProject(ProjectEmployee item) {
+			this.DeleteItem(item, context.ProjectEmployees);
+		}
+		#endregion
+
+		#region Region rights
+		/// <summary>
+		/// The right counts from a role without a region, or from one of the given region; with no
+		/// region given, from any role.
+		/// </summary>
+		public bool HasRight(Rights right, Region region) {
+			string r = right.ToString();
+			return User.GeneralRoles.Any(x => (region == null || x.RegionID == null || x.RegionID == region.ID) && x.Rights.Any(y => y.Name == r));
+		}
+		#endregion
+
+		#region Lookup lists
+		public List<ProjectStatus> GetProjectStatuses() {
+			IQueryable<ProjectStatus> query = from a in context.ProjectStatuses orderby a.Order select a;
+			return Executor.GetList(query);
+		}
+
+		public List<Country> GetCountries() {
+			IQueryable<Country> query = from a in context.Countries orderby a.Order select a;
+			return Executor.GetList(query);
+		}
+
+		public List<CompanyCategory> GetCompanyCategories() {
+			IQueryable<CompanyCategory> query = from a in context.CompanyCategories orderby a.Order select a;
+			return Executor.GetList(query);
+		}
+
+		public List<ContractStatus> GetContractStatuses() {
+			IQueryable<ContractStatus> query = from a in context.ContractStatuses orderby a.Order select a;
+			return Executor.GetList(query);
+		}
+
+		public List<Contract> GetContracts() {
+			IQueryable<Contract> query = from a in context.Contracts orderby a.Name select a;
+			return Executor.GetList(query);
+		}
+		#endregion
 	}
 }

@@ -26,19 +26,19 @@ namespace CMS.Model
             typeof(ApplicationTemplate), typeof(Certificate), typeof(CertificateAttachment), typeof(CompanyAttachment), typeof(Concrete),
             typeof(ConcreteAdditive), typeof(ConcreteAdmixture), typeof(ConcreteAggregate), typeof(ConcreteCement),
             typeof(ConcreteDeliverySlip), typeof(ConcretePlacement), typeof(ConcretePlacementDeliverySlip), typeof(ConcreteTest),
-            typeof(ConcreteWater), typeof(Currency), typeof(DailyReportAttachment), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
+            typeof(ConcreteWater), typeof(DailyReportAttachment), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
             typeof(DeficiencyOccasion), typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem), typeof(Department),
             typeof(Designer), typeof(Drawing), typeof(DrawingAttachment), typeof(DrawingChange), typeof(DrawingFile),
             typeof(DrawingVersion), typeof(Email), typeof(EmailAttachment), typeof(EmployeeCertificate),
             typeof(EmployeeCertificateAttachment), typeof(IncomingSendingItem), typeof(Link), typeof(MachineOperation),
             typeof(MaterialDelivery), typeof(Meeting), typeof(MeetingAttachment), typeof(MeetingAttendee), typeof(MeetingDistributionItem),
-            typeof(MeetingHistoryItem), typeof(MeetingItemBase), typeof(MeetingTodoItem), typeof(MeetingType), typeof(Modification),
-            typeof(ModificationAttachment), typeof(OpportunityAttachment), typeof(OpportunityContractingPointOfContact),
-            typeof(OpportunityItem), typeof(OpportunityTechnicalPointOfContact), typeof(OutgoingSendingItem), typeof(Performance),
-            typeof(PerformanceMonth), typeof(ProjectAttachment), typeof(ProjectContractingPointOfContact),
+            typeof(MeetingHistoryItem), typeof(MeetingItemBase), typeof(MeetingTodoItem), typeof(MeetingType),
+            typeof(OpportunityAttachment), typeof(OpportunityContractingPointOfContact),
+            typeof(OpportunityItem), typeof(OpportunityTechnicalPointOfContact), typeof(OutgoingSendingItem),
+            typeof(ProjectContractingPointOfContact),
             typeof(ProjectTechnicalPointOfContact), typeof(QCList), typeof(QCTemplate), typeof(Report), typeof(SendingDrawing),
-            typeof(SendingItem), typeof(Subcontract), typeof(SubmissionResult), typeof(TimeDay), typeof(TimePerformance),
-            typeof(TimeStandard), typeof(TodoItem), typeof(Topic), typeof(Warranty), typeof(Worker)
+            typeof(SendingItem), typeof(SubmissionResult), typeof(TimeDay), typeof(TimePerformance),
+            typeof(TimeStandard), typeof(Topic), typeof(Warranty), typeof(Worker)
         };
 
         public CMSContext(DbConnection existingConnection, bool contextOwnsConnection) : base(existingConnection, contextOwnsConnection)
@@ -62,6 +62,8 @@ namespace CMS.Model
         public DbSet<ContractType> ContractTypes { get; set; }
 
         public DbSet<Country> Countries { get; set; }
+
+        public DbSet<Currency> Currencies { get; set; }
 
         public DbSet<DailyReport> DailyReports { get; set; }
 
@@ -107,15 +109,25 @@ namespace CMS.Model
 
         public DbSet<MeetingTopicTemplate> MeetingTopicTemplates { get; set; }
 
+        public DbSet<Modification> Modifications { get; set; }
+
+        public DbSet<ModificationAttachment> ModificationAttachments { get; set; }
+
         public DbSet<Module> Modules { get; set; }
 
         public DbSet<Opportunity> Opportunities { get; set; }
 
         public DbSet<OpportunityStatus> OpportunityStatuses { get; set; }
 
+        public DbSet<PerformanceMonth> PerformanceMonths { get; set; }
+
+        public DbSet<Performance> Performances { get; set; }
+
         public DbSet<PhotoResponsible> PhotoResponsibles { get; set; }
 
         public DbSet<Photo> Photos { get; set; }
+
+        public DbSet<ProjectAttachment> ProjectAttachments { get; set; }
 
         public DbSet<ProjectCompany> ProjectCompanies { get; set; }
 
@@ -141,9 +153,13 @@ namespace CMS.Model
 
         public DbSet<SpecialRight> SpecialRights { get; set; }
 
+        public DbSet<Subcontract> Subcontracts { get; set; }
+
         public DbSet<TenderType> TenderTypes { get; set; }
 
         public DbSet<TimeCategory> TimeCategories { get; set; }
+
+        public DbSet<TodoItem> TodoItems { get; set; }
 
         public DbSet<TodoPriority> TodoPriorities { get; set; }
 
@@ -181,6 +197,7 @@ namespace CMS.Model
             modelBuilder.Entity<Role>().HasMany(x => x.Rights).WithMany();
             modelBuilder.Entity<Opportunity>().HasMany(x => x.BuildingTypes).WithMany();
             modelBuilder.Entity<Project>().HasMany(x => x.Currencies).WithMany();
+            modelBuilder.Entity<Project>().HasMany(x => x.ExecutingCompanies).WithMany().Map(x => x.ToTable("project_executing_companies"));
             modelBuilder.Entity<MeetingItemBase>().HasMany(x => x.Responsibles).WithMany();
             modelBuilder.Entity<MeetingItemBase>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));
             modelBuilder.Entity<ConcretePlacement>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));

@@ -9,6 +9,10 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
+        public int PerformanceMonthID { get; set; }
+
+        public virtual PerformanceMonth PerformanceMonth { get; set; }
+
         public int? ProjectID { get; set; }
 
         public string ProjectName { get; set; }

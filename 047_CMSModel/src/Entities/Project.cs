@@ -9,7 +9,7 @@ namespace CMS.Model
     /// A construction project with everything that belongs to it.
     /// </summary>
     [Table("projects")]
-    public class Project
+    public class Project : IComparable
     {
         public Project()
         {
@@ -36,6 +36,7 @@ namespace CMS.Model
             Machines = new HashSet<Machine>();
             MeetingTypes = new HashSet<MeetingType>();
             Attachments = new HashSet<ProjectAttachment>();
+            ExecutingCompanies = new HashSet<Company>();
         }
 
         public int ID { get; set; }
@@ -98,6 +99,11 @@ namespace CMS.Model
         /// Whether the project is in the recycle bin.
         /// </summary>
         public bool Deleted { get; set; }
+
+        /// <summary>
+        /// Why the project was put in the recycle bin.
+        /// </summary>
+        public string DeletionReason { get; set; }
 
         public bool InArchive { get; set; }
 
@@ -169,5 +175,23 @@ namespace CMS.Model
         public virtual ICollection<MeetingType> MeetingTypes { get; set; }
 
         public virtual ICollection<ProjectAttachment> Attachments { get; set; }
+
+        /// <summary>
+        /// The companies of the project that carry out the work.
+        /// </summary>
+        public virtual ICollection<Company> ExecutingCompanies { get; set; }
+
+        /// <summary>
+        /// Projects sort by name.
+        /// </summary>
+        public int CompareTo(object obj)
+        {
+            return string.Compare(Name, (obj as Project)?.Name, StringComparison.CurrentCulture);
+        }
+
+        public override string ToString()
+        {
+            return Name;
+        }
     }
 }

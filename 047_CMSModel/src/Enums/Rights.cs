@@ -5,19 +5,26 @@ namespace CMS.Model
     /// </summary>
     public enum Rights
     {
+        AcknowledgePerformance,
         ConcreteAdd,
         ConcreteDelete,
         ConcreteEdit,
+        CopyProjects,
         doCrossLookupRights,
         doEditCrossLookupRights,
         DownloadPhotos,
         EditPerformance,
+        EditPerformanceMonths,
         EditPhotos,
         EditPhotosAsClient,
+        EditProjects,
+        ExportProjects,
         Intranet,
         ParticipateInOpeningMeeting,
         PrintPhotos,
+        PrintProjects,
         ProjectOptions,
+        ShowProjectOverview,
         ViewAllProjects,
         ViewProjects
     }
