@@ -378,13 +378,15 @@ namespace CMS.Controllers.Projects
         }
 
         /// <summary>
-        /// Takes the project's current data into the entry again; the percent complete stays.
+        /// Takes the project's data as stored now (it may have been edited in another dialog) into
+        /// the entry again; the percent complete stays.
         /// </summary>
         public void UpdatePerformance(Performance item)
         {
             var project = item.ProjectID.HasValue ? GetProject(item.ProjectID.Value) : null;
             if (project != null)
             {
+                RefreshProjectMainInfo(project);
                 SetPerformanceData(item, project);
             }
         }
