@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace CMS.Config.Updates
 {
@@ -15,8 +16,19 @@ namespace CMS.Config.Updates
             DBUpdates = new List<IUpdate>();
             // Any non-abstract class that implements IUpdate is picked up. Each one needs a public
             // parameterless constructor, or CreateInstance throws.
-            var types = from x in typeof(IUpdate).Assembly.GetTypes().ToList()
-                        where x.GetInterface("IUpdate") != null && !x.IsAbstract
+            Type[] assemblyTypes;
+            try
+            {
+                assemblyTypes = typeof(IUpdate).Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                // Where WPF is missing (tests on Linux), the windows can't load; the updates
+                // need none of it, so the types that loaded are searched.
+                assemblyTypes = ex.Types;
+            }
+            var types = from x in assemblyTypes.ToList()
+                        where x != null && x.GetInterface("IUpdate") != null && !x.IsAbstract
                         select x;
             foreach (var type in types)
             {
