@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Interop;
 using System.Windows.Markup;
 using System.Windows.Media;
 
@@ -23,7 +24,7 @@ namespace Xceed.Wpf.Toolkit
 
     /// <summary>
     /// Shows one WizardPage at a time above Back, Next, Finish and Cancel buttons. Finish (on the last
-    /// page) and Cancel raise their event and then close the window that holds the wizard.
+    /// page) and Cancel raise their event and then close the window that holds the wizard; a dialog returns true for Finish.
     /// </summary>
     public class Wizard : ItemsControl
     {
@@ -49,8 +50,8 @@ namespace Xceed.Wpf.Toolkit
             Template = template;
             CommandBindings.Add(new CommandBinding(NavigationCommands.BrowseBack, (sender, e) => Step(-1), (sender, e) => e.CanExecute = PageIndex > 0));
             CommandBindings.Add(new CommandBinding(NavigationCommands.BrowseForward, (sender, e) => Step(1), (sender, e) => e.CanExecute = PageIndex < Items.Count - 1));
-            CommandBindings.Add(new CommandBinding(FinishCommand, (sender, e) => End(Finish), (sender, e) => e.CanExecute = PageIndex == Items.Count - 1));
-            CommandBindings.Add(new CommandBinding(ApplicationCommands.Close, (sender, e) => End(Cancel)));
+            CommandBindings.Add(new CommandBinding(FinishCommand, (sender, e) => End(Finish, true), (sender, e) => e.CanExecute = PageIndex == Items.Count - 1));
+            CommandBindings.Add(new CommandBinding(ApplicationCommands.Close, (sender, e) => End(Cancel, false)));
         }
 
         public event RoutedEventHandler Finish;
@@ -77,13 +78,21 @@ namespace Xceed.Wpf.Toolkit
             CommandManager.InvalidateRequerySuggested();
         }
 
-        private void End(RoutedEventHandler handler)
+        private void End(RoutedEventHandler handler, bool finished)
         {
             handler?.Invoke(this, new RoutedEventArgs());
             var window = Window.GetWindow(this);
             if (window != null && window.IsVisible)
             {
-                window.Close();
+                // A window shown as a dialog tells whether the wizard was finished.
+                if (ComponentDispatcher.IsThreadModal)
+                {
+                    window.DialogResult = finished;
+                }
+                else
+                {
+                    window.Close();
+                }
             }
         }
     }

@@ -57,5 +57,7 @@ namespace CMS.Model
         /// Gets the data type the report shows; a name that is no <see cref="Model.ReportDataType"/> gives Unknown.
         /// </summary>
         public ReportDataType GetReportDataType() => Enum.TryParse(ReportDataType, out ReportDataType type) ? type : Model.ReportDataType.Unknown;
+
+        public override string ToString() => Name;
     }
 }
