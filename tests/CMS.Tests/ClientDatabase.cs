@@ -4,10 +4,12 @@ using System.IO;
 using CMS.Config.Helpers;
 using CMS.DB;
 using CMS.Model;
-using Definitions = CMS.Controllers.Configuration.Definitions;
 
 namespace CMS.Tests
 {
+	// Inside the namespace: at the top, CMS.Config (the configuration tool's namespace) would win.
+	using Config = CMS.Controllers.Configuration.Definitions.Config;
+
 	/// <summary>
 	/// A new SQLite file database made as the configuration tool makes it (DataHelper.CreateDatabase:
 	/// schema, modules, rights, roles, the user "admin" with the password "admin", the company
@@ -30,8 +32,8 @@ namespace CMS.Tests
 				database.Dispose();
 				throw new InvalidOperationException("The database was not created: " + string.Join(Environment.NewLine, messages));
 			}
-			Definitions.Config.Connections.Add(Connection);
-			Definitions.Config.SetCurrentConnection(Connection.Name);
+			Config.Connections.Add(Connection);
+			Config.SetCurrentConnection(Connection.Name);
 		}
 
 		public DatabaseConnection Connection => database.Connection;
@@ -40,7 +42,7 @@ namespace CMS.Tests
 
 		public void Dispose()
 		{
-			Definitions.Config.Connections.Remove(Connection);
+			Config.Connections.Remove(Connection);
 			database.Dispose();
 		}
 	}

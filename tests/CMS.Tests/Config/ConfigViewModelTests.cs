@@ -9,8 +9,11 @@ using CMS.DB;
 using CMS.Model;
 using Xunit;
 
-namespace CMS.Tests.Config
+namespace CMS.Tests.ConfigTool
 {
+	// Inside the namespace: at the top, CMS.Config (the configuration tool's namespace) would win.
+	using Config = CMS.Controllers.Configuration.Definitions.Config;
+
 	public class ConfigViewModelTests
 	{
 		[SkippableFact]
@@ -24,7 +27,7 @@ namespace CMS.Tests.Config
 			{
 				viewModel.SaveConnections();
 				Assert.Contains(ConnectionSettingsHelper.Load(), x => x.Name == connection.Name && x.Database == connection.Database);
-				Assert.Same(connection, CMS.Controllers.Configuration.Definitions.Config.GetCurrentConnection());
+				Assert.Same(connection, Config.GetCurrentConnection());
 				Assert.Equal(ConnectionStatus.DatabaseMissing, viewModel.CheckConnection());
 				Assert.True(viewModel.CreateDatabaseCommand.CanExecute(null));
 

@@ -9,7 +9,7 @@ using CMS.Model;
 using CMS.Tools.Security;
 using Xunit;
 
-namespace CMS.Tests.Config
+namespace CMS.Tests.ConfigTool
 {
 	public class DataHelperTests
 	{

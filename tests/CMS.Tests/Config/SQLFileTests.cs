@@ -3,7 +3,7 @@ using System.IO;
 using CMS.Config.Helpers;
 using Xunit;
 
-namespace CMS.Tests.Config
+namespace CMS.Tests.ConfigTool
 {
 	public class SQLFileTests
 	{

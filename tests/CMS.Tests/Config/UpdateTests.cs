@@ -4,7 +4,7 @@ using System.Linq;
 using CMS.Config.Updates;
 using Xunit;
 
-namespace CMS.Tests.Config
+namespace CMS.Tests.ConfigTool
 {
 	public class UpdateTests
 	{
