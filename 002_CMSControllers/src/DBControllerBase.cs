@@ -137,7 +137,10 @@ namespace CMS.Controllers
             }
             try
             {
-                Executor.SaveChanges(context);
+                if (!Executor.SaveChanges(context))
+                {
+                    return false;
+                }
             }
             catch (Exception ex)
             {
