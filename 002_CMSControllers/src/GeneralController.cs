@@ -7,7 +7,6 @@ using System.Data.Entity;
 using System.Data.Entity.Core.Metadata.Edm;
 using System.Data.Entity.Core.Objects;
 using System.Data.Entity.Core.Objects.DataClasses;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -246,6 +245,33 @@ namespace CMS.Controllers {
 		}
 		#endregion
 
+		#region Project assignments
+		public ProjectEmployee AddEmployeeToProject(Employee employee, Project project) {
+			var item = new ProjectEmployee() {
+				Employee = employee,
+				Project = project,
+				ProjectID = project.ID
+			};
+			context.ProjectEmployees.Add(item);
+			return item;
+		}
+
+		public void RemoveEmployeeFromProject(ProjectEmployee item) {
+			this.DeleteItem(item, context.ProjectEmployees);
+		}
+		#endregion
+
+		#region Region rights
+		/// <summary>
+		/// The right counts from a role without a region, or from one of the given region; with no
+		/// region given, from any role.
+		/// </summary>
+		public bool HasRight(Rights right, Region region) {
+			string r = right.ToString();
+			return User.GeneralRoles.Any(x => (region == null || x.RegionID == null || x.RegionID == region.ID) && x.Rights.Any(y => y.Name == r));
+		}
+		#endregion
+
 		#region Lookup lists
 		public List<CompanyCategory> GetCompanyCategories() {
 			return GetOptions(context.CompanyCategories);
@@ -319,6 +345,11 @@ namespace CMS.Controllers {
 			return Executor.GetList(query);
 		}
 
+		public List<Contract> GetContracts() {
+			IQueryable<Contract> query = from a in context.Contracts orderby a.Name select a;
+			return Executor.GetList(query);
+		}
+
 		/// <summary>
 		/// The entries of an option list in the order the user gave them.
 		/// </summary>
@@ -349,8 +380,8 @@ namespace CMS.Controllers {
 				throw new NotSupportedException("Cannot use file format");
 			} else {
 				// Convert to bitmap
-				Image image = Image.FromFile(fileName);
-				Bitmap originalImage = new Bitmap(image);
+				System.Drawing.Image image = System.Drawing.Image.FromFile(fileName);
+				System.Drawing.Bitmap originalImage = new System.Drawing.Bitmap(image);
 				image.Dispose();
 				return CMS.Tools.Drawing.Images.ImageToByteArray(originalImage);
 			}

@@ -5,20 +5,27 @@ namespace CMS.Model
     /// </summary>
     public enum Rights
     {
+        AcknowledgePerformance,
         Administration,
         ConcreteAdd,
         ConcreteDelete,
         ConcreteEdit,
+        CopyProjects,
         doCrossLookupRights,
         doEditCrossLookupRights,
         DownloadPhotos,
         EditPerformance,
+        EditPerformanceMonths,
         EditPhotos,
         EditPhotosAsClient,
+        EditProjects,
+        ExportProjects,
         Intranet,
         ParticipateInOpeningMeeting,
         PrintPhotos,
+        PrintProjects,
         ProjectOptions,
+        ShowProjectOverview,
         ViewAllProjects,
         ViewProjects
     }

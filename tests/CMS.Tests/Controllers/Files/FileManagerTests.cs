@@ -13,6 +13,8 @@ using Xunit;
 
 namespace CMS.Tests.Controllers.Files
 {
+	using Config = CMS.Controllers.Configuration.Definitions.Config;
+
 	/// <summary>
 	/// The file managers as the program gets them: FileManagerFactory makes the one that the
 	/// current connection names, cached when the program settings ask for it.
