@@ -9,7 +9,7 @@ namespace CMS.Model
     /// A construction project with everything that belongs to it.
     /// </summary>
     [Table("projects")]
-    public class Project
+    public class Project : IComparable
     {
         public Project()
         {
@@ -169,5 +169,13 @@ namespace CMS.Model
         public virtual ICollection<MeetingType> MeetingTypes { get; set; }
 
         public virtual ICollection<ProjectAttachment> Attachments { get; set; }
+
+        /// <summary>
+        /// Projects sort by name.
+        /// </summary>
+        public int CompareTo(object obj)
+        {
+            return string.Compare(Name, (obj as Project)?.Name, StringComparison.CurrentCulture);
+        }
     }
 }

@@ -17,6 +17,7 @@ namespace CMS.Model
         Intranet,
         ParticipateInOpeningMeeting,
         PrintPhotos,
+        PrintUsers,
         ProjectOptions,
         ViewAllProjects,
         ViewProjects
