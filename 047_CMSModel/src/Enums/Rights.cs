@@ -23,6 +23,7 @@ namespace CMS.Model
         ParticipateInOpeningMeeting,
         PrintPhotos,
         PrintProjects,
+        PrintUsers,
         ProjectOptions,
         ShowProjectOverview,
         ViewAllProjects,
