@@ -24,6 +24,7 @@ namespace CMS.Model
         ParticipateInOpeningMeeting,
         PrintPhotos,
         PrintProjects,
+        PrintUsers,
         ProjectOptions,
         ShowProjectOverview,
         ViewAllProjects,
