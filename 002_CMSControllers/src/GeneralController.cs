@@ -392,7 +392,8 @@ namespace CMS.Controllers {
 		/// <summary>
 		/// Removes the project for good with all its data (WBS, drawings, meetings, daily reports,
 		/// deficiencies, photos, QC, concrete, ...) and queues their stored files; a user whose
-		/// current project it is keeps none. Nothing is saved here.
+		/// current project it is keeps none. Only cleared current versions of drawings are saved
+		/// here; the rest waits for SaveChanges.
 		/// </summary>
 		public void AdminDeleteProject(Project item) {
 			var purged = new HashSet<object>();
