@@ -159,6 +159,7 @@ namespace CMS.Config.Helpers
                     {
                         AddRightToRole(dataBase, rght, adminProj);
                     }
+                    dataBase.Roles.Add(adminProj);
 
                     // Same name and rights as the main role, but project based, so AddRightToRole
                     // keeps only the rights of project-based modules or with no module.
