@@ -26,7 +26,10 @@ namespace FastReport
             layout = frx;
         }
 
-        public void RegisterData(IEnumerable data, string name)
+        /// <summary>
+        /// Takes a data source under its name; the stand-in renders nothing, so it keeps none.
+        /// </summary>
+        public virtual void RegisterData(IEnumerable data, string name)
         {
         }
 
@@ -36,6 +39,28 @@ namespace FastReport
         public bool Prepare()
         {
             return layout != null;
+        }
+
+        /// <summary>
+        /// Gets the layout; a report with none loaded gives an empty one.
+        /// </summary>
+        public string SaveToString()
+        {
+            return layout ?? "<Report />";
+        }
+
+        /// <summary>
+        /// Opens the preview window; the stand-in has none and shows nothing.
+        /// </summary>
+        public void Show()
+        {
+        }
+
+        /// <summary>
+        /// Opens the designer on the layout; the stand-in has none, so the layout stays as it is.
+        /// </summary>
+        public void Design()
+        {
         }
 
         public void Export(ExportBase export, string fileName)

@@ -1,0 +1,206 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using CMS.Model;
+
+namespace CMS.Controllers.Reports.DTO
+{
+    /// <summary>
+    /// Builds the flat copies of the entities that the reports show: names instead of linked
+    /// entities, and dates, amounts and options in the report's language.
+    /// </summary>
+    public static partial class DummyHelper
+    {
+        #region Formatting
+        private static string Format(DateTime? value, CultureInfo culture)
+        {
+            return value?.ToString("d", culture);
+        }
+
+        private static string Format(decimal? value, CultureInfo culture)
+        {
+            return value?.ToString("N2", culture);
+        }
+
+        /// <summary>
+        /// The option's name in the culture's language, English for other languages.
+        /// </summary>
+        private static string Format(IOption option, CultureInfo culture)
+        {
+            if (option == null)
+            {
+                return null;
+            }
+            switch (culture.TwoLetterISOLanguageName)
+            {
+                case "de":
+                    return option.NameDE;
+                case "es":
+                    return option.NameES;
+                case "fr":
+                    return option.NameFR;
+                case "it":
+                    return option.NameIT;
+                default:
+                    return option.NameEN;
+            }
+        }
+        #endregion
+
+        public static ReportTemplate GetDummy(Model.ReportTemplate template)
+        {
+            var item = new ReportTemplate
+            {
+                ProjectID = template.ProjectID,
+                LetterHeader = template.LetterHeader,
+                LetterFooter = template.LetterFooter,
+                ReportLogo = template.ReportLogo,
+                AddressImage = template.AddressImage,
+                Version = Globals.ApplicationVersion.ToString(3)
+            };
+            var project = template.Project;
+            if (project != null)
+            {
+                item.Project = project.Name;
+                item.LocationName = project.LocationName;
+                item.WBSName = project.WBSName;
+                item.ContractNumber = project.Contract?.Number;
+                item.ContractName = project.Contract?.Name;
+                item.ProjectNumber = project.ProjectNumber;
+                // The first company of the project fills the address, as in the letters.
+                var company = project.ProjectCompanies.FirstOrDefault()?.Company;
+                if (company != null)
+                {
+                    item.Company = company.Name;
+                    item.Address1 = company.Address1;
+                    item.Address2 = company.Address2;
+                    item.Address3 = company.Address3;
+                    item.Street = company.Street;
+                    item.Zip = company.Zip;
+                    item.Town = company.Town;
+                    item.PhoneNumer = company.Phone;
+                    item.FaxNumer = company.Fax;
+                    item.EmailAddress = company.Email;
+                }
+            }
+            return item;
+        }
+
+        public static ProjectLetter GetDummy(Model.ProjectLetter letter)
+        {
+            return new ProjectLetter { ID = letter.ID, Name = letter.Name, Subject = letter.Subject, LetterStart = letter.LetterStart, LetterEnd = letter.LetterEnd };
+        }
+
+        /// <summary>
+        /// The month with the performance of each project, in the language of the user interface.
+        /// </summary>
+        public static PerformanceMonth GetDummy(Model.PerformanceMonth month, List<Model.Performance> performances)
+        {
+            var culture = CultureInfo.CurrentCulture;
+            return new PerformanceMonth
+            {
+                Month = month?.Month.ToString("Y", culture),
+                Performances = performances.ConvertAll(x => new Performance
+                {
+                    ProjectName = x.ProjectName,
+                    ProjectNumber = x.ProjectNumber,
+                    SolicitationNumber = x.SolicitationNumber,
+                    CostAccount = x.CostAccount,
+                    Contract = x.Contract,
+                    ProjectManager = x.ProjectManager,
+                    Region = x.Region,
+                    Status = x.Status,
+                    AwardDate = Format(x.AwardDate, culture),
+                    StartDate = Format(x.StartDate, culture),
+                    EndDate = Format(x.EndDate, culture),
+                    ProjectAmount = Format(x.ProjectAmount, culture),
+                    ModificationsAmount = Format(x.ModificationsAmount, culture),
+                    TotalAmount = Format(x.TotalAmount, culture),
+                    LastPerformance = Format(x.LastPerformance, culture),
+                    LastPercentComplete = Format(x.LastPercentComplete, culture),
+                    CurrentPerformance = Format(x.CurrentPerformance, culture),
+                    PerformanceAmount = Format(x.PerformanceAmount, culture),
+                    PercentComplete = x.PercentComplete.ToString(culture),
+                    RemainingAmount = Format(x.RemainingAmount, culture),
+                    Verified = x.Verified,
+                    Comments = x.Comments
+                })
+            };
+        }
+
+        public static User GetDummy(Model.User user)
+        {
+            return new User
+            {
+                UserName = user.UserName,
+                FullName = user.FullName,
+                Employee = user.Employee?.Name,
+                Company = user.Employee?.Company?.Name,
+                Email = user.Employee?.Email,
+                Phone = user.Employee?.Phone,
+                Roles = string.Join(", ", user.GeneralRoles.Select(x => x.Name)),
+                Online = user.Online
+            };
+        }
+
+        public static Link GetDummy(Model.Link link, CultureInfo culture)
+        {
+            return new Link { URL = link.URL, Description = link.Description, Area = link.Area, Category = link.Category, Usage = link.Usage, Date = Format(link.Date, culture) };
+        }
+
+        public static Project GetDummy(Model.Project project, CultureInfo culture)
+        {
+            return new Project
+            {
+                ID = project.ID,
+                Name = project.Name,
+                ProjectNumber = project.ProjectNumber,
+                SolicitationNumber = project.SolicitationNumber,
+                CostAccount = project.CostAccount,
+                Description = project.Description,
+                Street = project.Street,
+                Zip = project.Zip,
+                Town = project.Town,
+                Country = Format(project.Country, culture),
+                Region = Format(project.Region, culture),
+                Phone = project.Phone,
+                Fax = project.Fax,
+                Status = Format(project.Status, culture),
+                ProjectManager = project.ProjectManager?.Name,
+                Contract = project.Contract?.Name,
+                Amount = Format(project.Amount, culture),
+                ModificationsAmount = Format(project.ModificationsAmount, culture),
+                TotalAmount = Format(project.TotalAmount, culture),
+                PercentComplete = project.PercentComplete.ToString(culture),
+                AwardDate = project.AwardDate,
+                ContractualStartDate = project.ContractualStartDate,
+                ContractualEndDate = Format(project.ContractualEndDate, culture),
+                ActualStartDate = Format(project.ActualStartDate, culture),
+                ActualEndDate = Format(project.ActualEndDate, culture),
+                TotalEndDate = Format(project.TotalEndDate, culture),
+                Companies = string.Join(", ", project.ProjectCompanies.Where(x => !x.Inactive && x.Company != null).Select(x => x.Company.Name))
+            };
+        }
+
+        public static Photo GetDummy(Model.Photo photo, byte[] image, CultureInfo culture)
+        {
+            return new Photo
+            {
+                ID = photo.ID,
+                FileName = photo.FileName,
+                Headline = photo.Headline,
+                Description = photo.Description,
+                Keywords = photo.Keywords,
+                Location = photo.Location,
+                Occasion = photo.Occasion,
+                WBSItem = photo.WBSItem?.FullName,
+                PhotoTaken = photo.PhotoTaken,
+                Date = Format(photo.PhotoTaken, culture),
+                PhotoTakenBy = photo.PhotoTakenBy?.Name,
+                Responsibles = string.Join(", ", photo.Responsibles.Where(x => x.Company != null).Select(x => x.Company.Name)),
+                Image = image
+            };
+        }
+    }
+}
