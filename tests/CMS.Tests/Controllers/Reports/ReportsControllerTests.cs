@@ -1,0 +1,209 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+using CMS.Controllers.Projects;
+using CMS.Controllers.Reports;
+using CMS.Controllers.Users;
+using CMS.Model;
+using Xunit;
+using Dummy = CMS.Controllers.Reports.DTO;
+
+namespace CMS.Tests.Controllers.Reports
+{
+	/// <summary>
+	/// The report layouts as ReportsViewModel and ReportDataViewModel drive ReportsController, the
+	/// preview and the PDF, then the rules by which the report filters pass the items.
+	/// </summary>
+	public class ReportsControllerTests : IDisposable
+	{
+		const string Layout = "<Report><ReportPage Name=\"Page1\"><TextObject Name=\"Title\" Text=\"Benutzer\" /><DataBand Name=\"Data1\" /></ReportPage></Report>";
+
+		readonly ClientDatabase database = new ClientDatabase();
+		readonly string folder = Directory.CreateTempSubdirectory("cms-reports-").FullName;
+
+		public void Dispose()
+		{
+			Directory.Delete(folder, true);
+			database.Dispose();
+		}
+
+		/// <summary>
+		/// A filter control of the report window: it applies to one module and data type.
+		/// </summary>
+		class Filter : IUserControlFilter
+		{
+			readonly Tuple<ModuleType, ReportDataType> applies;
+			readonly Func<object, bool> passes;
+
+			public Filter(ModuleType module, ReportDataType type, Func<object, bool> passes)
+			{
+				applies = Tuple.Create(module, type);
+				this.passes = passes;
+			}
+
+			public bool PassesFilter<T>(T item) => passes(item);
+
+			public IEnumerable<Tuple<ModuleType, ReportDataType>> ModuleDataTypes => new[] { applies };
+		}
+
+		/// <summary>
+		/// Keeps the data the report controllers register, by name.
+		/// </summary>
+		class RecordingReport : FastReport.Report
+		{
+			public Dictionary<string, List<object>> Data { get; } = new Dictionary<string, List<object>>();
+
+			public override void RegisterData(IEnumerable data, string name) => Data[name] = data.Cast<object>().ToList();
+		}
+
+		Report AddUsersList(ReportsController manager)
+		{
+			var report = manager.AddReport(ModuleType.Users);
+			report.Name = "Benutzerliste";
+			report.ReportDataType = ReportDataType.List.ToString();
+			report.Language = "de";
+			report.Data = Layout;
+			Assert.True(manager.SaveChanges());
+			return report;
+		}
+
+		/// <summary>
+		/// The users as the users module shows them, the user "bauleiter" added.
+		/// </summary>
+		static List<User> GetUsers(UsersController users)
+		{
+			var bauleiter = users.AddUser();
+			bauleiter.UserName = "bauleiter";
+			Assert.True(users.SaveChanges());
+			return users.GetUsers();
+		}
+
+		[SkippableFact]
+		public void LayoutsAreAddedImportedExportedCopiedAndDeleted()
+		{
+			using var manager = new ReportsController(new UsersReportController(new List<User>()), "admin");
+			Assert.True(manager.CanEdit());
+			var added = manager.AddReport(ModuleType.Users);
+			Assert.NotNull(added.Data);
+			added.Name = "Benutzerliste";
+			Assert.True(manager.SaveChanges());
+
+			// Importing a file of the same name gives the module's report its layout.
+			var file = Path.Combine(folder, "Benutzerliste.frx");
+			File.WriteAllText(file, Layout);
+			Assert.Same(added, manager.ImportReport(file, ModuleType.Users));
+			Assert.Equal(Layout, added.Data);
+
+			var copy = manager.CopyReport(added);
+			Assert.True(manager.SaveChanges());
+			Assert.NotEqual(added.GUID, copy.GUID);
+			var exported = Path.Combine(folder, "Kopie.frx");
+			manager.ExportReport(exported, copy);
+			var imported = manager.ImportReport(exported, ModuleType.Users);
+			Assert.NotSame(copy, imported);
+			manager.DeleteReport(added);
+			Assert.True(manager.SaveChanges());
+
+			using var check = new ReportsController(null, "admin");
+			Assert.Null(check.GetReport(added.ID));
+			Assert.Equal(Layout, check.GetReport(imported.ID).Data);
+			Assert.Equal("Kopie", check.GetReport(imported.ID).Name);
+		}
+
+		[SkippableFact]
+		public void TranslationsAreAddedKeptByTheDesignerAndDeleted()
+		{
+			using var manager = new ReportsController(new UsersReportController(new List<User>()), "admin");
+			var report = AddUsersList(manager);
+			manager.AddReportLanguage(report, CultureInfo.GetCultureInfo("fr"));
+			Assert.True(manager.SaveChanges());
+			Assert.Equal(new[] { "fr" }, manager.GetReportLanguages(report, false));
+			Assert.Equal(new[] { "de", "fr" }, manager.GetReportLanguages(report, true));
+			// The translation starts with the texts of the standard language.
+			var text = XDocument.Parse(report.Data).Root.Element("Translation").Element("Text");
+			Assert.Equal("Title", (string)text.Attribute("Name"));
+			Assert.Equal("Benutzer", (string)text.Attribute("Value"));
+
+			manager.EditReport(report, null, null);
+			Assert.True(manager.SaveChanges());
+			Assert.Equal(new[] { "fr" }, manager.GetReportLanguages(report, false));
+
+			manager.DeleteReportLanguage(report, CultureInfo.GetCultureInfo("fr"));
+			Assert.True(manager.SaveChanges());
+			using var check = new ReportsController(null, "admin");
+			Assert.Empty(check.GetReportLanguages(check.GetReport(report.ID), false));
+		}
+
+		[SkippableFact]
+		public void PreviewRegistersTheModuleDataThroughItsFilters()
+		{
+			var seen = new List<string>();
+			var filter = new Filter(ModuleType.Users, ReportDataType.List, x => { seen.Add(((Dummy.User)x).UserName); return true; });
+			using var users = new UsersController("admin");
+			using var manager = new ReportsController(new UsersReportController(GetUsers(users), filter), "admin");
+			var errors = new List<Exception>();
+			manager.DataError += (sender, e) => errors.Add(e.ErrorException);
+			var report = AddUsersList(manager);
+			manager.AddReportLanguage(report, CultureInfo.GetCultureInfo("fr"));
+
+			manager.ShowReport(report, CultureInfo.GetCultureInfo("fr"), null, null);
+			Assert.Empty(errors);
+			Assert.Equal(new[] { "admin", "bauleiter" }, seen.OrderBy(x => x));
+		}
+
+		[SkippableFact]
+		public void ProjectReportIsSentAsPDF()
+		{
+			int projectID;
+			using (var context = database.CreateContext())
+			{
+				projectID = context.Projects.First().ID;
+			}
+			using var projects = new ProjectsController("admin");
+			var project = projects.GetProject(projectID);
+			using var manager = new ReportsController(new ProjectsReportController(projects, project, new List<Project> { project }), "admin");
+			var report = manager.AddReport(ModuleType.Projects);
+			report.Name = "Projektblatt";
+			report.ReportDataType = ReportDataType.Single.ToString();
+
+			var pdf = manager.GetReportAsPDF(report, null, projectID);
+			Assert.StartsWith("%PDF", Encoding.ASCII.GetString(pdf, 0, 4));
+		}
+
+		[SkippableFact]
+		public void FiltersOfTheReportsModuleAndDataTypePassTheItems()
+		{
+			using var usersController = new UsersController("admin");
+			var users = GetUsers(usersController);
+			var report = new Report { Module = ModuleType.Users.ToString(), ReportDataType = ReportDataType.List.ToString() };
+			var onlyAdmin = new Filter(ModuleType.Users, ReportDataType.List, x => ((Dummy.User)x).UserName == "admin");
+			var otherModule = new Filter(ModuleType.Projects, ReportDataType.List, x => false);
+			var otherType = new Filter(ModuleType.Users, ReportDataType.Single, x => false);
+
+			string[] Registered(params IUserControlFilter[] filters)
+			{
+				var fastReport = new RecordingReport();
+				new UsersReportController(users, filters).RegisterData(report, fastReport);
+				return fastReport.Data["User"].Cast<Dummy.User>().Select(x => x.UserName).OrderBy(x => x).ToArray();
+			}
+
+			Assert.Equal(new[] { "admin", "bauleiter" }, Registered());
+			Assert.Equal(new[] { "admin" }, Registered(onlyAdmin, otherModule, otherType));
+			// Each filter that applies must pass the item.
+			Assert.Empty(Registered(onlyAdmin, new Filter(ModuleType.Users, ReportDataType.List, x => ((Dummy.User)x).UserName != "admin")));
+
+			// The current item of a single-item report is registered whatever the filters say.
+			using var projects = new ProjectsController("admin");
+			var project = projects.GetProjects().First();
+			var single = new Report { Module = ModuleType.Projects.ToString(), ReportDataType = ReportDataType.Single.ToString() };
+			var projectReport = new RecordingReport();
+			new ProjectsReportController(projects, project, new List<Project>(), new Filter(ModuleType.Projects, ReportDataType.Single, x => false)).RegisterData(single, projectReport);
+			Assert.Equal(project.Name, projectReport.Data["Project"].Cast<Dummy.Project>().Single().Name);
+		}
+	}
+}
