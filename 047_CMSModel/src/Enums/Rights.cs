@@ -5,19 +5,28 @@ namespace CMS.Model
     /// </summary>
     public enum Rights
     {
+        AcknowledgePerformance,
+        Administration,
         ConcreteAdd,
         ConcreteDelete,
         ConcreteEdit,
+        CopyProjects,
         doCrossLookupRights,
         doEditCrossLookupRights,
         DownloadPhotos,
         EditPerformance,
+        EditPerformanceMonths,
         EditPhotos,
         EditPhotosAsClient,
+        EditProjects,
+        ExportProjects,
         Intranet,
         ParticipateInOpeningMeeting,
         PrintPhotos,
+        PrintProjects,
+        PrintUsers,
         ProjectOptions,
+        ShowProjectOverview,
         ViewAllProjects,
         ViewProjects
     }
