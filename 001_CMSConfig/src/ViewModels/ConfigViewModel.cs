@@ -10,6 +10,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Microsoft.Win32;
+using CMS.Config.Controllers;
 using CMS.Config.Helpers;
 using CMS.Config.Updates;
 using CMS.Controllers.Configuration;
@@ -69,6 +70,7 @@ namespace CMS.Config.ViewModels
             ProcessSQLFileCommand = new ActionCommand(ProcessSQLFileExecute, IsDatabaseUsable);
             AddSampleDataCommand = new ActionCommand(() => new WindowSampleData(new SampleDataViewModel(CurrentConnection)).ShowDialog(), () => CurrentStatus == ConnectionStatus.Success);
             EditCompanyDataCommand = new ActionCommand(EditCompanyDataExecute, () => CurrentStatus == ConnectionStatus.Success);
+            CloseUserSessionsCommand = new ActionCommand(() => CloseUserSessions(), () => CurrentStatus == ConnectionStatus.Success);
             CleanupFilesCommand = new ActionCommand(CleanupFilesExecute, () => CurrentStatus == ConnectionStatus.Success && CurrentConnection.UseFileServer == true);
             ImportReportsCommand = new ActionCommand(ImportReportsExecute, () => CurrentStatus == ConnectionStatus.Success);
         }
@@ -194,6 +196,7 @@ namespace CMS.Config.ViewModels
         public ICommand ProcessSQLFileCommand { get; }
         public ICommand AddSampleDataCommand { get; }
         public ICommand EditCompanyDataCommand { get; }
+        public ICommand CloseUserSessionsCommand { get; }
         public ICommand CleanupFilesCommand { get; }
         public ICommand ImportReportsCommand { get; }
 
@@ -531,6 +534,25 @@ namespace CMS.Config.ViewModels
                     controller.SaveChanges();
                 }
             }
+        }
+
+        /// <summary>
+        /// Closes the sessions of the users still marked online, e.g. after a program ended without
+        /// logging out.
+        /// </summary>
+        internal int CloseUserSessions()
+        {
+            List<string> users;
+            using (var context = new ConnectionManager(CurrentConnection).GetCMSContext())
+            {
+                users = context.Users.Where(x => x.Online).Select(x => x.UserName).ToList();
+            }
+            foreach (var user in users)
+            {
+                ConfigController.CloseUserSession(user);
+            }
+            OnStatusChanged(string.Format(ResX.Config.UserSessionsClosed, users.Count));
+            return users.Count;
         }
 
         #endregion Database

@@ -77,6 +77,26 @@ namespace CMS.Tests.ConfigTool
 		}
 
 		[SkippableFact]
+		public void SessionsOfUsersStillOnlineAreClosed()
+		{
+			using var database = new ClientDatabase();
+			database.Connection.LicenseServer = "localhost";
+			using (var context = database.CreateContext())
+			{
+				context.Users.Single().Online = true;
+				context.SaveChanges();
+			}
+			var viewModel = new ConfigViewModel(database.Connection.Name);
+
+			Assert.Equal(1, viewModel.CloseUserSessions());
+
+			using (var context = database.CreateContext())
+			{
+				Assert.False(context.Users.Single().Online);
+			}
+		}
+
+		[SkippableFact]
 		public void SampleDataAddsCompaniesAndProjectsAndDailyReportsToAProject()
 		{
 			using var database = new ClientDatabase();
