@@ -286,6 +286,36 @@ namespace CMS.Controllers
         }
 
         /// <summary>
+        /// Uploads the file and adds an attachment for it to the collection; null when the upload
+        /// fails. The upload is recorded in UploadedFiles, so reverting deletes it again.
+        /// </summary>
+        protected U AddFileAttachment<U>(ICollection<U> attachments, string fileName) where U : class, IFileAttachment, new()
+        {
+            var data = UploadFile(fileName);
+            if (data == null)
+            {
+                return null;
+            }
+            UploadedFiles.Add(data.ID);
+            var attachment = new U();
+            attachment.AddAttachmentData(fileName, data.ID, data.CRC);
+            attachments.Add(attachment);
+            return attachment;
+        }
+
+        /// <summary>
+        /// Queues the attachment's stored file in FilesToDelete and deletes the attachment.
+        /// </summary>
+        protected void DeleteFileAttachment<U>(U attachment, System.Data.Entity.DbSet<U> collection) where U : class, IFileAttachment
+        {
+            if (attachment.GUID != null)
+            {
+                FilesToDelete.Add(attachment.GUID.Value);
+            }
+            DeleteItem(attachment, collection);
+        }
+
+        /// <summary>
         /// One pass over the queue. The queue is discarded afterwards whatever each Delete returns.
         /// </summary>
         private void DeleteFiles()

@@ -198,5 +198,23 @@ namespace CMS.Controllers {
 			return User.Employee;
 		}
 		#endregion
+
+		#region Lookup lists
+		public List<CertificateType> GetCertificateTypes() {
+			return Executor.GetList(from a in context.CertificateTypes orderby a.Order select a);
+		}
+
+		public List<CompanyCategory> GetCompanyCategories() {
+			return Executor.GetList(from a in context.CompanyCategories orderby a.Order select a);
+		}
+
+		public List<Country> GetCountries() {
+			return Executor.GetList(from a in context.Countries orderby a.Order select a);
+		}
+
+		public List<Language> GetLanguages() {
+			return Executor.GetList(from a in context.Languages orderby a.Order select a);
+		}
+		#endregion
 	}
 }

@@ -23,14 +23,14 @@ namespace CMS.Model
         /// </summary>
         private static readonly Type[] OtherEntities =
         {
-            typeof(ApplicationTemplate), typeof(Certificate), typeof(CertificateAttachment), typeof(CompanyAttachment), typeof(Concrete),
+            typeof(ApplicationTemplate), typeof(Concrete),
             typeof(ConcreteAdditive), typeof(ConcreteAdmixture), typeof(ConcreteAggregate), typeof(ConcreteCement),
             typeof(ConcreteDeliverySlip), typeof(ConcretePlacement), typeof(ConcretePlacementDeliverySlip), typeof(ConcreteTest),
             typeof(ConcreteWater), typeof(Currency), typeof(DailyReportAttachment), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
-            typeof(DeficiencyOccasion), typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem), typeof(Department),
+            typeof(DeficiencyOccasion), typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem),
             typeof(Designer), typeof(Drawing), typeof(DrawingAttachment), typeof(DrawingChange), typeof(DrawingFile),
-            typeof(DrawingVersion), typeof(Email), typeof(EmailAttachment), typeof(EmployeeCertificate),
-            typeof(EmployeeCertificateAttachment), typeof(IncomingSendingItem), typeof(Link), typeof(MachineOperation),
+            typeof(DrawingVersion), typeof(Email), typeof(EmailAttachment), typeof(IncomingSendingItem),
+            typeof(Link), typeof(MachineOperation),
             typeof(MaterialDelivery), typeof(Meeting), typeof(MeetingAttachment), typeof(MeetingAttendee), typeof(MeetingDistributionItem),
             typeof(MeetingHistoryItem), typeof(MeetingItemBase), typeof(MeetingTodoItem), typeof(MeetingType), typeof(Modification),
             typeof(ModificationAttachment), typeof(OpportunityAttachment), typeof(OpportunityContractingPointOfContact),
@@ -49,9 +49,15 @@ namespace CMS.Model
 
         public DbSet<BuildingType> BuildingTypes { get; set; }
 
+        public DbSet<CertificateAttachment> CertificateAttachments { get; set; }
+
+        public DbSet<Certificate> Certificates { get; set; }
+
         public DbSet<CertificateType> CertificateTypes { get; set; }
 
         public DbSet<Company> Companies { get; set; }
+
+        public DbSet<CompanyAttachment> CompanyAttachments { get; set; }
 
         public DbSet<CompanyCategory> CompanyCategories { get; set; }
 
@@ -70,6 +76,8 @@ namespace CMS.Model
         public DbSet<DeficiencyStatus> DeficiencyStatuses { get; set; }
 
         public DbSet<DeficiencyType> DeficiencyTypes { get; set; }
+
+        public DbSet<Department> Departments { get; set; }
 
         public DbSet<DesignPhase> DesignPhases { get; set; }
 
@@ -92,6 +100,10 @@ namespace CMS.Model
         public DbSet<EmailListItem> EmailListItems { get; set; }
 
         public DbSet<EmailList> EmailLists { get; set; }
+
+        public DbSet<EmployeeCertificateAttachment> EmployeeCertificateAttachments { get; set; }
+
+        public DbSet<EmployeeCertificate> EmployeeCertificates { get; set; }
 
         public DbSet<Employee> Employees { get; set; }
 

@@ -67,6 +67,11 @@ namespace CMS.Model
         /// </summary>
         public bool Deleted { get; set; }
 
+        /// <summary>
+        /// Why the company was put in the recycle bin, as the user entered it.
+        /// </summary>
+        public string DeletionReason { get; set; }
+
         public DateTime? ModifiedOn { get; set; }
 
         public string ModifiedBy { get; set; }

@@ -18,6 +18,11 @@ namespace CMS.Model
 
         public virtual CertificateType CertificateType { get; set; }
 
+        /// <summary>
+        /// The kind of education the certificate proves, as text.
+        /// </summary>
+        public string EducationKind { get; set; }
+
         public virtual ICollection<EmployeeCertificateAttachment> Attachments { get; set; }
     }
 }

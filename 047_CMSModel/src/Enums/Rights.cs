@@ -5,6 +5,13 @@ namespace CMS.Model
     /// </summary>
     public enum Rights
     {
+        AddressesEdit,
+        AddressesEditCompanyCertificates,
+        AddressesEditEmployeeCertificates,
+        AddressesEditEmployeeData,
+        AddressesEditEmployeePrivateData,
+        AddressesEditProjectAssignments,
+        AddressesPrint,
         ConcreteAdd,
         ConcreteDelete,
         ConcreteEdit,
