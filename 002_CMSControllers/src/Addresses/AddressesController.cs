@@ -384,27 +384,13 @@ namespace CMS.Controllers.Addresses
         #endregion
 
         #region Project assignments
+        /// <summary>
+        /// The employee's project assignments; adding and removing one is GeneralController's.
+        /// </summary>
         public List<ProjectEmployee> GetProjectEmployees(Employee employee)
         {
             var query = (from ProjectEmployee x in context.ProjectEmployees.Include(i => i.Project) where x.Employee.ID == employee.ID select x);
             return Executor.GetList(query);
-        }
-
-        public ProjectEmployee AddEmployeeToProject(Employee employee, Project project)
-        {
-            var item = new ProjectEmployee()
-            {
-                Employee = employee,
-                Project = project,
-                ProjectID = project.ID
-            };
-            context.ProjectEmployees.Add(item);
-            return item;
-        }
-
-        public void RemoveEmployeeFromProject(ProjectEmployee item)
-        {
-            this.DeleteItem(item, context.ProjectEmployees);
         }
         #endregion
 

@@ -5,6 +5,7 @@ namespace CMS.Model
     /// </summary>
     public enum Rights
     {
+        AcknowledgePerformance,
         AddressesEdit,
         AddressesEditCompanyCertificates,
         AddressesEditEmployeeCertificates,
@@ -15,16 +16,22 @@ namespace CMS.Model
         ConcreteAdd,
         ConcreteDelete,
         ConcreteEdit,
+        CopyProjects,
         doCrossLookupRights,
         doEditCrossLookupRights,
         DownloadPhotos,
         EditPerformance,
+        EditPerformanceMonths,
         EditPhotos,
         EditPhotosAsClient,
+        EditProjects,
+        ExportProjects,
         Intranet,
         ParticipateInOpeningMeeting,
         PrintPhotos,
+        PrintProjects,
         ProjectOptions,
+        ShowProjectOverview,
         ViewAllProjects,
         ViewProjects
     }
