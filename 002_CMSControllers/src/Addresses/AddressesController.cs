@@ -14,7 +14,7 @@ namespace CMS.Controllers.Addresses
     /// Controller of the addresses module: companies with their departments, certificates and
     /// attachments, employees with their certificates, photo and project assignments. Companies
     /// and employees are put in the recycle bin (Deleted) with the reason the user gives; the
-    /// AdminDelete methods remove a row for good.
+    /// AdminDelete methods (GeneralController's) remove a row for good.
     /// </summary>
     public class AddressesController : GeneralController, IAttachmentManager<Company, CompanyAttachment>, IAttachmentManager<Certificate, CertificateAttachment>, IAttachmentManager<EmployeeCertificate, EmployeeCertificateAttachment>
     {
@@ -117,20 +117,6 @@ namespace CMS.Controllers.Addresses
         }
 
         /// <summary>
-        /// Removes the company for good with its employees, departments, certificates and
-        /// attachments; its sub companies lose their main company.
-        /// </summary>
-        public void AdminDeleteCompany(Company item)
-        {
-            item.Employees.ToList().ForEach(AdminDeleteEmployee);
-            GetDepartments(item).ForEach(DeleteDepartment);
-            Executor.GetList(from Certificate x in context.Certificates where x.Company.ID == item.ID select x).ForEach(DeleteCertificate);
-            item.Attachments.ToList().ForEach(DeleteAttachment);
-            item.SubCompanies.ToList().ForEach(x => x.MainCompany = null);
-            this.DeleteItem(item, context.Companies);
-        }
-
-        /// <summary>
         /// Gives everything of the merged company to the kept one: employees, departments,
         /// certificates, attachments, sub companies, project links and every other reference.
         /// The merged company leaves the hierarchy and goes to the recycle bin; all is saved.
@@ -165,12 +151,6 @@ namespace CMS.Controllers.Addresses
             merged.Deleted = true;
             merged.DeletionReason = ResX.CMS.MergeCompanies + ": " + keep.Name;
             SaveChanges();
-        }
-
-        private void DeleteCertificate(Certificate item)
-        {
-            item.Attachments.ToList().ForEach(DeleteAttachment);
-            this.DeleteItem(item, context.Certificates);
         }
         #endregion
 
@@ -247,17 +227,6 @@ namespace CMS.Controllers.Addresses
         {
             item.Deleted = true;
             item.DeletionReason = reason;
-        }
-
-        /// <summary>
-        /// Removes the employee for good with the certificates, project assignments and photo.
-        /// </summary>
-        public void AdminDeleteEmployee(Employee item)
-        {
-            GetEmployeeCertificates(item).ForEach(DeleteEmployeeCertificate);
-            GetProjectEmployees(item).ForEach(RemoveEmployeeFromProject);
-            DeleteEmployeePhoto(item);
-            this.DeleteItem(item, context.Employees);
         }
 
         /// <summary>
