@@ -6,6 +6,13 @@ namespace CMS.Model
     public enum Rights
     {
         AcknowledgePerformance,
+        AddressesEdit,
+        AddressesEditCompanyCertificates,
+        AddressesEditEmployeeCertificates,
+        AddressesEditEmployeeData,
+        AddressesEditEmployeePrivateData,
+        AddressesEditProjectAssignments,
+        AddressesPrint,
         Administration,
         ConcreteAdd,
         ConcreteDelete,
