@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using CMS.Controllers.Addresses;
 using CMS.Model;
+using CMS.WPF.Drawing;
 
 namespace CMS.Controllers.Reports.DTO
 {
@@ -10,7 +12,7 @@ namespace CMS.Controllers.Reports.DTO
     /// Builds the flat copies of the entities that the reports show: names instead of linked
     /// entities, and dates, amounts and options in the report's language.
     /// </summary>
-    public static partial class DummyHelper
+    public static class DummyHelper
     {
         #region Formatting
         private static string Format(DateTime? value, CultureInfo culture)
@@ -85,6 +87,52 @@ namespace CMS.Controllers.Reports.DTO
                 }
             }
             return item;
+        }
+
+        /// <summary>
+        /// The company with its employees not deleted, their photos when asked for; null for no
+        /// company.
+        /// </summary>
+        public static Company GetDummy(Model.Company company, bool withEmployeePhotos, CultureInfo culture, AddressesController manager)
+        {
+            if (company == null)
+            {
+                return null;
+            }
+            return new Company
+            {
+                Name = company.Name,
+                Address1 = company.Address1,
+                Address2 = company.Address2,
+                Address3 = company.Address3,
+                Street = company.Street,
+                Zip = company.Zip,
+                Town = company.Town,
+                Country = Format(company.Country, culture),
+                Phone = company.Phone,
+                Fax = company.Fax,
+                Email = company.Email,
+                Homepage = company.Homepage,
+                Fields = company.Fields,
+                Category = Format(company.Category, culture),
+                MainCompany = company.MainCompany?.Name,
+                Employees = company.Employees.Where(x => !x.Deleted).OrderBy(x => x.Name).Select(x => new Employee
+                {
+                    Name = x.Name,
+                    Title = x.Title,
+                    FirstName = x.FirstName,
+                    LastName = x.LastName,
+                    Position = x.Position,
+                    Department = x.Department,
+                    Phone = x.Phone,
+                    Mobile = x.Mobile,
+                    Fax = x.Fax,
+                    Email = x.Email,
+                    Birthday = Format(x.Birthday, culture),
+                    Inactive = x.Inactive,
+                    Photo = withEmployeePhotos ? Images.SaveImage(manager.GetEmployeePhoto(x), Images.BitmapSourceFormat.Jpeg) : null
+                }).ToList()
+            };
         }
 
         public static ProjectLetter GetDummy(Model.ProjectLetter letter)
