@@ -121,10 +121,12 @@ namespace CMS.Controllers
         }
 
         /// <summary>
-        /// Deletes every stored file recorded since the last revert and discards the list.
+        /// Reverts the context's edits, then deletes every stored file recorded since the last
+        /// revert and discards the list.
         /// </summary>
         public override void RevertChanges()
         {
+            base.RevertChanges();
             if (UploadedFiles.Count > 0)
             {
                 foreach (var id in UploadedFiles)
