@@ -3,6 +3,7 @@ using CMS.Model;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
+using System.IO;
 using System.Linq;
 
 namespace CMS.Controllers
@@ -185,6 +186,55 @@ namespace CMS.Controllers
         {
             RefreshItem(item, context.EmailListItems);
         }
+
+        #region Photos
+        public Photo GetPhoto(int id)
+        {
+            var result = (from Photo x in context.Photos where x.ID == id select x);
+            return Executor.GetFirstOrDefault(result);
+        }
+
+        public void RefreshPhoto(Photo item)
+        {
+            this.RefreshItem(item, context.Photos);
+        }
+
+        public void SavePhoto(Photo item, string fileName)
+        {
+            try
+            {
+                if (File.Exists(fileName))
+                {
+                    File.Delete(fileName);
+                }
+                if (item.GUID != null)
+                {
+                    DownloadFile(item.GUID.Value, fileName, item.CRC == null ? (uint?)null : (uint)item.CRC);
+                }
+            }
+            catch (Exception ex)
+            {
+                OnDataError(ex);
+            }
+        }
+        #endregion
+
+        #region Lookup lists
+        public List<ProjectLetter> GetLetters()
+        {
+            var query = context.ProjectLetters.Where(i => i.ProjectID == projectID).OrderBy(i => i.Name);
+            return Executor.GetList(query);
+        }
+
+        /// <summary>
+        /// The concrete types of the project's (site) register.
+        /// </summary>
+        public List<Concrete> GetConcretes()
+        {
+            var query = context.Concretes.Where(i => i.ProjectID == projectID).OrderBy(i => i.Number);
+            return Executor.GetList(query);
+        }
+        #endregion
 
     }
     

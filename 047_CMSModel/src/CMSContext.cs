@@ -23,22 +23,19 @@ namespace CMS.Model
         /// </summary>
         private static readonly Type[] OtherEntities =
         {
-            typeof(ApplicationTemplate), typeof(Certificate), typeof(CertificateAttachment), typeof(CompanyAttachment), typeof(Concrete),
-            typeof(ConcreteAdditive), typeof(ConcreteAdmixture), typeof(ConcreteAggregate), typeof(ConcreteCement),
-            typeof(ConcreteDeliverySlip), typeof(ConcretePlacement), typeof(ConcretePlacementDeliverySlip), typeof(ConcreteTest),
-            typeof(ConcreteWater), typeof(Currency), typeof(DailyReportAttachment), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
+            typeof(ApplicationTemplate), typeof(Certificate), typeof(CertificateAttachment), typeof(CompanyAttachment),
+            typeof(Currency), typeof(DailyReportAttachment), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
             typeof(DeficiencyOccasion), typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem), typeof(Department),
             typeof(Designer), typeof(Drawing), typeof(DrawingAttachment), typeof(DrawingChange), typeof(DrawingFile),
             typeof(DrawingVersion), typeof(Email), typeof(EmailAttachment), typeof(EmployeeCertificate),
             typeof(EmployeeCertificateAttachment), typeof(IncomingSendingItem), typeof(Link), typeof(MachineOperation),
-            typeof(MaterialDelivery), typeof(Meeting), typeof(MeetingAttachment), typeof(MeetingAttendee), typeof(MeetingDistributionItem),
-            typeof(MeetingHistoryItem), typeof(MeetingItemBase), typeof(MeetingTodoItem), typeof(MeetingType), typeof(Modification),
+            typeof(MaterialDelivery), typeof(MeetingTodoItem), typeof(Modification),
             typeof(ModificationAttachment), typeof(OpportunityAttachment), typeof(OpportunityContractingPointOfContact),
             typeof(OpportunityItem), typeof(OpportunityTechnicalPointOfContact), typeof(OutgoingSendingItem), typeof(Performance),
             typeof(PerformanceMonth), typeof(ProjectAttachment), typeof(ProjectContractingPointOfContact),
             typeof(ProjectTechnicalPointOfContact), typeof(QCList), typeof(QCTemplate), typeof(Report), typeof(SendingDrawing),
             typeof(SendingItem), typeof(Subcontract), typeof(SubmissionResult), typeof(TimeDay), typeof(TimePerformance),
-            typeof(TimeStandard), typeof(TodoItem), typeof(Topic), typeof(Warranty), typeof(Worker)
+            typeof(TimeStandard), typeof(Warranty), typeof(Worker)
         };
 
         public CMSContext(DbConnection existingConnection, bool contextOwnsConnection) : base(existingConnection, contextOwnsConnection)
@@ -54,6 +51,26 @@ namespace CMS.Model
         public DbSet<Company> Companies { get; set; }
 
         public DbSet<CompanyCategory> CompanyCategories { get; set; }
+
+        public DbSet<ConcreteAdditive> ConcreteAdditives { get; set; }
+
+        public DbSet<ConcreteAdmixture> ConcreteAdmixtures { get; set; }
+
+        public DbSet<ConcreteAggregate> ConcreteAggregates { get; set; }
+
+        public DbSet<ConcreteCement> ConcreteCements { get; set; }
+
+        public DbSet<ConcreteDeliverySlip> ConcreteDeliverySlips { get; set; }
+
+        public DbSet<ConcretePlacementDeliverySlip> ConcretePlacementDeliverySlips { get; set; }
+
+        public DbSet<ConcretePlacement> ConcretePlacements { get; set; }
+
+        public DbSet<Concrete> Concretes { get; set; }
+
+        public DbSet<ConcreteTest> ConcreteTests { get; set; }
+
+        public DbSet<ConcreteWater> ConcreteWaters { get; set; }
 
         public DbSet<Contract> Contracts { get; set; }
 
@@ -103,9 +120,23 @@ namespace CMS.Model
 
         public DbSet<Machine> Machines { get; set; }
 
+        public DbSet<MeetingAttachment> MeetingAttachments { get; set; }
+
+        public DbSet<MeetingAttendee> MeetingAttendees { get; set; }
+
+        public DbSet<MeetingDistributionItem> MeetingDistributionItems { get; set; }
+
+        public DbSet<MeetingHistoryItem> MeetingHistoryItems { get; set; }
+
+        public DbSet<MeetingItemBase> MeetingItems { get; set; }
+
+        public DbSet<Meeting> Meetings { get; set; }
+
         public DbSet<MeetingTemplate> MeetingTemplates { get; set; }
 
         public DbSet<MeetingTopicTemplate> MeetingTopicTemplates { get; set; }
+
+        public DbSet<MeetingType> MeetingTypes { get; set; }
 
         public DbSet<Module> Modules { get; set; }
 
@@ -145,9 +176,13 @@ namespace CMS.Model
 
         public DbSet<TimeCategory> TimeCategories { get; set; }
 
+        public DbSet<TodoItem> TodoItems { get; set; }
+
         public DbSet<TodoPriority> TodoPriorities { get; set; }
 
         public DbSet<TodoStatus> TodoStatuses { get; set; }
+
+        public DbSet<Topic> Topics { get; set; }
 
         public DbSet<User> Users { get; set; }
 
@@ -182,6 +217,7 @@ namespace CMS.Model
             modelBuilder.Entity<Opportunity>().HasMany(x => x.BuildingTypes).WithMany();
             modelBuilder.Entity<Project>().HasMany(x => x.Currencies).WithMany();
             modelBuilder.Entity<MeetingItemBase>().HasMany(x => x.Responsibles).WithMany();
+            modelBuilder.Entity<MeetingItemBase>().HasMany(x => x.Photos).WithMany();
             modelBuilder.Entity<MeetingItemBase>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));
             modelBuilder.Entity<ConcretePlacement>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));
             modelBuilder.Entity<Drawing>().HasOptional(x => x.CurrentVersion).WithMany();

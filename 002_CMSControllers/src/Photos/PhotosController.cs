@@ -53,12 +53,6 @@ namespace CMS.Controllers.Photos
             return Executor.GetList(result);
         }
 
-        public Photo GetPhoto(int id)
-        {
-            var result = (from Photo x in context.Photos where x.ID == id select x);
-            return Executor.GetFirstOrDefault(result);
-        }
-
         private byte[] GetPhotoFile(Photo photo)
         {
             if (photo != null)
@@ -84,11 +78,6 @@ namespace CMS.Controllers.Photos
             // Responsibles to the tracked entities already held by the caller.
             var query = (from Photo x in context.Photos.Include(i => i.Responsibles) where ids.Contains(x.ID) select x);
             var result = Executor.GetList(query);
-        }
-
-        public void RefreshPhoto(Photo item)
-        {
-            this.RefreshItem(item, context.Photos);
         }
 
         public void SavePhotos(List<Photo> photos, string path)
@@ -123,25 +112,6 @@ namespace CMS.Controllers.Photos
                 }
             }
             eventsEnabled = true;
-        }
-
-        public void SavePhoto(Photo item, string fileName)
-        {
-            try
-            {
-                if (File.Exists(fileName))
-                {
-                    File.Delete(fileName);
-                }
-                if (item.GUID != null)
-                {
-                    DownloadFile(item.GUID.Value, fileName, item.CRC == null ? (uint?)null : (uint)item.CRC);
-                }
-            }
-            catch (Exception ex)
-            {
-                OnDataError(ex);
-            }
         }
 
         public BitmapSource RotatePhoto(Photo item, int degrees)

@@ -16,6 +16,11 @@ namespace CMS.Model
         public ConcreteDeliverySlip()
         {
             Placements = new HashSet<ConcretePlacementDeliverySlip>();
+            Cements = new HashSet<ConcreteCement>();
+            Aggregates = new HashSet<ConcreteAggregate>();
+            Additives = new HashSet<ConcreteAdditive>();
+            Admixtures = new HashSet<ConcreteAdmixture>();
+            Waters = new HashSet<ConcreteWater>();
         }
 
         public int ID { get; set; }
@@ -46,5 +51,15 @@ namespace CMS.Model
         }
 
         public virtual ICollection<ConcretePlacementDeliverySlip> Placements { get; set; }
+
+        public virtual ICollection<ConcreteCement> Cements { get; set; }
+
+        public virtual ICollection<ConcreteAggregate> Aggregates { get; set; }
+
+        public virtual ICollection<ConcreteAdditive> Additives { get; set; }
+
+        public virtual ICollection<ConcreteAdmixture> Admixtures { get; set; }
+
+        public virtual ICollection<ConcreteWater> Waters { get; set; }
     }
 }

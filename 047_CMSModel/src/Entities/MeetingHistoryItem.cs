@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace CMS.Model
@@ -11,6 +12,13 @@ namespace CMS.Model
         public int ID { get; set; }
 
         public virtual MeetingItemBase Item { get; set; }
+
+        /// <summary>
+        /// The date of the earlier meeting.
+        /// </summary>
+        public DateTime? Date { get; set; }
+
+        public string Description { get; set; }
 
         public string InitiatedBy { get; set; }
     }

@@ -15,6 +15,7 @@ namespace CMS.Model
         public MeetingItemBase()
         {
             Responsibles = new HashSet<Employee>();
+            Photos = new HashSet<Photo>();
         }
 
         public int ID { get; set; }
@@ -36,6 +37,8 @@ namespace CMS.Model
         public virtual ICollection<Employee> Responsibles { get; set; }
 
         public virtual WBSItem WBSItem { get; set; }
+
+        public virtual ICollection<Photo> Photos { get; set; }
 
         public bool RunningPoint
         {

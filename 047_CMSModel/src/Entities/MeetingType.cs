@@ -16,6 +16,8 @@ namespace CMS.Model
 
         public int ID { get; set; }
 
+        public int ProjectID { get; set; }
+
         public string Name
         {
             get => name;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace CMS.Model
@@ -9,6 +10,11 @@ namespace CMS.Model
     {
         private string name;
         private int sort;
+
+        public Topic()
+        {
+            Items = new HashSet<MeetingItemBase>();
+        }
 
         public int ID { get; set; }
 
@@ -25,6 +31,8 @@ namespace CMS.Model
             get => sort;
             set => Set(ref sort, value);
         }
+
+        public virtual ICollection<MeetingItemBase> Items { get; set; }
 
         [NotMapped]
         public string FullName => Sort + " " + Name;
