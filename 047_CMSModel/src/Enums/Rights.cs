@@ -5,23 +5,30 @@ namespace CMS.Model
     /// </summary>
     public enum Rights
     {
+        AcknowledgePerformance,
         ConcreteAdd,
         ConcreteDelete,
         ConcreteEdit,
         ConcretePrint,
+        CopyProjects,
         doCrossLookupRights,
         doEditCrossLookupRights,
         DownloadPhotos,
         EditPerformance,
+        EditPerformanceMonths,
         EditPhotos,
         EditPhotosAsClient,
+        EditProjects,
+        ExportProjects,
         Intranet,
         MeetingsEdit,
         MeetingsEditItems,
         MeetingsPrint,
         ParticipateInOpeningMeeting,
         PrintPhotos,
+        PrintProjects,
         ProjectOptions,
+        ShowProjectOverview,
         ViewAllProjects,
         ViewProjects
     }
