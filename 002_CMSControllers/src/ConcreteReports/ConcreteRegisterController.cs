@@ -25,15 +25,6 @@ namespace CMS.Controllers.ConcreteReports
         }
 
         /// <summary>
-        /// The company-wide register.
-        /// </summary>
-        public List<Concrete> GetAllConcretes()
-        {
-            var query = context.Concretes.Where(x => x.ProjectID == null).OrderBy(x => x.Number);
-            return Executor.GetList(query);
-        }
-
-        /// <summary>
         /// The companies that supply a concrete type of the register, by name.
         /// </summary>
         public List<Company> GetAllSuppliers()
@@ -54,16 +45,6 @@ namespace CMS.Controllers.ConcreteReports
             };
             context.Concretes.Add(item);
             return item;
-        }
-
-        public void DeleteConcrete(Concrete item)
-        {
-            DeleteItem(item, context.Concretes);
-        }
-
-        public void RefreshConcrete(Concrete item)
-        {
-            RefreshItem(item, context.Concretes);
         }
 
         /// <summary>

@@ -74,8 +74,7 @@ namespace CMS.Controllers.Meetings
 
         public List<MeetingTemplate> GetTemplates()
         {
-            var query = context.MeetingTemplates.Include(x => x.Topics).OrderBy(x => x.Name);
-            return Executor.GetList(query);
+            return GetMeetingTemplates();
         }
 
         /// <summary>

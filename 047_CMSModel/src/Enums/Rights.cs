@@ -6,6 +6,7 @@ namespace CMS.Model
     public enum Rights
     {
         AcknowledgePerformance,
+        Administration,
         ConcreteAdd,
         ConcreteDelete,
         ConcreteEdit,
@@ -27,6 +28,7 @@ namespace CMS.Model
         ParticipateInOpeningMeeting,
         PrintPhotos,
         PrintProjects,
+        PrintUsers,
         ProjectOptions,
         ShowProjectOverview,
         ViewAllProjects,
