@@ -23,13 +23,12 @@ namespace CMS.Model
         /// </summary>
         private static readonly Type[] OtherEntities =
         {
-            typeof(ApplicationTemplate), typeof(Certificate), typeof(CertificateAttachment), typeof(CompanyAttachment),
-            typeof(DailyReportAttachment), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
-            typeof(DeficiencyOccasion), typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem), typeof(Department),
+            typeof(ApplicationTemplate), typeof(DailyReportAttachment), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
+            typeof(DeficiencyOccasion), typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem),
             typeof(Designer), typeof(Drawing), typeof(DrawingAttachment), typeof(DrawingChange), typeof(DrawingFile),
-            typeof(DrawingVersion), typeof(Email), typeof(EmailAttachment), typeof(EmployeeCertificate),
-            typeof(EmployeeCertificateAttachment), typeof(IncomingSendingItem), typeof(Link), typeof(MachineOperation),
-            typeof(MaterialDelivery), typeof(MeetingTodoItem), typeof(OpportunityAttachment), typeof(OpportunityContractingPointOfContact),
+            typeof(DrawingVersion), typeof(Email), typeof(EmailAttachment), typeof(IncomingSendingItem),
+            typeof(Link), typeof(MachineOperation), typeof(MaterialDelivery), typeof(MeetingTodoItem), typeof(OpportunityAttachment),
+            typeof(OpportunityContractingPointOfContact),
             typeof(OpportunityItem), typeof(OpportunityTechnicalPointOfContact), typeof(OutgoingSendingItem),
             typeof(ProjectContractingPointOfContact),
             typeof(ProjectTechnicalPointOfContact), typeof(QCList), typeof(QCTemplate), typeof(Report), typeof(SendingDrawing),
@@ -45,9 +44,15 @@ namespace CMS.Model
 
         public DbSet<BuildingType> BuildingTypes { get; set; }
 
+        public DbSet<CertificateAttachment> CertificateAttachments { get; set; }
+
+        public DbSet<Certificate> Certificates { get; set; }
+
         public DbSet<CertificateType> CertificateTypes { get; set; }
 
         public DbSet<Company> Companies { get; set; }
+
+        public DbSet<CompanyAttachment> CompanyAttachments { get; set; }
 
         public DbSet<CompanyCategory> CompanyCategories { get; set; }
 
@@ -89,6 +94,8 @@ namespace CMS.Model
 
         public DbSet<DeficiencyType> DeficiencyTypes { get; set; }
 
+        public DbSet<Department> Departments { get; set; }
+
         public DbSet<DesignPhase> DesignPhases { get; set; }
 
         public DbSet<DesignPhaseTemplate> DesignPhaseTemplates { get; set; }
@@ -110,6 +117,10 @@ namespace CMS.Model
         public DbSet<EmailListItem> EmailListItems { get; set; }
 
         public DbSet<EmailList> EmailLists { get; set; }
+
+        public DbSet<EmployeeCertificateAttachment> EmployeeCertificateAttachments { get; set; }
+
+        public DbSet<EmployeeCertificate> EmployeeCertificates { get; set; }
 
         public DbSet<Employee> Employees { get; set; }
 
