@@ -351,10 +351,34 @@ namespace CMS.Controllers {
 		}
 
 		/// <summary>
+		/// The meeting templates by name, with their topics.
+		/// </summary>
+		public List<MeetingTemplate> GetMeetingTemplates() {
+			return Executor.GetList(context.MeetingTemplates.Include(x => x.Topics).OrderBy(x => x.Name));
+		}
+
+		/// <summary>
 		/// The entries of an option list in the order the user gave them.
 		/// </summary>
 		protected List<T> GetOptions<T>(DbSet<T> options) where T : OptionBase {
 			return Executor.GetList(options.OrderBy(x => x.Order));
+		}
+		#endregion
+
+		#region Concrete register
+		/// <summary>
+		/// The company-wide concrete types (of no project), by number.
+		/// </summary>
+		public List<Concrete> GetAllConcretes() {
+			return Executor.GetList(context.Concretes.Include(x => x.Company).Where(x => x.ProjectID == null).OrderBy(x => x.Number));
+		}
+
+		public void DeleteConcrete(Concrete item) {
+			DeleteItem(item, context.Concretes);
+		}
+
+		public void RefreshConcrete(Concrete item) {
+			RefreshItem(item, context.Concretes);
 		}
 		#endregion
 

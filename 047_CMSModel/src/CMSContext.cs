@@ -23,22 +23,17 @@ namespace CMS.Model
         /// </summary>
         private static readonly Type[] OtherEntities =
         {
-            typeof(ApplicationTemplate), typeof(Concrete),
-            typeof(ConcreteAdditive), typeof(ConcreteAdmixture), typeof(ConcreteAggregate), typeof(ConcreteCement),
-            typeof(ConcreteDeliverySlip), typeof(ConcretePlacement), typeof(ConcretePlacementDeliverySlip), typeof(ConcreteTest),
-            typeof(ConcreteWater), typeof(DailyReportAttachment), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
+            typeof(ApplicationTemplate), typeof(DailyReportAttachment), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
             typeof(DeficiencyOccasion), typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem),
             typeof(Designer), typeof(Drawing), typeof(DrawingAttachment), typeof(DrawingChange), typeof(DrawingFile),
             typeof(DrawingVersion), typeof(Email), typeof(EmailAttachment), typeof(IncomingSendingItem),
-            typeof(Link), typeof(MachineOperation),
-            typeof(MaterialDelivery), typeof(Meeting), typeof(MeetingAttachment), typeof(MeetingAttendee), typeof(MeetingDistributionItem),
-            typeof(MeetingHistoryItem), typeof(MeetingItemBase), typeof(MeetingTodoItem), typeof(MeetingType),
-            typeof(OpportunityAttachment), typeof(OpportunityContractingPointOfContact),
+            typeof(Link), typeof(MachineOperation), typeof(MaterialDelivery), typeof(MeetingTodoItem), typeof(OpportunityAttachment),
+            typeof(OpportunityContractingPointOfContact),
             typeof(OpportunityItem), typeof(OpportunityTechnicalPointOfContact), typeof(OutgoingSendingItem),
             typeof(ProjectContractingPointOfContact),
             typeof(ProjectTechnicalPointOfContact), typeof(QCList), typeof(QCTemplate), typeof(Report), typeof(SendingDrawing),
             typeof(SendingItem), typeof(SubmissionResult), typeof(TimeDay), typeof(TimePerformance),
-            typeof(TimeStandard), typeof(Topic), typeof(Warranty), typeof(Worker)
+            typeof(TimeStandard), typeof(Warranty), typeof(Worker)
         };
 
         public CMSContext(DbConnection existingConnection, bool contextOwnsConnection) : base(existingConnection, contextOwnsConnection)
@@ -60,6 +55,26 @@ namespace CMS.Model
         public DbSet<CompanyAttachment> CompanyAttachments { get; set; }
 
         public DbSet<CompanyCategory> CompanyCategories { get; set; }
+
+        public DbSet<ConcreteAdditive> ConcreteAdditives { get; set; }
+
+        public DbSet<ConcreteAdmixture> ConcreteAdmixtures { get; set; }
+
+        public DbSet<ConcreteAggregate> ConcreteAggregates { get; set; }
+
+        public DbSet<ConcreteCement> ConcreteCements { get; set; }
+
+        public DbSet<ConcreteDeliverySlip> ConcreteDeliverySlips { get; set; }
+
+        public DbSet<ConcretePlacementDeliverySlip> ConcretePlacementDeliverySlips { get; set; }
+
+        public DbSet<ConcretePlacement> ConcretePlacements { get; set; }
+
+        public DbSet<Concrete> Concretes { get; set; }
+
+        public DbSet<ConcreteTest> ConcreteTests { get; set; }
+
+        public DbSet<ConcreteWater> ConcreteWaters { get; set; }
 
         public DbSet<Contract> Contracts { get; set; }
 
@@ -117,9 +132,23 @@ namespace CMS.Model
 
         public DbSet<Machine> Machines { get; set; }
 
+        public DbSet<MeetingAttachment> MeetingAttachments { get; set; }
+
+        public DbSet<MeetingAttendee> MeetingAttendees { get; set; }
+
+        public DbSet<MeetingDistributionItem> MeetingDistributionItems { get; set; }
+
+        public DbSet<MeetingHistoryItem> MeetingHistoryItems { get; set; }
+
+        public DbSet<MeetingItemBase> MeetingItems { get; set; }
+
+        public DbSet<Meeting> Meetings { get; set; }
+
         public DbSet<MeetingTemplate> MeetingTemplates { get; set; }
 
         public DbSet<MeetingTopicTemplate> MeetingTopicTemplates { get; set; }
+
+        public DbSet<MeetingType> MeetingTypes { get; set; }
 
         public DbSet<Modification> Modifications { get; set; }
 
@@ -177,6 +206,8 @@ namespace CMS.Model
 
         public DbSet<TodoStatus> TodoStatuses { get; set; }
 
+        public DbSet<Topic> Topics { get; set; }
+
         public DbSet<User> Users { get; set; }
 
         public DbSet<VisibleProject> VisibleProjects { get; set; }
@@ -211,6 +242,7 @@ namespace CMS.Model
             modelBuilder.Entity<Project>().HasMany(x => x.Currencies).WithMany();
             modelBuilder.Entity<Project>().HasMany(x => x.ExecutingCompanies).WithMany().Map(x => x.ToTable("project_executing_companies"));
             modelBuilder.Entity<MeetingItemBase>().HasMany(x => x.Responsibles).WithMany();
+            modelBuilder.Entity<MeetingItemBase>().HasMany(x => x.Photos).WithMany();
             modelBuilder.Entity<MeetingItemBase>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));
             modelBuilder.Entity<ConcretePlacement>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));
             modelBuilder.Entity<Drawing>().HasOptional(x => x.CurrentVersion).WithMany();

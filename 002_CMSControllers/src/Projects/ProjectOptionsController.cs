@@ -128,12 +128,6 @@ namespace CMS.Controllers.Projects
             DeleteItem(item, context.WBSItems);
         }
 
-        public List<ProjectLetter> GetProjectLetters()
-        {
-            var q = context.ProjectLetters.Where(i => i.ProjectID == projectID);
-            return Executor.GetList(q);
-        }
-
         public ProjectLetter AddProjectLetter()
         {
             var item = new ProjectLetter() { ProjectID = projectID };
