@@ -25,6 +25,11 @@ namespace CMS.Controllers.Reports.DTO
             return value?.ToString("N2", culture);
         }
 
+        private static string Format(double? value, CultureInfo culture)
+        {
+            return value?.ToString("N2", culture);
+        }
+
         /// <summary>
         /// The option's name in the culture's language, English for other languages.
         /// </summary>
@@ -249,6 +254,76 @@ namespace CMS.Controllers.Reports.DTO
                 Responsibles = string.Join(", ", photo.Responsibles.Where(x => x.Company != null).Select(x => x.Company.Name)),
                 Image = image
             };
+        }
+
+        /// <summary>
+        /// The meeting with the items given, in their order.
+        /// </summary>
+        public static Meeting GetDummy(Model.Meeting meeting, List<MeetingItemBase> items, CultureInfo culture)
+        {
+            return new Meeting
+            {
+                Headline = meeting.Headline,
+                MeetingType = meeting.MeetingType?.Name,
+                Date = Format(meeting.Date, culture),
+                Attendees = string.Join(", ", meeting.Attendees.Where(x => x.Employee != null).Select(x => x.Employee.Name)),
+                DistributionList = string.Join(", ", meeting.DistributionItems.Where(x => x.Employee != null).Select(x => x.Employee.Name)),
+                Items = items.ConvertAll(x => GetDummy(x, culture))
+            };
+        }
+
+        public static MeetingItem GetDummy(MeetingItemBase item, CultureInfo culture)
+        {
+            return new MeetingItem
+            {
+                Meeting = item.Topic?.Meeting?.Headline,
+                Topic = item.Topic?.FullName,
+                Structure = item.Structure,
+                Headline = item.Headline,
+                Description = item.Description,
+                Date = Format(item.Date, culture),
+                InitiatedBy = item.InitiatedBy?.Name,
+                Responsibles = string.Join(", ", item.Responsibles.Select(x => x.Name)),
+                WBSItem = item.WBSItem?.FullName,
+                TodoUntil = Format(item.TodoUntil, culture),
+                IsDone = item.IsDone,
+                DoneOn = Format(item.DoneOn, culture)
+            };
+        }
+
+        public static ConcretePlacement GetDummy(Model.ConcretePlacement placement, CultureInfo culture)
+        {
+            return new ConcretePlacement
+            {
+                PlacementDate = Format(placement.PlacementDate, culture),
+                WBSItem = placement.WBSItem?.FullName,
+                Location = placement.Location,
+                ConstructionElement = placement.ConstructionElement,
+                Concrete = placement.Concrete?.Number,
+                StrengthClass = placement.Concrete?.StrengthClass,
+                ExposureClass = placement.ExposureClass,
+                MoistureClass = placement.MoistureClass,
+                Quantity = Format(placement.Quantity, culture),
+                DeliverySlips = string.Join(", ", placement.DeliverySlips.Where(x => x.DeliverySlip != null).Select(x => x.DeliverySlip.SlipNumber))
+            };
+        }
+
+        public static ConcreteDeliverySlip GetDummy(Model.ConcreteDeliverySlip slip, CultureInfo culture)
+        {
+            return new ConcreteDeliverySlip
+            {
+                SlipNumber = slip.SlipNumber,
+                Supplier = slip.Supplier?.Name,
+                DeliveryDate = Format(slip.DeliveryDate, culture),
+                ConcreteType = slip.ConcreteType,
+                ConcreteSpecification = slip.ConcreteSpecification,
+                Quantity = Format(slip.DeliverySlipQuantity, culture)
+            };
+        }
+
+        public static ConcreteTest GetDummy(Model.ConcreteTest test)
+        {
+            return new ConcreteTest { Placement = test.Placement?.ConstructionElement, DeliverySlip = test.DeliverySlip?.SlipNumber };
         }
     }
 }
