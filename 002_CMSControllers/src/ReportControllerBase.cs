@@ -2,6 +2,7 @@ using CMS.Controllers.Reports;
 using CMS.Tools.General;
 using CMS.Model;
 using CMS.Model.Helpers;
+using CMS.WPF;
 using FastReport;
 using Report = CMS.Model.Report;
 using System;
@@ -78,6 +79,24 @@ namespace CMS.Controllers
             // Data is registered under the type's short name, so the report's data source must use
             // that same name.
             fastReport.RegisterData(theItems, itemName);
+        }
+
+        /// <summary>
+        /// Registers the report's copy of each item through the filters, reporting the progress
+        /// and keeping the window responsive every 25 items.
+        /// </summary>
+        protected void RegisterList<T, U>(Report report, FastReport.Report fastReport, List<T> items, Func<T, U> getDummy, params IUserControlFilter[] filters)
+        {
+            var dummies = new List<U>();
+            OnProgressStart();
+            for (var i = 0; i < items.Count; i++)
+            {
+                if (i % 25 == 0) ApplicationHelper.DoEvents();
+                dummies.Add(getDummy(items[i]));
+                OnProgress(i * 100.0 / items.Count);
+            }
+            OnProgressEnd();
+            RegisterItems(report, fastReport, dummies, filters);
         }
 
         protected void OnMessage(string message)

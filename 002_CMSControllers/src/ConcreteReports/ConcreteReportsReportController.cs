@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CMS.Controllers.Reports.DTO;
 using CMS.Model;
-using CMS.WPF;
 using ConcreteDeliverySlip = CMS.Model.ConcreteDeliverySlip;
 using ConcretePlacement = CMS.Model.ConcretePlacement;
 using ConcreteTest = CMS.Model.ConcreteTest;
@@ -71,17 +70,8 @@ namespace CMS.Controllers.ConcreteReports
 
         private void RegisterPlacements(Report report, FastReport.Report fastReport)
         {
-            var list = new List<Reports.DTO.ConcretePlacement>();
-            OnProgressStart();
             manager.LoadConcretePlacementDetails(placements);
-            for (var i = 0; i < placements.Count; i++)
-            {
-                if (i % 25 == 0) ApplicationHelper.DoEvents();
-                list.Add(DummyHelper.GetDummy(placements[i], report.CultureInfo));
-                OnProgress(i * 100.0 / placements.Count);
-            }
-            OnProgressEnd();
-            RegisterItems(report, fastReport, list);
+            RegisterList(report, fastReport, placements, x => DummyHelper.GetDummy(x, report.CultureInfo));
         }
     }
 }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using CMS.Controllers.Reports;
 using CMS.Controllers.Reports.DTO;
 using CMS.Model;
-using CMS.WPF;
 using Meeting = CMS.Model.Meeting;
 using Report = CMS.Model.Report;
 
@@ -63,16 +62,7 @@ namespace CMS.Controllers.Meetings
 
         private void RegisterMeetingItems(Report report, FastReport.Report fastReport)
         {
-            var list = new List<MeetingItem>();
-            OnProgressStart();
-            for (var i = 0; i < items.Count; i++)
-            {
-                if (i % 25 == 0) ApplicationHelper.DoEvents();
-                list.Add(DummyHelper.GetDummy(items[i], report.CultureInfo));
-                OnProgress(i * 100.0 / items.Count);
-            }
-            OnProgressEnd();
-            RegisterItems(report, fastReport, list, Filters);
+            RegisterList(report, fastReport, items, x => DummyHelper.GetDummy(x, report.CultureInfo), Filters);
         }
     }
 }

@@ -3,7 +3,6 @@ using CMS.Controllers.Files;
 using CMS.Controllers.Reports;
 using CMS.Controllers.Reports.DTO;
 using CMS.Model;
-using CMS.WPF;
 using Photo = CMS.Model.Photo;
 using Report = CMS.Model.Report;
 
@@ -63,18 +62,9 @@ namespace CMS.Controllers.Photos
 
         private void RegisterPhotos(Report report, FastReport.Report fastReport)
         {
-            var items = new List<Reports.DTO.Photo>();
-            OnProgressStart();
             var list = photos.ConvertAll(x => x.Photo);
             manager.LoadPhotoDetails(list);
-            for (var i = 0; i < list.Count; i++)
-            {
-                if (i % 25 == 0) ApplicationHelper.DoEvents();
-                items.Add(DummyHelper.GetDummy(list[i], GetImage(list[i]), report.CultureInfo));
-                OnProgress(i * 100.0 / list.Count);
-            }
-            OnProgressEnd();
-            RegisterItems(report, fastReport, items, Filters);
+            RegisterList(report, fastReport, list, x => DummyHelper.GetDummy(x, GetImage(x), report.CultureInfo), Filters);
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using CMS.Controllers.Reports;
 using CMS.Controllers.Reports.DTO;
 using CMS.Model;
-using CMS.WPF;
 using Project = CMS.Model.Project;
 using Report = CMS.Model.Report;
 
@@ -64,18 +63,8 @@ namespace CMS.Controllers.Projects
 
         private void RegisterProjects(Report report, FastReport.Report fastReport)
         {
-            var items = new List<Reports.DTO.Project>();
-            OnProgressStart();
             manager.LoadProjectDetails(projects);
-            for (var i = 0; i < projects.Count; i++)
-            {
-                if (i % 25 == 0) ApplicationHelper.DoEvents();
-                if (manager.CanPrint(projects[i].Region))
-                    items.Add(DummyHelper.GetDummy(projects[i], report.CultureInfo));
-                OnProgress(i * 100.0 / projects.Count);
-            }
-            OnProgressEnd();
-            RegisterItems(report, fastReport, items, Filters);
+            RegisterList(report, fastReport, projects.FindAll(x => manager.CanPrint(x.Region)), x => DummyHelper.GetDummy(x, report.CultureInfo), Filters);
         }
     }
 }
