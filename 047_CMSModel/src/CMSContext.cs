@@ -26,19 +26,18 @@ namespace CMS.Model
             typeof(ApplicationTemplate), typeof(Certificate), typeof(CertificateAttachment), typeof(CompanyAttachment), typeof(Concrete),
             typeof(ConcreteAdditive), typeof(ConcreteAdmixture), typeof(ConcreteAggregate), typeof(ConcreteCement),
             typeof(ConcreteDeliverySlip), typeof(ConcretePlacement), typeof(ConcretePlacementDeliverySlip), typeof(ConcreteTest),
-            typeof(ConcreteWater), typeof(DailyReportAttachment), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
+            typeof(ConcreteWater), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
             typeof(DeficiencyOccasion), typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem), typeof(Department),
             typeof(Designer), typeof(Drawing), typeof(DrawingAttachment), typeof(DrawingChange), typeof(DrawingFile),
             typeof(DrawingVersion), typeof(Email), typeof(EmailAttachment), typeof(EmployeeCertificate),
-            typeof(EmployeeCertificateAttachment), typeof(IncomingSendingItem), typeof(Link), typeof(MachineOperation),
-            typeof(MaterialDelivery), typeof(Meeting), typeof(MeetingAttachment), typeof(MeetingAttendee), typeof(MeetingDistributionItem),
+            typeof(EmployeeCertificateAttachment), typeof(IncomingSendingItem),
+            typeof(Meeting), typeof(MeetingAttachment), typeof(MeetingAttendee), typeof(MeetingDistributionItem),
             typeof(MeetingHistoryItem), typeof(MeetingItemBase), typeof(MeetingTodoItem), typeof(MeetingType),
-            typeof(OpportunityAttachment), typeof(OpportunityContractingPointOfContact),
-            typeof(OpportunityItem), typeof(OpportunityTechnicalPointOfContact), typeof(OutgoingSendingItem),
+            typeof(OutgoingSendingItem),
             typeof(ProjectContractingPointOfContact),
             typeof(ProjectTechnicalPointOfContact), typeof(QCList), typeof(QCTemplate), typeof(Report), typeof(SendingDrawing),
-            typeof(SendingItem), typeof(SubmissionResult), typeof(TimeDay), typeof(TimePerformance),
-            typeof(TimeStandard), typeof(Topic), typeof(Warranty), typeof(Worker)
+            typeof(SendingItem),
+            typeof(Topic), typeof(Warranty)
         };
 
         public CMSContext(DbConnection existingConnection, bool contextOwnsConnection) : base(existingConnection, contextOwnsConnection)
@@ -64,6 +63,8 @@ namespace CMS.Model
         public DbSet<Country> Countries { get; set; }
 
         public DbSet<Currency> Currencies { get; set; }
+
+        public DbSet<DailyReportAttachment> DailyReportAttachments { get; set; }
 
         public DbSet<DailyReport> DailyReports { get; set; }
 
@@ -101,9 +102,15 @@ namespace CMS.Model
 
         public DbSet<LetterTemplate> LetterTemplates { get; set; }
 
+        public DbSet<Link> Links { get; set; }
+
         public DbSet<Logo> Logos { get; set; }
 
+        public DbSet<MachineOperation> MachineOperations { get; set; }
+
         public DbSet<Machine> Machines { get; set; }
+
+        public DbSet<MaterialDelivery> MaterialDeliveries { get; set; }
 
         public DbSet<MeetingTemplate> MeetingTemplates { get; set; }
 
@@ -117,7 +124,15 @@ namespace CMS.Model
 
         public DbSet<Opportunity> Opportunities { get; set; }
 
+        public DbSet<OpportunityAttachment> OpportunityAttachments { get; set; }
+
+        public DbSet<OpportunityContractingPointOfContact> OpportunityContractingPointsOfContact { get; set; }
+
+        public DbSet<OpportunityItem> OpportunityItems { get; set; }
+
         public DbSet<OpportunityStatus> OpportunityStatuses { get; set; }
+
+        public DbSet<OpportunityTechnicalPointOfContact> OpportunityTechnicalPointsOfContact { get; set; }
 
         public DbSet<PerformanceMonth> PerformanceMonths { get; set; }
 
@@ -155,9 +170,17 @@ namespace CMS.Model
 
         public DbSet<Subcontract> Subcontracts { get; set; }
 
+        public DbSet<SubmissionResult> SubmissionResults { get; set; }
+
         public DbSet<TenderType> TenderTypes { get; set; }
 
         public DbSet<TimeCategory> TimeCategories { get; set; }
+
+        public DbSet<TimeDay> TimeDays { get; set; }
+
+        public DbSet<TimePerformance> TimePerformances { get; set; }
+
+        public DbSet<TimeStandard> TimeStandards { get; set; }
 
         public DbSet<TodoItem> TodoItems { get; set; }
 
@@ -172,6 +195,8 @@ namespace CMS.Model
         public DbSet<WBSItem> WBSItems { get; set; }
 
         public DbSet<WorkItem> WorkItems { get; set; }
+
+        public DbSet<Worker> Workers { get; set; }
 
         /// <summary>
         /// Stamps an added or changed entity that has the properties: ModifiedOn (and CreatedOn

@@ -4,7 +4,8 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace CMS.Model
 {
     /// <summary>
-    /// Time an employee worked for a project on a day.
+    /// Time an employee worked for a project on a day. The times are kept as ticks of the time of
+    /// day; Start and End give them on the date of the day, as the time pickers edit them.
     /// </summary>
     [Table("time_performances")]
     public class TimePerformance
@@ -20,12 +21,12 @@ namespace CMS.Model
         public long EndTicks { get; set; }
 
         [NotMapped]
-        public TimeSpan Start { get => TimeSpan.FromTicks(StartTicks); set => StartTicks = value.Ticks; }
+        public DateTime Start { get => (Day?.Day.Date ?? default).AddTicks(StartTicks); set => StartTicks = value.TimeOfDay.Ticks; }
 
         [NotMapped]
-        public TimeSpan End { get => TimeSpan.FromTicks(EndTicks); set => EndTicks = value.Ticks; }
+        public DateTime End { get => (Day?.Day.Date ?? default).AddTicks(EndTicks); set => EndTicks = value.TimeOfDay.Ticks; }
 
         [NotMapped]
-        public TimeSpan Duration => End - Start;
+        public TimeSpan Duration => TimeSpan.FromTicks(EndTicks - StartTicks);
     }
 }

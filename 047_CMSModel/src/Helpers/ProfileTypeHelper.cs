@@ -10,14 +10,14 @@ namespace CMS.Model.Helpers
     public static class ProfileTypeHelper
     {
         /// <summary>
-        /// An administrator gets every right but the one meant for clients; a site manager gets the
+        /// An administrator gets every right but the ones meant for clients; a site manager gets the
         /// rights of the work on a project.
         /// </summary>
         public static List<Rights> GetProfileRights(ProfileType type)
         {
             if (type == ProfileType.Administrator)
             {
-                return Enum.GetValues(typeof(Rights)).Cast<Rights>().Where(x => x != Rights.EditPhotosAsClient).ToList();
+                return Enum.GetValues(typeof(Rights)).Cast<Rights>().Where(x => x != Rights.EditPhotosAsClient && x != Rights.DailyReportsEditAsClient).ToList();
             }
             return new List<Rights>
             {
