@@ -23,14 +23,13 @@ namespace CMS.Model
         /// </summary>
         private static readonly Type[] OtherEntities =
         {
-            typeof(ApplicationTemplate), typeof(Certificate), typeof(CertificateAttachment), typeof(CompanyAttachment), typeof(Concrete),
+            typeof(ApplicationTemplate), typeof(Concrete),
             typeof(ConcreteAdditive), typeof(ConcreteAdmixture), typeof(ConcreteAggregate), typeof(ConcreteCement),
             typeof(ConcreteDeliverySlip), typeof(ConcretePlacement), typeof(ConcretePlacementDeliverySlip), typeof(ConcreteTest),
             typeof(ConcreteWater), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
-            typeof(DeficiencyOccasion), typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem), typeof(Department),
+            typeof(DeficiencyOccasion), typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem),
             typeof(Designer), typeof(Drawing), typeof(DrawingAttachment), typeof(DrawingChange), typeof(DrawingFile),
-            typeof(DrawingVersion), typeof(Email), typeof(EmailAttachment), typeof(EmployeeCertificate),
-            typeof(EmployeeCertificateAttachment), typeof(IncomingSendingItem),
+            typeof(DrawingVersion), typeof(Email), typeof(EmailAttachment), typeof(IncomingSendingItem),
             typeof(Meeting), typeof(MeetingAttachment), typeof(MeetingAttendee), typeof(MeetingDistributionItem),
             typeof(MeetingHistoryItem), typeof(MeetingItemBase), typeof(MeetingTodoItem), typeof(MeetingType),
             typeof(OutgoingSendingItem),
@@ -48,9 +47,15 @@ namespace CMS.Model
 
         public DbSet<BuildingType> BuildingTypes { get; set; }
 
+        public DbSet<CertificateAttachment> CertificateAttachments { get; set; }
+
+        public DbSet<Certificate> Certificates { get; set; }
+
         public DbSet<CertificateType> CertificateTypes { get; set; }
 
         public DbSet<Company> Companies { get; set; }
+
+        public DbSet<CompanyAttachment> CompanyAttachments { get; set; }
 
         public DbSet<CompanyCategory> CompanyCategories { get; set; }
 
@@ -74,6 +79,8 @@ namespace CMS.Model
 
         public DbSet<DeficiencyType> DeficiencyTypes { get; set; }
 
+        public DbSet<Department> Departments { get; set; }
+
         public DbSet<DesignPhase> DesignPhases { get; set; }
 
         public DbSet<DesignPhaseTemplate> DesignPhaseTemplates { get; set; }
@@ -95,6 +102,10 @@ namespace CMS.Model
         public DbSet<EmailListItem> EmailListItems { get; set; }
 
         public DbSet<EmailList> EmailLists { get; set; }
+
+        public DbSet<EmployeeCertificateAttachment> EmployeeCertificateAttachments { get; set; }
+
+        public DbSet<EmployeeCertificate> EmployeeCertificates { get; set; }
 
         public DbSet<Employee> Employees { get; set; }
 
