@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
-using System.Linq.Expressions;
 using CMS.Controllers.Configuration;
 using CMS.Model;
 
@@ -90,24 +89,10 @@ namespace CMS.Controllers.DailyReports
         public void RefreshDailyReport(DailyReport item)
         {
             this.RefreshItem(item, context.DailyReports);
-            if (context.Entry(item).State == EntityState.Unchanged)
-            {
-                ReloadRows(item, x => x.Workers);
-                ReloadRows(item, x => x.WorkItems);
-                ReloadRows(item, x => x.MachineOperations);
-                ReloadRows(item, x => x.MaterialDeliveries);
-            }
-        }
-
-        /// <summary>
-        /// Drops the loaded rows of the collection and loads it again, so rows deleted elsewhere
-        /// go and changed ones show their stored values.
-        /// </summary>
-        private void ReloadRows<U>(DailyReport item, Expression<Func<DailyReport, ICollection<U>>> rows) where U : class
-        {
-            var entry = context.Entry(item).Collection(rows);
-            entry.CurrentValue.ToList().ForEach(x => context.Detach(x));
-            entry.Load();
+            context.ReloadCollection(item, x => x.Workers);
+            context.ReloadCollection(item, x => x.WorkItems);
+            context.ReloadCollection(item, x => x.MachineOperations);
+            context.ReloadCollection(item, x => x.MaterialDeliveries);
         }
 
         /// <summary>
