@@ -26,8 +26,8 @@ namespace CMS.Controllers
         public QCServerHelper()
         {
             // The trailing slash is needed because CreateClient appends "api/" directly to this
-            // address.
-            Server = "http://qc.example/";
+            // address (a program setting).
+            Server = Model.ProgramSettingsHelper.Settings.QCServer;
         }
 #nullable enable
 

@@ -15,7 +15,8 @@ namespace CMS.DB
 
         /// <summary>
         /// Foreign keys are enforced, as on a database server. Without includeDB a missing file is
-        /// created when the connection opens.
+        /// created when the connection opens. GUIDs are kept as text, the form in which Entity
+        /// Framework's queries compare them.
         /// </summary>
         public string GetConnectionString(DatabaseConnection connection, bool includeDB, bool usePooling)
         {
@@ -24,7 +25,8 @@ namespace CMS.DB
                 DataSource = connection.Database,
                 FailIfMissing = includeDB,
                 Pooling = usePooling,
-                ForeignKeys = true
+                ForeignKeys = true,
+                BinaryGUID = false
             }.ConnectionString;
         }
     }

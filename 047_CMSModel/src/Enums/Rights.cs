@@ -14,6 +14,7 @@ namespace CMS.Model
         doCrossLookupRights,
         doEditCrossLookupRights,
         DownloadPhotos,
+        EmailListsEdit,
         EditPerformance,
         EditPerformanceMonths,
         EditPhotos,
@@ -26,6 +27,8 @@ namespace CMS.Model
         PrintProjects,
         PrintUsers,
         ProjectOptions,
+        QCEdit,
+        QCPrint,
         ShowProjectOverview,
         ViewAllProjects,
         ViewProjects

@@ -18,5 +18,10 @@ namespace CMS.Model
         public int MaxFileSize { get; set; } = 100;
 
         public int MaxImageSize { get; set; }
+
+        /// <summary>
+        /// Gets or sets the address of the QC web service, ending in a slash.
+        /// </summary>
+        public string QCServer { get; set; } = "http://qc.example/";
     }
 }
