@@ -57,6 +57,11 @@ namespace CMS.DB
         public MailEncryptionProtocol SMTPEncryption { get; set; }
 
         /// <summary>
+        /// Gets or sets the address the e-mails of the suite are sent from.
+        /// </summary>
+        public string EmailAddress { get; set; }
+
+        /// <summary>
         /// Gets or sets the address of the licence server.
         /// </summary>
         public string LicenseServer { get; set; }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace CMS.Model
@@ -19,6 +20,21 @@ namespace CMS.Model
         public string Body { get; set; }
 
         public string ToAddresses { get; set; }
+
+        public string CCAddresses { get; set; }
+
+        public string BCCAddresses { get; set; }
+
+        public string FromAddress { get; set; }
+
+        public string FromName { get; set; }
+
+        public DateTime Sent { get; set; }
+
+        /// <summary>
+        /// The user who sent it.
+        /// </summary>
+        public virtual User User { get; set; }
 
         public virtual ICollection<EmailAttachment> Attachments { get; set; }
     }

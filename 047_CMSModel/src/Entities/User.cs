@@ -40,5 +40,10 @@ namespace CMS.Model
         public bool Online { get; set; }
 
         public string Session { get; set; }
+
+        /// <summary>
+        /// The signature of the user's e-mails, HTML.
+        /// </summary>
+        public string Signature { get; set; }
     }
 }

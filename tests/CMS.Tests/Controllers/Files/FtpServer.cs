@@ -31,11 +31,19 @@ namespace CMS.Tests.Controllers.Files
 			folder = Directory.CreateTempSubdirectory().FullName;
 			Port = FileManagerTests.FreePort();
 			process = Process.Start(Program, new[] { Path.Combine(AppContext.BaseDirectory, "Controllers", "Files", "vsftpd.conf"), "-olisten_port=" + Port, "-oanon_root=" + folder });
+			WaitForListening(process, Port);
+		}
+
+		/// <summary>
+		/// Returns once the server process takes connections on the port of 127.0.0.1.
+		/// </summary>
+		internal static void WaitForListening(Process process, int port)
+		{
 			for (int attempt = 0; ; attempt++)
 			{
 				try
 				{
-					using (new TcpClient("127.0.0.1", Port))
+					using (new TcpClient("127.0.0.1", port))
 						return;
 				}
 				catch (SocketException) when (attempt < 50 && !process.HasExited)
@@ -48,6 +56,14 @@ namespace CMS.Tests.Controllers.Files
 		public int Port { get; }
 
 		public void Dispose()
+		{
+			Stop(process, folder);
+		}
+
+		/// <summary>
+		/// Stops a server process started here and deletes its folder; nothing for none.
+		/// </summary>
+		internal static void Stop(Process process, string folder)
 		{
 			if (process == null)
 				return;
