@@ -341,13 +341,6 @@ namespace CMS.Controllers.Admin {
 		#endregion
 
 		#region Meeting templates
-		/// <summary>
-		/// The meeting templates by name, with their topics.
-		/// </summary>
-		public List<MeetingTemplate> GetMeetingTemplates() {
-			return Executor.GetList(context.MeetingTemplates.Include(x => x.Topics).OrderBy(x => x.Name));
-		}
-
 		public MeetingTemplate AddMeetingTemplate(string name) {
 			MeetingTemplate item = new MeetingTemplate { Name = name };
 			context.MeetingTemplates.Add(item);
@@ -558,7 +551,7 @@ namespace CMS.Controllers.Admin {
 		/// The company-wide concrete types (of no project), by number.
 		/// </summary>
 		public List<Concrete> GetConcretes() {
-			return Executor.GetList(context.Set<Concrete>().Include(x => x.Company).Where(x => x.ProjectID == null).OrderBy(x => x.Number));
+			return GetAllConcretes();
 		}
 
 		/// <summary>
@@ -572,14 +565,6 @@ namespace CMS.Controllers.Admin {
 			Concrete item = new Concrete { Company = supplier };
 			context.Set<Concrete>().Add(item);
 			return item;
-		}
-
-		public void DeleteConcrete(Concrete item) {
-			DeleteItem(item, context.Set<Concrete>());
-		}
-
-		public void RefreshConcrete(Concrete item) {
-			RefreshItem(item, context.Set<Concrete>());
 		}
 		#endregion
 
