@@ -23,17 +23,16 @@ namespace CMS.Model
         /// </summary>
         private static readonly Type[] OtherEntities =
         {
-            typeof(ApplicationTemplate), typeof(DailyReportAttachment), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
+            typeof(ApplicationTemplate), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
             typeof(DeficiencyOccasion), typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem),
             typeof(Designer), typeof(Drawing), typeof(DrawingAttachment), typeof(DrawingChange), typeof(DrawingFile),
             typeof(DrawingVersion), typeof(Email), typeof(EmailAttachment), typeof(IncomingSendingItem),
-            typeof(Link), typeof(MachineOperation), typeof(MaterialDelivery), typeof(MeetingTodoItem), typeof(OpportunityAttachment),
-            typeof(OpportunityContractingPointOfContact),
-            typeof(OpportunityItem), typeof(OpportunityTechnicalPointOfContact), typeof(OutgoingSendingItem),
+            typeof(MeetingTodoItem),
+            typeof(OutgoingSendingItem),
             typeof(ProjectContractingPointOfContact),
             typeof(ProjectTechnicalPointOfContact), typeof(QCList), typeof(QCTemplate), typeof(Report), typeof(SendingDrawing),
-            typeof(SendingItem), typeof(SubmissionResult), typeof(TimeDay), typeof(TimePerformance),
-            typeof(TimeStandard), typeof(Warranty), typeof(Worker)
+            typeof(SendingItem),
+            typeof(Warranty)
         };
 
         public CMSContext(DbConnection existingConnection, bool contextOwnsConnection) : base(existingConnection, contextOwnsConnection)
@@ -86,6 +85,8 @@ namespace CMS.Model
 
         public DbSet<Currency> Currencies { get; set; }
 
+        public DbSet<DailyReportAttachment> DailyReportAttachments { get; set; }
+
         public DbSet<DailyReport> DailyReports { get; set; }
 
         public DbSet<Deficiency> Deficiencies { get; set; }
@@ -128,9 +129,15 @@ namespace CMS.Model
 
         public DbSet<LetterTemplate> LetterTemplates { get; set; }
 
+        public DbSet<Link> Links { get; set; }
+
         public DbSet<Logo> Logos { get; set; }
 
+        public DbSet<MachineOperation> MachineOperations { get; set; }
+
         public DbSet<Machine> Machines { get; set; }
+
+        public DbSet<MaterialDelivery> MaterialDeliveries { get; set; }
 
         public DbSet<MeetingAttachment> MeetingAttachments { get; set; }
 
@@ -158,7 +165,15 @@ namespace CMS.Model
 
         public DbSet<Opportunity> Opportunities { get; set; }
 
+        public DbSet<OpportunityAttachment> OpportunityAttachments { get; set; }
+
+        public DbSet<OpportunityContractingPointOfContact> OpportunityContractingPointsOfContact { get; set; }
+
+        public DbSet<OpportunityItem> OpportunityItems { get; set; }
+
         public DbSet<OpportunityStatus> OpportunityStatuses { get; set; }
+
+        public DbSet<OpportunityTechnicalPointOfContact> OpportunityTechnicalPointsOfContact { get; set; }
 
         public DbSet<PerformanceMonth> PerformanceMonths { get; set; }
 
@@ -196,9 +211,17 @@ namespace CMS.Model
 
         public DbSet<Subcontract> Subcontracts { get; set; }
 
+        public DbSet<SubmissionResult> SubmissionResults { get; set; }
+
         public DbSet<TenderType> TenderTypes { get; set; }
 
         public DbSet<TimeCategory> TimeCategories { get; set; }
+
+        public DbSet<TimeDay> TimeDays { get; set; }
+
+        public DbSet<TimePerformance> TimePerformances { get; set; }
+
+        public DbSet<TimeStandard> TimeStandards { get; set; }
 
         public DbSet<TodoItem> TodoItems { get; set; }
 
@@ -215,6 +238,8 @@ namespace CMS.Model
         public DbSet<WBSItem> WBSItems { get; set; }
 
         public DbSet<WorkItem> WorkItems { get; set; }
+
+        public DbSet<Worker> Workers { get; set; }
 
         /// <summary>
         /// Stamps an added or changed entity that has the properties: ModifiedOn (and CreatedOn
