@@ -5,6 +5,7 @@ using CMS.Controllers.Reports.DTO;
 using CMS.Model;
 using CMS.WPF;
 using FastReport;
+using Company = CMS.Model.Company;
 using DailyReport = CMS.Model.DailyReport;
 using Report = FastReport.Report;
 

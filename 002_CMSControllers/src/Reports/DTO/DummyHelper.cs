@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using CMS.Controllers.Addresses;
+using CMS.Controllers.DailyReports;
 using CMS.Model;
 using CMS.WPF.Drawing;
 
@@ -28,6 +29,14 @@ namespace CMS.Controllers.Reports.DTO
         private static string Format(double? value, CultureInfo culture)
         {
             return value?.ToString("N2", culture);
+        }
+
+        /// <summary>
+        /// Hours and minutes, e.g. -1:30.
+        /// </summary>
+        private static string Format(TimeSpan value)
+        {
+            return (value < TimeSpan.Zero ? "-" : "") + (int)value.Duration().TotalHours + ":" + value.Duration().Minutes.ToString("00");
         }
 
         /// <summary>
@@ -324,6 +333,178 @@ namespace CMS.Controllers.Reports.DTO
         public static ConcreteTest GetDummy(Model.ConcreteTest test)
         {
             return new ConcreteTest { Placement = test.Placement?.ConstructionElement, DeliverySlip = test.DeliverySlip?.SlipNumber };
+        }
+
+        /// <summary>
+        /// The daily report with its workers and work items as its controller lists them; null for
+        /// no report.
+        /// </summary>
+        public static DailyReport GetDummy(Model.DailyReport report, CultureInfo culture, DailyReportsController manager)
+        {
+            if (report == null)
+            {
+                return null;
+            }
+            return new DailyReport
+            {
+                Day = report.Day,
+                Date = Format(report.Day, culture),
+                Number = report.Number?.ToString(culture),
+                Weather = report.Weather,
+                TemperatureMin = report.TemperatureMin?.ToString(culture),
+                TemperatureMax = report.TemperatureMax?.ToString(culture),
+                Precipitation = report.Precipitation?.ToString(culture),
+                WindSpeed = report.WindSpeed?.ToString(culture),
+                WeatherCausedDelay = report.WeatherCausedDelay,
+                Comments = report.Comments,
+                TotalWorkers = report.TotalWorkers,
+                Workers = manager.GetWorkers(report).ConvertAll(x => new Worker
+                {
+                    Company = x.Company?.Name,
+                    SiteManagers = x.SiteManagers,
+                    Supervisors = x.Supervisors,
+                    Foremen = x.Foremen,
+                    Craftsmen = x.Craftsmen,
+                    Workers = x.Workers,
+                    Helpers = x.Helpers,
+                    Machinists = x.Machinists,
+                    Others = x.Others,
+                    TotalWorkers = x.TotalWorkers
+                }),
+                WorkItems = manager.GetWorkItems(report).ConvertAll(x => new WorkItem { Company = x.Company?.Name, WBSItem = x.WBSItem?.FullName, Description = x.Description, Location = x.Location }),
+                Machines = string.Join(", ", report.MachineOperations.Where(x => x.Machine != null).Select(x => x.Machine.Name)),
+                MaterialDeliveries = report.MaterialDeliveries.Select(x => new MaterialDelivery { Company = x.Company?.Name, Material = x.Material, Quantity = x.Quantity.ToString(culture), Unit = x.Unit }).ToList()
+            };
+        }
+
+        /// <summary>
+        /// What the company did over the daily reports: the days it worked, its workers and work
+        /// items.
+        /// </summary>
+        public static DailyReportCompany GetDummy(Model.Company company, List<Model.DailyReport> reports)
+        {
+            var workers = reports.SelectMany(x => x.Workers).Where(x => x.Company?.ID == company.ID).ToList();
+            var workItems = reports.SelectMany(x => x.WorkItems).Where(x => x.Company?.ID == company.ID).ToList();
+            return new DailyReportCompany
+            {
+                Name = company.Name,
+                Days = reports.Count(x => x.Workers.Any(y => y.Company?.ID == company.ID) || x.WorkItems.Any(y => y.Company?.ID == company.ID)),
+                Workers = workers.Sum(x => x.TotalWorkers),
+                WorkItems = workItems.Count
+            };
+        }
+
+        public static Opportunity GetDummy(Model.Opportunity opportunity, CultureInfo culture)
+        {
+            return new Opportunity
+            {
+                Name = opportunity.Name,
+                Description = opportunity.Description,
+                Client = opportunity.Client,
+                Street = opportunity.Street,
+                Zip = opportunity.Zip,
+                Town = opportunity.Town,
+                Country = Format(opportunity.Country, culture),
+                Region = Format(opportunity.Region, culture),
+                ProjectNumber = opportunity.ProjectNumber,
+                SolicitationNumber = opportunity.SolicitationNumber,
+                CalculationNumber = opportunity.CalculationNumber,
+                ContractType = Format(opportunity.ContractType, culture),
+                TenderType = Format(opportunity.TenderType, culture),
+                Status = Format(opportunity.Status, culture),
+                BuildingTypes = string.Join(", ", opportunity.BuildingTypes.Select(x => Format(x, culture))),
+                DateIdentified = Format(opportunity.DateIdentified, culture),
+                IdentifiedBy = opportunity.IdentifiedBy?.Name,
+                ProjectManager = opportunity.ProjectManager?.Name,
+                Chance = opportunity.Chance.ToString(culture),
+                RequestForProposal = Format(opportunity.RequestForProposal, culture),
+                SubmissionDate = opportunity.SubmissionDate,
+                SubmissionTime = opportunity.SubmissionTime?.ToString("t", culture),
+                BidValidity = Format(opportunity.BidValidity, culture),
+                ProjectStart = Format(opportunity.ProjectStart, culture),
+                Estimate = opportunity.Estimate?.ToString("N0", culture),
+                Offer = opportunity.Offer?.ToString("N0", culture),
+                AwardDate = opportunity.AwardDate,
+                AwardedAmount = opportunity.AwardedAmount.ToString("N0", culture),
+                AwardedCompany = opportunity.AwardedCompany,
+                Converted = opportunity.Converted,
+                Items = opportunity.Items.OrderBy(x => x.Date).Select(x => GetDummy(x, culture)).ToList()
+            };
+        }
+
+        public static OpportunityDateItem GetDummy(OpportunityItem item, CultureInfo culture)
+        {
+            return new OpportunityDateItem { Date = Format(item.Date, culture), Employee = item.Employee?.Name, Location = item.Location, Description = item.Description };
+        }
+
+        /// <summary>
+        /// The day with its times and the time worked on each project.
+        /// </summary>
+        public static TimeDay GetDummy(Model.TimeDay day, List<TimePerformance> performances, CultureInfo culture)
+        {
+            return new TimeDay
+            {
+                Employee = day.Employee?.Name,
+                Day = Format(day.Day, culture),
+                Category = Format(day.Category, culture),
+                Start = day.Start?.ToString("t", culture),
+                End = day.End?.ToString("t", culture),
+                Break = Format(TimeSpan.FromTicks(day.BreakTicks ?? 0)),
+                WorkedTime = Format(day.WorkedTime),
+                RequiredWork = Format(day.RequiredWork),
+                Overtime = Format(day.Overtime),
+                Performances = string.Join(", ", performances.Select(x => x.Project + " " + Format(x.Duration)))
+            };
+        }
+
+        public static TodoItem GetDummy(Model.TodoItem item, CultureInfo culture)
+        {
+            return new TodoItem
+            {
+                Description = item.Description,
+                Creator = item.Creator?.Name,
+                Responsible = item.Responsible?.Name,
+                DueDate = Format(item.DueDate, culture),
+                DueInDays = item.DueInDays?.ToString(culture),
+                Priority = Format(item.Priority, culture),
+                Status = Format(item.Status, culture),
+                IsFinished = item.IsFinished,
+                Module = item.Module,
+                ProjectName = item.ProjectName
+            };
+        }
+
+        /// <summary>
+        /// The check list with the items given.
+        /// </summary>
+        public static QCList GetDummy(Model.QCList list, List<Model.QCItem> items, CultureInfo culture)
+        {
+            return new QCList
+            {
+                Name = list.Name,
+                Phase = Format(list.QCPhase, culture),
+                Trade = Format(list.QCTrade, culture),
+                CheckedBy = list.CheckedBy,
+                IsMatrix = list.IsMatrix,
+                CreatedOn = Format(list.CreatedOn, culture),
+                ModifiedOn = Format(list.ModifiedOn, culture),
+                Items = items.ConvertAll(x => GetDummy(x, culture))
+            };
+        }
+
+        public static QCItem GetDummy(Model.QCItem item, CultureInfo culture)
+        {
+            return new QCItem
+            {
+                List = item.QCList?.Name,
+                WBSItem = item.WBSItem?.FullName,
+                Location = item.Location,
+                Category = item.Category,
+                Check = item.Check,
+                CheckOK = item.CheckOK,
+                Comments = item.Comments,
+                ModifiedOn = Format(item.ModifiedOn, culture)
+            };
         }
     }
 }
