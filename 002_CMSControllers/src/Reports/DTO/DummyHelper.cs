@@ -144,9 +144,17 @@ namespace CMS.Controllers.Reports.DTO
                     Email = x.Email,
                     Birthday = Format(x.Birthday, culture),
                     Inactive = x.Inactive,
-                    Photo = withEmployeePhotos ? Images.SaveImage(manager.GetEmployeePhoto(x), Images.BitmapSourceFormat.Jpeg) : null
+                    Photo = withEmployeePhotos ? GetEmployeePhoto(x, manager) : null
                 }).ToList()
             };
+        }
+
+        /// <summary>
+        /// Apart, so that only reports with the photos need the imaging of the user interface.
+        /// </summary>
+        private static byte[] GetEmployeePhoto(Model.Employee employee, AddressesController manager)
+        {
+            return Images.SaveImage(manager.GetEmployeePhoto(employee), Images.BitmapSourceFormat.Jpeg);
         }
 
         public static ProjectLetter GetDummy(Model.ProjectLetter letter)

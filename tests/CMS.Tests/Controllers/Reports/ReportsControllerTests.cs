@@ -6,8 +6,17 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
+using CMS.Controllers;
+using CMS.Controllers.Acquisition;
+using CMS.Controllers.Addresses;
+using CMS.Controllers.ConcreteReports;
+using CMS.Controllers.DailyReports;
+using CMS.Controllers.Meetings;
+using CMS.Controllers.Photos;
 using CMS.Controllers.Projects;
+using CMS.Controllers.QC;
 using CMS.Controllers.Reports;
+using CMS.Controllers.Todo;
 using CMS.Controllers.Users;
 using CMS.Model;
 using Xunit;
@@ -204,6 +213,93 @@ namespace CMS.Tests.Controllers.Reports
 			var projectReport = new RecordingReport();
 			new ProjectsReportController(projects, project, new List<Project>(), new Filter(ModuleType.Projects, ReportDataType.Single, x => false)).RegisterData(single, projectReport);
 			Assert.Equal(project.Name, projectReport.Data["Project"].Cast<Dummy.Project>().Single().Name);
+		}
+
+		/// <summary>
+		/// What the report controller registers under the report copy's type name for a report of
+		/// the module and data type in German.
+		/// </summary>
+		static T Printed<T>(ReportControllerBase controller, ModuleType module, ReportDataType type)
+		{
+			var fastReport = new RecordingReport();
+			controller.RegisterData(new Report { Module = module.ToString(), ReportDataType = type.ToString(), Language = "de" }, fastReport);
+			return fastReport.Data[typeof(T).Name].Cast<T>().Single();
+		}
+
+		[SkippableFact]
+		public void EachModulePrintsItsCurrentItem()
+		{
+			int projectID, reportID, opportunityID, listID, placementID;
+			using (var context = database.CreateContext())
+			{
+				projectID = context.Projects.First().ID;
+				var company = context.Companies.First(x => x.Name == "Testfirma");
+				var report = new DailyReport { ProjectID = projectID, Day = new DateTime(2026, 5, 4) };
+				report.Workers.Add(new Worker { Company = company, Foremen = 2 });
+				context.DailyReports.Add(report);
+				var opportunity = new Opportunity { Name = "Schule" };
+				opportunity.Items.Add(new OpportunityItem { Date = new DateTime(2026, 3, 2), Description = "Begehung" });
+				context.Opportunities.Add(opportunity);
+				var list = new QCList { ProjectID = projectID, Name = "Bewehrung" };
+				list.QCItems.Add(new QCItem { Check = "Betondeckung", CheckOK = true });
+				context.Set<QCList>().Add(list);
+				var placement = new ConcretePlacement { ProjectID = projectID, ConstructionElement = "Decke über EG" };
+				context.ConcretePlacements.Add(placement);
+				context.SaveChanges();
+				(reportID, opportunityID, listID, placementID) = (report.ID, opportunity.ID, list.ID, placement.ID);
+			}
+
+			using (var addresses = new AddressesController("admin"))
+			{
+				var company = addresses.GetCompanies().First(x => x.Name == "Testfirma");
+				Assert.NotEmpty(Printed<Dummy.Company>(new AddressesReportController(addresses, company, null), ModuleType.Addresses, ReportDataType.CompanyDetails).Employees);
+			}
+			using (var daily = new DailyReportsController(projectID, "admin"))
+			{
+				var printed = Printed<Dummy.DailyReport>(new DailyReportsReportController(daily, daily.GetDailyReport(new DateTime(2026, 5, 4)), null), ModuleType.DailyReports, ReportDataType.Details);
+				Assert.Equal("04.05.2026", printed.Date);
+				Assert.Equal(2, printed.Workers.Single().Foremen);
+			}
+			using (var acquisition = new AcquisitionController("admin"))
+			{
+				var printed = Printed<Dummy.Opportunity>(new AcquisitionReportController(acquisition, acquisition.GetOpportunity(opportunityID), null), ModuleType.Acquisition, ReportDataType.OPPORTUNITY);
+				Assert.Equal("Begehung", printed.Items.Single().Description);
+			}
+			using (var meetings = new MeetingsController(projectID, "admin"))
+			{
+				var meeting = meetings.AddMeeting(meetings.AddMeetingType("Baubesprechung"));
+				var item = meetings.AddMeetingItem(meetings.AddTopic(meeting, "Termine"));
+				item.Headline = "Rohbau";
+				Assert.True(meetings.SaveChanges());
+				var printed = Printed<Dummy.Meeting>(new MeetingsReportController(meetings, meeting, new List<MeetingItemBase> { item }), ModuleType.Meetings, ReportDataType.Single);
+				Assert.Equal("Rohbau", printed.Items.Single().Headline);
+			}
+			using (var todo = new TodoController("admin"))
+			{
+				var item = todo.AddTodoItem(projectID);
+				item.Description = "Pläne prüfen";
+				Assert.True(todo.SaveChanges());
+				Assert.Equal("Pläne prüfen", Printed<Dummy.TodoItem>(new TodoReportController(todo, item, null), ModuleType.Todo, ReportDataType.Single).Description);
+			}
+			using (var qc = new QCController(projectID, "admin"))
+			{
+				var list = qc.GetQCList(listID);
+				var printed = Printed<Dummy.QCList>(new QCReportController(qc, list, qc.GetQCItems(list)), ModuleType.QC, ReportDataType.Single);
+				Assert.True(printed.Items.Single().CheckOK);
+			}
+			using (var concrete = new ConcreteReportsController(projectID, "admin"))
+			{
+				var placement = concrete.GetConcretePlacement(placementID);
+				var controller = new ConcreteReportsReportController(concrete, placement, null, new List<ConcreteDeliverySlip>(), new List<ConcreteTest>());
+				Assert.Equal("Decke über EG", Printed<Dummy.ConcretePlacement>(controller, ModuleType.ConcreteReports, ReportDataType.Single).ConstructionElement);
+			}
+			using (var photos = new PhotosController(projectID, "admin"))
+			{
+				var photo = photos.AddPhoto();
+				photo.Headline = "Baugrube";
+				Assert.True(photos.SaveChanges());
+				Assert.Equal("Baugrube", Printed<Dummy.Photo>(new PhotosReportController(photos, new PhotoModel(photo, false), null), ModuleType.Photos, ReportDataType.Single).Headline);
+			}
 		}
 	}
 }
