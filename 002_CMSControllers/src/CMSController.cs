@@ -286,6 +286,36 @@ namespace CMS.Controllers
         }
 
         /// <summary>
+        /// Uploads the file and adds it as a new attachment to the collection; null when the upload
+        /// failed. The stored file is removed again when the changes are reverted.
+        /// </summary>
+        protected U AddFileAttachment<U>(ICollection<U> attachments, string fileName) where U : class, IFileAttachment, new()
+        {
+            var data = UploadFile(fileName);
+            if (data == null)
+            {
+                return null;
+            }
+            UploadedFiles.Add(data.ID);
+            var attachment = new U();
+            attachment.AddAttachmentData(fileName, data.ID, data.CRC);
+            attachments.Add(attachment);
+            return attachment;
+        }
+
+        /// <summary>
+        /// Queues the stored file for deletion and deletes the attachment row.
+        /// </summary>
+        protected void DeleteFileAttachment<U>(U item) where U : class, IFileAttachment
+        {
+            if (item.GUID != null)
+            {
+                FilesToDelete.Add(item.GUID.Value);
+            }
+            DeleteItem(item, context.Set<U>());
+        }
+
+        /// <summary>
         /// One pass over the queue. The queue is discarded afterwards whatever each Delete returns.
         /// </summary>
         private void DeleteFiles()

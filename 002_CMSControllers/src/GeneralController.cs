@@ -198,5 +198,26 @@ namespace CMS.Controllers {
 			return User.Employee;
 		}
 		#endregion
+
+		#region Lookup lists
+		public List<DeficiencyStatus> GetDeficiencyStatuses() {
+			IQueryable<DeficiencyStatus> query = from a in context.DeficiencyStatuses orderby a.Order select a;
+			return Executor.GetList(query);
+		}
+
+		public List<DeficiencyType> GetDeficiencyTypes() {
+			IQueryable<DeficiencyType> query = from a in context.DeficiencyTypes orderby a.Order select a;
+			return Executor.GetList(query);
+		}
+
+		/// <summary>
+		/// The report layouts of the module, sorted by name.
+		/// </summary>
+		public List<Report> GetReports(ModuleType module) {
+			string name = module.ToString();
+			IQueryable<Report> query = from a in context.Set<Report>() where a.Module == name orderby a.Name select a;
+			return Executor.GetList(query);
+		}
+		#endregion
 	}
 }

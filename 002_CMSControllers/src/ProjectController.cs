@@ -186,6 +186,17 @@ namespace CMS.Controllers
             RefreshItem(item, context.EmailListItems);
         }
 
+        #region Lookup lists
+        /// <summary>
+        /// The project's letters, sorted by name.
+        /// </summary>
+        public List<ProjectLetter> GetLetters()
+        {
+            var query = context.ProjectLetters.Where(i => i.ProjectID == projectID).OrderBy(i => i.Name);
+            return query.GetList();
+        }
+        #endregion
+
     }
     
 }

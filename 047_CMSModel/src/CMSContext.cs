@@ -27,9 +27,8 @@ namespace CMS.Model
             typeof(ConcreteAdditive), typeof(ConcreteAdmixture), typeof(ConcreteAggregate), typeof(ConcreteCement),
             typeof(ConcreteDeliverySlip), typeof(ConcretePlacement), typeof(ConcretePlacementDeliverySlip), typeof(ConcreteTest),
             typeof(ConcreteWater), typeof(Currency), typeof(DailyReportAttachment), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
-            typeof(DeficiencyOccasion), typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem), typeof(Department),
-            typeof(Designer), typeof(Drawing), typeof(DrawingAttachment), typeof(DrawingChange), typeof(DrawingFile),
-            typeof(DrawingVersion), typeof(Email), typeof(EmailAttachment), typeof(EmployeeCertificate),
+            typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem), typeof(Department),
+            typeof(DrawingAttachment), typeof(DrawingChange), typeof(DrawingFile), typeof(Email), typeof(EmailAttachment), typeof(EmployeeCertificate),
             typeof(EmployeeCertificateAttachment), typeof(IncomingSendingItem), typeof(Link), typeof(MachineOperation),
             typeof(MaterialDelivery), typeof(Meeting), typeof(MeetingAttachment), typeof(MeetingAttendee), typeof(MeetingDistributionItem),
             typeof(MeetingHistoryItem), typeof(MeetingItemBase), typeof(MeetingTodoItem), typeof(MeetingType), typeof(Modification),
@@ -37,7 +36,7 @@ namespace CMS.Model
             typeof(OpportunityItem), typeof(OpportunityTechnicalPointOfContact), typeof(OutgoingSendingItem), typeof(Performance),
             typeof(PerformanceMonth), typeof(ProjectAttachment), typeof(ProjectContractingPointOfContact),
             typeof(ProjectTechnicalPointOfContact), typeof(QCList), typeof(QCTemplate), typeof(Report), typeof(SendingDrawing),
-            typeof(SendingItem), typeof(Subcontract), typeof(SubmissionResult), typeof(TimeDay), typeof(TimePerformance),
+            typeof(Subcontract), typeof(SubmissionResult), typeof(TimeDay), typeof(TimePerformance),
             typeof(TimeStandard), typeof(TodoItem), typeof(Topic), typeof(Warranty), typeof(Worker)
         };
 
@@ -67,9 +66,15 @@ namespace CMS.Model
 
         public DbSet<Deficiency> Deficiencies { get; set; }
 
+        public DbSet<DeficiencyHistoryItem> DeficiencyHistoryItems { get; set; }
+
+        public DbSet<DeficiencyOccasion> DeficiencyOccasions { get; set; }
+
         public DbSet<DeficiencyStatus> DeficiencyStatuses { get; set; }
 
         public DbSet<DeficiencyType> DeficiencyTypes { get; set; }
+
+        public DbSet<Designer> Designers { get; set; }
 
         public DbSet<DesignPhase> DesignPhases { get; set; }
 
@@ -81,6 +86,8 @@ namespace CMS.Model
 
         public DbSet<DrawingCustomAttribute> DrawingCustomAttributes { get; set; }
 
+        public DbSet<DrawingHistoryItem> DrawingHistoryItems { get; set; }
+
         public DbSet<DrawingKind> DrawingKinds { get; set; }
 
         public DbSet<DrawingKindTemplate> DrawingKindTemplates { get; set; }
@@ -88,6 +95,10 @@ namespace CMS.Model
         public DbSet<DrawingType> DrawingTypes { get; set; }
 
         public DbSet<DrawingTypeTemplate> DrawingTypeTemplates { get; set; }
+
+        public DbSet<DrawingVersion> DrawingVersions { get; set; }
+
+        public DbSet<Drawing> Drawings { get; set; }
 
         public DbSet<EmailListItem> EmailListItems { get; set; }
 
@@ -139,6 +150,8 @@ namespace CMS.Model
 
         public DbSet<Role> Roles { get; set; }
 
+        public DbSet<SendingItem> SendingItems { get; set; }
+
         public DbSet<SpecialRight> SpecialRights { get; set; }
 
         public DbSet<TenderType> TenderTypes { get; set; }
@@ -184,8 +197,7 @@ namespace CMS.Model
             modelBuilder.Entity<MeetingItemBase>().HasMany(x => x.Responsibles).WithMany();
             modelBuilder.Entity<MeetingItemBase>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));
             modelBuilder.Entity<ConcretePlacement>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));
-            modelBuilder.Entity<Drawing>().HasOptional(x => x.CurrentVersion).WithMany();
-            modelBuilder.Entity<DrawingVersion>().HasOptional(x => x.Drawing).WithMany();
+            modelBuilder.Entity<DrawingVersion>().HasOptional(x => x.Drawing).WithMany(x => x.Versions);
         }
 
         /// <summary>

@@ -9,6 +9,8 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
+        public int ProjectID { get; set; }
+
         public string Symbol { get; set; }
 
         public string Name { get; set; }

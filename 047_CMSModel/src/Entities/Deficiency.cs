@@ -12,6 +12,7 @@ namespace CMS.Model
         {
             Causers = new HashSet<DeficiencyCauser>();
             Attachments = new HashSet<DeficiencyAttachment>();
+            History = new HashSet<DeficiencyHistoryItem>();
         }
 
         public int ID { get; set; }
@@ -49,5 +50,7 @@ namespace CMS.Model
         public virtual ICollection<DeficiencyCauser> Causers { get; set; }
 
         public virtual ICollection<DeficiencyAttachment> Attachments { get; set; }
+
+        public virtual ICollection<DeficiencyHistoryItem> History { get; set; }
     }
 }

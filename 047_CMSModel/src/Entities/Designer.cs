@@ -9,6 +9,8 @@ namespace CMS.Model
     {
         public int ID { get; set; }
 
+        public int ProjectID { get; set; }
+
         public virtual Company Company { get; set; }
 
         public string Symbol { get; set; }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
+using System.Linq;
 
 namespace CMS.Model
 {
@@ -11,9 +12,13 @@ namespace CMS.Model
         public Drawing()
         {
             Attachments = new HashSet<DrawingAttachment>();
+            Versions = new HashSet<DrawingVersion>();
+            History = new HashSet<DrawingHistoryItem>();
         }
 
         public int ID { get; set; }
+
+        public int ProjectID { get; set; }
 
         public string Number { get; set; }
 
@@ -39,9 +44,17 @@ namespace CMS.Model
 
         public virtual DrawingCustomAttribute CustomAttribute { get; set; }
 
-        public virtual DrawingVersion CurrentVersion { get; set; }
+        public virtual ICollection<DrawingVersion> Versions { get; set; }
+
+        /// <summary>
+        /// The newest version: the last one added, saved or not; null without one.
+        /// </summary>
+        [NotMapped]
+        public DrawingVersion CurrentVersion => Versions.OrderBy(x => x.ID == 0).ThenBy(x => x.ID).LastOrDefault();
 
         public virtual ICollection<DrawingAttachment> Attachments { get; set; }
+
+        public virtual ICollection<DrawingHistoryItem> History { get; set; }
 
         /// <summary>
         /// The files of the current version; null without one.

@@ -7,7 +7,7 @@ namespace CMS.Model
     /// A file of a version of a drawing.
     /// </summary>
     [Table("drawings_drawingfiles")]
-    public class DrawingFile
+    public class DrawingFile : IFileAttachment
     {
         public int ID { get; set; }
 

@@ -8,5 +8,10 @@ namespace CMS.Model
         public int ID { get; set; }
 
         public virtual Drawing Drawing { get; set; }
+
+        /// <summary>
+        /// The version of the drawing that is sent.
+        /// </summary>
+        public virtual DrawingVersion DrawingVersion { get; set; }
     }
 }

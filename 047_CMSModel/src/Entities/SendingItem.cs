@@ -14,6 +14,8 @@ namespace CMS.Model
 
         public int ID { get; set; }
 
+        public int ProjectID { get; set; }
+
         public string SendingNumber { get; set; }
 
         public string SentBy { get; set; }

@@ -10,19 +10,20 @@ namespace CMS.Model.Helpers
     public static class ProfileTypeHelper
     {
         /// <summary>
-        /// An administrator gets every right but the one meant for clients; a site manager gets the
+        /// An administrator gets every right but the ones meant for clients; a site manager gets the
         /// rights of the work on a project.
         /// </summary>
         public static List<Rights> GetProfileRights(ProfileType type)
         {
             if (type == ProfileType.Administrator)
             {
-                return Enum.GetValues(typeof(Rights)).Cast<Rights>().Where(x => x != Rights.EditPhotosAsClient).ToList();
+                return Enum.GetValues(typeof(Rights)).Cast<Rights>().Where(x => x != Rights.EditPhotosAsClient && x != Rights.EditDeficienciesAsClient).ToList();
             }
             return new List<Rights>
             {
                 Rights.ConcreteAdd, Rights.ConcreteEdit, Rights.ConcreteDelete, Rights.DownloadPhotos, Rights.EditPhotos, Rights.PrintPhotos,
-                Rights.ProjectOptions, Rights.ParticipateInOpeningMeeting
+                Rights.ProjectOptions, Rights.ParticipateInOpeningMeeting, Rights.EditDrawings, Rights.DownloadDrawings, Rights.PrintDrawings,
+                Rights.EditSendingSlips, Rights.EditDeficiencies, Rights.PrintDeficiencies
             };
         }
     }
