@@ -476,12 +476,12 @@ namespace CMS.Controllers.Drawings
 
         public List<DesignPhase> GetDesignPhases()
         {
-            return GetOptions(context.DesignPhases);
+            return GetProjectOptions(context.DesignPhases);
         }
 
         public DesignPhase AddDesignPhase(string name, string symbol)
         {
-            return AddOption(context.DesignPhases, name, symbol);
+            return AddProjectOption(context.DesignPhases, name, symbol);
         }
 
         public void DeleteDesignPhase(DesignPhase item)
@@ -492,12 +492,12 @@ namespace CMS.Controllers.Drawings
 
         public List<DesignState> GetDesignStates()
         {
-            return GetOptions(context.DesignStates);
+            return GetProjectOptions(context.DesignStates);
         }
 
         public DesignState AddDesignState(string name, string symbol)
         {
-            return AddOption(context.DesignStates, name, symbol);
+            return AddProjectOption(context.DesignStates, name, symbol);
         }
 
         public void DeleteDesignState(DesignState item)
@@ -508,12 +508,12 @@ namespace CMS.Controllers.Drawings
 
         public List<DrawingKind> GetDrawingKinds()
         {
-            return GetOptions(context.DrawingKinds);
+            return GetProjectOptions(context.DrawingKinds);
         }
 
         public DrawingKind AddDrawingKind(string name, string symbol)
         {
-            return AddOption(context.DrawingKinds, name, symbol);
+            return AddProjectOption(context.DrawingKinds, name, symbol);
         }
 
         public void DeleteDrawingKind(DrawingKind item)
@@ -524,12 +524,12 @@ namespace CMS.Controllers.Drawings
 
         public List<DrawingType> GetDrawingTypes()
         {
-            return GetOptions(context.DrawingTypes);
+            return GetProjectOptions(context.DrawingTypes);
         }
 
         public DrawingType AddDrawingType(string name, string symbol)
         {
-            return AddOption(context.DrawingTypes, name, symbol);
+            return AddProjectOption(context.DrawingTypes, name, symbol);
         }
 
         public void DeleteDrawingType(DrawingType item)
@@ -540,12 +540,12 @@ namespace CMS.Controllers.Drawings
 
         public List<DrawingCustomAttribute> GetCustomAttributes()
         {
-            return GetOptions(context.DrawingCustomAttributes);
+            return GetProjectOptions(context.DrawingCustomAttributes);
         }
 
         public DrawingCustomAttribute AddCustomAttribute(string name, string symbol)
         {
-            return AddOption(context.DrawingCustomAttributes, name, symbol);
+            return AddProjectOption(context.DrawingCustomAttributes, name, symbol);
         }
 
         public void DeleteCustomAttribute(DrawingCustomAttribute item)
@@ -560,25 +560,25 @@ namespace CMS.Controllers.Drawings
         /// </summary>
         public List<DesignPhase> AddDesignPhasesFromLibrary()
         {
-            return AddOptionsFromLibrary(GetDesignPhases(), Executor.GetList(context.DesignPhaseTemplates).ConvertAll(x => new[] { x.Name, x.Symbol }), AddDesignPhase);
+            return AddOptionsFromLibrary(context.DesignPhases, Executor.GetList(context.DesignPhaseTemplates).ConvertAll(x => new[] { x.Name, x.Symbol }), AddDesignPhase);
         }
 
         public List<DesignState> AddDesignStatesFromLibrary()
         {
-            return AddOptionsFromLibrary(GetDesignStates(), Executor.GetList(context.DesignStateTemplates).ConvertAll(x => new[] { x.Name, x.Symbol }), AddDesignState);
+            return AddOptionsFromLibrary(context.DesignStates, Executor.GetList(context.DesignStateTemplates).ConvertAll(x => new[] { x.Name, x.Symbol }), AddDesignState);
         }
 
         public List<DrawingKind> AddDrawingKindsFromLibrary()
         {
-            return AddOptionsFromLibrary(GetDrawingKinds(), Executor.GetList(context.DrawingKindTemplates).ConvertAll(x => new[] { x.Name, x.Symbol }), AddDrawingKind);
+            return AddOptionsFromLibrary(context.DrawingKinds, Executor.GetList(context.DrawingKindTemplates).ConvertAll(x => new[] { x.Name, x.Symbol }), AddDrawingKind);
         }
 
         public List<DrawingType> AddDrawingTypesFromLibrary()
         {
-            return AddOptionsFromLibrary(GetDrawingTypes(), Executor.GetList(context.DrawingTypeTemplates).ConvertAll(x => new[] { x.Name, x.Symbol }), AddDrawingType);
+            return AddOptionsFromLibrary(context.DrawingTypes, Executor.GetList(context.DrawingTypeTemplates).ConvertAll(x => new[] { x.Name, x.Symbol }), AddDrawingType);
         }
 
-        private List<T> GetOptions<T>(DbSet<T> options) where T : DrawingOption
+        private List<T> GetProjectOptions<T>(DbSet<T> options) where T : DrawingOption
         {
             var query = (from T x in options where x.ProjectID == projectID orderby x.Order select x);
             return Executor.GetList(query);
@@ -587,9 +587,9 @@ namespace CMS.Controllers.Drawings
         /// <summary>
         /// The new option comes last.
         /// </summary>
-        private T AddOption<T>(DbSet<T> options, string name, string symbol) where T : DrawingOption, new()
+        private T AddProjectOption<T>(DbSet<T> options, string name, string symbol) where T : DrawingOption, new()
         {
-            GetOptions(options);
+            GetProjectOptions(options);
             var item = new T()
             {
                 ProjectID = projectID,
@@ -601,12 +601,16 @@ namespace CMS.Controllers.Drawings
             return item;
         }
 
-        private static List<T> AddOptionsFromLibrary<T>(List<T> options, List<string[]> library, Func<string, string, T> add) where T : DrawingOption
+        /// <summary>
+        /// Compares with the project's options as the context holds them, added ones included.
+        /// </summary>
+        private List<T> AddOptionsFromLibrary<T>(DbSet<T> options, List<string[]> library, Func<string, string, T> add) where T : DrawingOption
         {
+            GetProjectOptions(options);
             var result = new List<T>();
             foreach (var template in library)
             {
-                if (!options.Any(x => x.Symbol == template[1]) && !result.Any(x => x.Symbol == template[1]))
+                if (!options.Local.Any(x => x.ProjectID == projectID && x.Symbol == template[1]))
                 {
                     result.Add(add(template[0], template[1]));
                 }
