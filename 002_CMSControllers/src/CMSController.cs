@@ -286,8 +286,8 @@ namespace CMS.Controllers
         }
 
         /// <summary>
-        /// Uploads the file and adds it as a new attachment to the collection; null when the upload
-        /// failed. The stored file is removed again when the changes are reverted.
+        /// Uploads the file and adds an attachment for it to the collection; null when the upload
+        /// fails. The upload is recorded in UploadedFiles, so reverting deletes it again.
         /// </summary>
         protected U AddFileAttachment<U>(ICollection<U> attachments, string fileName) where U : class, IFileAttachment, new()
         {
@@ -304,15 +304,15 @@ namespace CMS.Controllers
         }
 
         /// <summary>
-        /// Queues the stored file for deletion and deletes the attachment row.
+        /// Queues the attachment's stored file in FilesToDelete and deletes the attachment.
         /// </summary>
-        protected void DeleteFileAttachment<U>(U item) where U : class, IFileAttachment
+        protected void DeleteFileAttachment<U>(U attachment, System.Data.Entity.DbSet<U> collection) where U : class, IFileAttachment
         {
-            if (item.GUID != null)
+            if (attachment.GUID != null)
             {
-                FilesToDelete.Add(item.GUID.Value);
+                FilesToDelete.Add(attachment.GUID.Value);
             }
-            DeleteItem(item, context.Set<U>());
+            DeleteItem(attachment, collection);
         }
 
         /// <summary>

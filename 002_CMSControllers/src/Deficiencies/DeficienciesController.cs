@@ -193,7 +193,7 @@ namespace CMS.Controllers.Deficiencies
 
         public void DeleteAttachment(DeficiencyAttachment item)
         {
-            DeleteFileAttachment(item);
+            DeleteFileAttachment(item, context.Set<DeficiencyAttachment>());
         }
         #endregion
     }

@@ -234,7 +234,7 @@ namespace CMS.Controllers.Drawings
 
         public void DeleteDrawingFile(DrawingFile item)
         {
-            DeleteFileAttachment(item);
+            DeleteFileAttachment(item, context.Set<DrawingFile>());
         }
 
         /// <summary>
@@ -734,7 +734,7 @@ namespace CMS.Controllers.Drawings
 
         public void DeleteAttachment(DrawingAttachment item)
         {
-            DeleteFileAttachment(item);
+            DeleteFileAttachment(item, context.Set<DrawingAttachment>());
         }
         #endregion
     }

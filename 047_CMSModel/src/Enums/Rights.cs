@@ -5,10 +5,12 @@ namespace CMS.Model
     /// </summary>
     public enum Rights
     {
+        AcknowledgePerformance,
         ArchiveDrawings,
         ConcreteAdd,
         ConcreteDelete,
         ConcreteEdit,
+        CopyProjects,
         doCrossLookupRights,
         doEditCrossLookupRights,
         DownloadDrawings,
@@ -17,15 +19,21 @@ namespace CMS.Model
         EditDeficienciesAsClient,
         EditDrawings,
         EditPerformance,
+        EditPerformanceMonths,
         EditPhotos,
         EditPhotosAsClient,
+        EditProjects,
         EditSendingSlips,
+        ExportProjects,
         Intranet,
         ParticipateInOpeningMeeting,
         PrintDeficiencies,
         PrintDrawings,
         PrintPhotos,
+        PrintProjects,
+        PrintUsers,
         ProjectOptions,
+        ShowProjectOverview,
         ViewAllProjects,
         ViewProjects
     }
