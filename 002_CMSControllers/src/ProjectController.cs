@@ -3,6 +3,7 @@ using CMS.Model;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
+using System.IO;
 using System.Linq;
 
 namespace CMS.Controllers
@@ -158,42 +159,57 @@ namespace CMS.Controllers
             return result;
         }
 
-        public void DeleteEmailList(EmailList item)
+        #region Photos
+        public Photo GetPhoto(int id)
         {
-            // The list items are copied first so deleting them does not change the sequence being
-            // enumerated. Items are removed before their list.
-            item.Items.ToList().ForEach(x => DeleteEmailListItem(x));
-            DeleteItem(item, context.EmailLists);
+            var result = (from Photo x in context.Photos where x.ID == id select x);
+            return Executor.GetFirstOrDefault(result);
         }
 
-        public EmailListItem AddEmailListItem(EmailList list)
+        public void RefreshPhoto(Photo item)
         {
-            EmailListItem result = new EmailListItem()
+            this.RefreshItem(item, context.Photos);
+        }
+
+        public void SavePhoto(Photo item, string fileName)
+        {
+            try
             {
-                List = list
-            };
-            context.EmailListItems.Add(result);
-            return result;
+                if (File.Exists(fileName))
+                {
+                    File.Delete(fileName);
+                }
+                if (item.GUID != null)
+                {
+                    DownloadFile(item.GUID.Value, fileName, item.CRC == null ? (uint?)null : (uint)item.CRC);
+                }
+            }
+            catch (Exception ex)
+            {
+                OnDataError(ex);
+            }
         }
-
-        public void DeleteEmailListItem(EmailListItem item)
-        {
-            DeleteItem(item, context.EmailListItems);
-        }
-
-        public void RefreshEmailListItem(EmailListItem item)
-        {
-            RefreshItem(item, context.EmailListItems);
-        }
+        #endregion
 
         #region Lookup lists
-        /// <summary>
-        /// The project's letters, sorted by name.
-        /// </summary>
+        public List<ProjectLetter> GetProjectLetters()
+        {
+            var q = context.ProjectLetters.Where(i => i.ProjectID == projectID);
+            return Executor.GetList(q);
+        }
+
         public List<ProjectLetter> GetLetters()
         {
-            var query = context.ProjectLetters.Where(i => i.ProjectID == projectID).OrderBy(i => i.Name);
-            return query.GetList();
+            return GetProjectLetters();
+        }
+
+        /// <summary>
+        /// The concrete types of the project's (site) register.
+        /// </summary>
+        public List<Concrete> GetConcretes()
+        {
+            var query = context.Concretes.Where(i => i.ProjectID == projectID).OrderBy(i => i.Number);
+            return Executor.GetList(query);
         }
         #endregion
 

@@ -23,21 +23,17 @@ namespace CMS.Model
         /// </summary>
         private static readonly Type[] OtherEntities =
         {
-            typeof(ApplicationTemplate), typeof(Certificate), typeof(CertificateAttachment), typeof(CompanyAttachment), typeof(Concrete),
-            typeof(ConcreteAdditive), typeof(ConcreteAdmixture), typeof(ConcreteAggregate), typeof(ConcreteCement),
-            typeof(ConcreteDeliverySlip), typeof(ConcretePlacement), typeof(ConcretePlacementDeliverySlip), typeof(ConcreteTest),
-            typeof(ConcreteWater), typeof(DailyReportAttachment), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
-            typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem), typeof(Department),
-            typeof(DrawingAttachment), typeof(DrawingChange), typeof(DrawingFile), typeof(Email), typeof(EmailAttachment), typeof(EmployeeCertificate),
-            typeof(EmployeeCertificateAttachment), typeof(IncomingSendingItem), typeof(Link), typeof(MachineOperation),
-            typeof(MaterialDelivery), typeof(Meeting), typeof(MeetingAttachment), typeof(MeetingAttendee), typeof(MeetingDistributionItem),
-            typeof(MeetingHistoryItem), typeof(MeetingItemBase), typeof(MeetingTodoItem), typeof(MeetingType),
-            typeof(OpportunityAttachment), typeof(OpportunityContractingPointOfContact),
+            typeof(ApplicationTemplate), typeof(DailyReportAttachment), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
+            typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem),
+            typeof(DrawingAttachment), typeof(DrawingChange), typeof(DrawingFile),
+            typeof(Email), typeof(EmailAttachment), typeof(IncomingSendingItem),
+            typeof(Link), typeof(MachineOperation), typeof(MaterialDelivery), typeof(MeetingTodoItem), typeof(OpportunityAttachment),
+            typeof(OpportunityContractingPointOfContact),
             typeof(OpportunityItem), typeof(OpportunityTechnicalPointOfContact), typeof(OutgoingSendingItem),
             typeof(ProjectContractingPointOfContact),
             typeof(ProjectTechnicalPointOfContact), typeof(QCList), typeof(QCTemplate), typeof(Report), typeof(SendingDrawing),
             typeof(SubmissionResult), typeof(TimeDay), typeof(TimePerformance),
-            typeof(TimeStandard), typeof(Topic), typeof(Warranty), typeof(Worker)
+            typeof(TimeStandard), typeof(Warranty), typeof(Worker)
         };
 
         public CMSContext(DbConnection existingConnection, bool contextOwnsConnection) : base(existingConnection, contextOwnsConnection)
@@ -48,11 +44,37 @@ namespace CMS.Model
 
         public DbSet<BuildingType> BuildingTypes { get; set; }
 
+        public DbSet<CertificateAttachment> CertificateAttachments { get; set; }
+
+        public DbSet<Certificate> Certificates { get; set; }
+
         public DbSet<CertificateType> CertificateTypes { get; set; }
 
         public DbSet<Company> Companies { get; set; }
 
+        public DbSet<CompanyAttachment> CompanyAttachments { get; set; }
+
         public DbSet<CompanyCategory> CompanyCategories { get; set; }
+
+        public DbSet<ConcreteAdditive> ConcreteAdditives { get; set; }
+
+        public DbSet<ConcreteAdmixture> ConcreteAdmixtures { get; set; }
+
+        public DbSet<ConcreteAggregate> ConcreteAggregates { get; set; }
+
+        public DbSet<ConcreteCement> ConcreteCements { get; set; }
+
+        public DbSet<ConcreteDeliverySlip> ConcreteDeliverySlips { get; set; }
+
+        public DbSet<ConcretePlacementDeliverySlip> ConcretePlacementDeliverySlips { get; set; }
+
+        public DbSet<ConcretePlacement> ConcretePlacements { get; set; }
+
+        public DbSet<Concrete> Concretes { get; set; }
+
+        public DbSet<ConcreteTest> ConcreteTests { get; set; }
+
+        public DbSet<ConcreteWater> ConcreteWaters { get; set; }
 
         public DbSet<Contract> Contracts { get; set; }
 
@@ -75,6 +97,8 @@ namespace CMS.Model
         public DbSet<DeficiencyStatus> DeficiencyStatuses { get; set; }
 
         public DbSet<DeficiencyType> DeficiencyTypes { get; set; }
+
+        public DbSet<Department> Departments { get; set; }
 
         public DbSet<Designer> Designers { get; set; }
 
@@ -106,6 +130,10 @@ namespace CMS.Model
 
         public DbSet<EmailList> EmailLists { get; set; }
 
+        public DbSet<EmployeeCertificateAttachment> EmployeeCertificateAttachments { get; set; }
+
+        public DbSet<EmployeeCertificate> EmployeeCertificates { get; set; }
+
         public DbSet<Employee> Employees { get; set; }
 
         public DbSet<Language> Languages { get; set; }
@@ -116,9 +144,23 @@ namespace CMS.Model
 
         public DbSet<Machine> Machines { get; set; }
 
+        public DbSet<MeetingAttachment> MeetingAttachments { get; set; }
+
+        public DbSet<MeetingAttendee> MeetingAttendees { get; set; }
+
+        public DbSet<MeetingDistributionItem> MeetingDistributionItems { get; set; }
+
+        public DbSet<MeetingHistoryItem> MeetingHistoryItems { get; set; }
+
+        public DbSet<MeetingItemBase> MeetingItems { get; set; }
+
+        public DbSet<Meeting> Meetings { get; set; }
+
         public DbSet<MeetingTemplate> MeetingTemplates { get; set; }
 
         public DbSet<MeetingTopicTemplate> MeetingTopicTemplates { get; set; }
+
+        public DbSet<MeetingType> MeetingTypes { get; set; }
 
         public DbSet<Modification> Modifications { get; set; }
 
@@ -178,6 +220,8 @@ namespace CMS.Model
 
         public DbSet<TodoStatus> TodoStatuses { get; set; }
 
+        public DbSet<Topic> Topics { get; set; }
+
         public DbSet<User> Users { get; set; }
 
         public DbSet<VisibleProject> VisibleProjects { get; set; }
@@ -212,6 +256,7 @@ namespace CMS.Model
             modelBuilder.Entity<Project>().HasMany(x => x.Currencies).WithMany();
             modelBuilder.Entity<Project>().HasMany(x => x.ExecutingCompanies).WithMany().Map(x => x.ToTable("project_executing_companies"));
             modelBuilder.Entity<MeetingItemBase>().HasMany(x => x.Responsibles).WithMany();
+            modelBuilder.Entity<MeetingItemBase>().HasMany(x => x.Photos).WithMany();
             modelBuilder.Entity<MeetingItemBase>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));
             modelBuilder.Entity<ConcretePlacement>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));
             modelBuilder.Entity<DrawingVersion>().HasOptional(x => x.Drawing).WithMany(x => x.Versions);

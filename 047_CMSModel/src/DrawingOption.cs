@@ -3,13 +3,12 @@ using System.ComponentModel.DataAnnotations.Schema;
 namespace CMS.Model
 {
     /// <summary>
-    /// An entry of a list a project describes its drawings with: a symbol and its meaning.
+    /// An entry of a list drawings are described with (a project's, or the library's template):
+    /// a symbol and its meaning.
     /// </summary>
     public abstract class DrawingOption : ISortableItem
     {
         public int ID { get; set; }
-
-        public int ProjectID { get; set; }
 
         public string Symbol { get; set; }
 

@@ -5,7 +5,9 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Linq.Expressions;
 using System.Text.RegularExpressions;
+using CMS.Controllers.Admin;
 using CMS.Model;
 using ResX = CMS.ResX;
 
@@ -476,12 +478,12 @@ namespace CMS.Controllers.Drawings
 
         public List<DesignPhase> GetDesignPhases()
         {
-            return GetProjectOptions(context.DesignPhases);
+            return GetProjectOptions(x => x.DesignPhases);
         }
 
         public DesignPhase AddDesignPhase(string name, string symbol)
         {
-            return AddProjectOption(context.DesignPhases, name, symbol);
+            return AddProjectOption(GetProject(projectID).DesignPhases, name, symbol);
         }
 
         public void DeleteDesignPhase(DesignPhase item)
@@ -492,12 +494,12 @@ namespace CMS.Controllers.Drawings
 
         public List<DesignState> GetDesignStates()
         {
-            return GetProjectOptions(context.DesignStates);
+            return GetProjectOptions(x => x.DesignStates);
         }
 
         public DesignState AddDesignState(string name, string symbol)
         {
-            return AddProjectOption(context.DesignStates, name, symbol);
+            return AddProjectOption(GetProject(projectID).DesignStates, name, symbol);
         }
 
         public void DeleteDesignState(DesignState item)
@@ -508,12 +510,12 @@ namespace CMS.Controllers.Drawings
 
         public List<DrawingKind> GetDrawingKinds()
         {
-            return GetProjectOptions(context.DrawingKinds);
+            return GetProjectOptions(x => x.DrawingKinds);
         }
 
         public DrawingKind AddDrawingKind(string name, string symbol)
         {
-            return AddProjectOption(context.DrawingKinds, name, symbol);
+            return AddProjectOption(GetProject(projectID).DrawingKinds, name, symbol);
         }
 
         public void DeleteDrawingKind(DrawingKind item)
@@ -524,12 +526,12 @@ namespace CMS.Controllers.Drawings
 
         public List<DrawingType> GetDrawingTypes()
         {
-            return GetProjectOptions(context.DrawingTypes);
+            return GetProjectOptions(x => x.DrawingTypes);
         }
 
         public DrawingType AddDrawingType(string name, string symbol)
         {
-            return AddProjectOption(context.DrawingTypes, name, symbol);
+            return AddProjectOption(GetProject(projectID).DrawingTypes, name, symbol);
         }
 
         public void DeleteDrawingType(DrawingType item)
@@ -540,12 +542,12 @@ namespace CMS.Controllers.Drawings
 
         public List<DrawingCustomAttribute> GetCustomAttributes()
         {
-            return GetProjectOptions(context.DrawingCustomAttributes);
+            return GetProjectOptions(x => x.DrawingCustomAttributes);
         }
 
         public DrawingCustomAttribute AddCustomAttribute(string name, string symbol)
         {
-            return AddProjectOption(context.DrawingCustomAttributes, name, symbol);
+            return AddProjectOption(GetProject(projectID).DrawingCustomAttributes, name, symbol);
         }
 
         public void DeleteCustomAttribute(DrawingCustomAttribute item)
@@ -560,42 +562,52 @@ namespace CMS.Controllers.Drawings
         /// </summary>
         public List<DesignPhase> AddDesignPhasesFromLibrary()
         {
-            return AddOptionsFromLibrary(context.DesignPhases, Executor.GetList(context.DesignPhaseTemplates).ConvertAll(x => new[] { x.Name, x.Symbol }), AddDesignPhase);
+            using (var admin = new AdminController(UserName))
+            {
+                return AddOptionsFromLibrary(GetProject(projectID).DesignPhases, admin.GetDesignPhases(), AddDesignPhase);
+            }
         }
 
         public List<DesignState> AddDesignStatesFromLibrary()
         {
-            return AddOptionsFromLibrary(context.DesignStates, Executor.GetList(context.DesignStateTemplates).ConvertAll(x => new[] { x.Name, x.Symbol }), AddDesignState);
+            using (var admin = new AdminController(UserName))
+            {
+                return AddOptionsFromLibrary(GetProject(projectID).DesignStates, admin.GetDesignStates(), AddDesignState);
+            }
         }
 
         public List<DrawingKind> AddDrawingKindsFromLibrary()
         {
-            return AddOptionsFromLibrary(context.DrawingKinds, Executor.GetList(context.DrawingKindTemplates).ConvertAll(x => new[] { x.Name, x.Symbol }), AddDrawingKind);
+            using (var admin = new AdminController(UserName))
+            {
+                return AddOptionsFromLibrary(GetProject(projectID).DrawingKinds, admin.GetDrawingKinds(), AddDrawingKind);
+            }
         }
 
         public List<DrawingType> AddDrawingTypesFromLibrary()
         {
-            return AddOptionsFromLibrary(context.DrawingTypes, Executor.GetList(context.DrawingTypeTemplates).ConvertAll(x => new[] { x.Name, x.Symbol }), AddDrawingType);
+            using (var admin = new AdminController(UserName))
+            {
+                return AddOptionsFromLibrary(GetProject(projectID).DrawingTypes, admin.GetDrawingTypes(), AddDrawingType);
+            }
         }
 
-        private List<T> GetProjectOptions<T>(DbSet<T> options) where T : DrawingOption
+        private List<T> GetProjectOptions<T>(Expression<Func<Project, IEnumerable<T>>> options) where T : DrawingOption
         {
-            var query = (from T x in options where x.ProjectID == projectID orderby x.Order select x);
+            var query = context.Projects.Where(x => x.ID == projectID).SelectMany(options).OrderBy(x => x.Order);
             return Executor.GetList(query);
         }
 
         /// <summary>
         /// The new option comes last.
         /// </summary>
-        private T AddProjectOption<T>(DbSet<T> options, string name, string symbol) where T : DrawingOption, new()
+        private static T AddProjectOption<T>(ICollection<T> options, string name, string symbol) where T : DrawingOption, new()
         {
-            GetProjectOptions(options);
             var item = new T()
             {
-                ProjectID = projectID,
                 Name = name,
                 Symbol = symbol,
-                Order = options.Local.Count(x => x.ProjectID == projectID)
+                Order = options.Count
             };
             options.Add(item);
             return item;
@@ -604,15 +616,14 @@ namespace CMS.Controllers.Drawings
         /// <summary>
         /// Compares with the project's options as the context holds them, added ones included.
         /// </summary>
-        private List<T> AddOptionsFromLibrary<T>(DbSet<T> options, List<string[]> library, Func<string, string, T> add) where T : DrawingOption
+        private static List<T> AddOptionsFromLibrary<T>(ICollection<T> options, IEnumerable<DrawingOption> library, Func<string, string, T> add) where T : DrawingOption
         {
-            GetProjectOptions(options);
             var result = new List<T>();
             foreach (var template in library)
             {
-                if (!options.Local.Any(x => x.ProjectID == projectID && x.Symbol == template[1]))
+                if (!options.Any(x => x.Symbol == template.Symbol))
                 {
-                    result.Add(add(template[0], template[1]));
+                    result.Add(add(template.Name, template.Symbol));
                 }
             }
             return result;

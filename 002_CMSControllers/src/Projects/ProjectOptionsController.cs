@@ -128,12 +128,6 @@ namespace CMS.Controllers.Projects
             DeleteItem(item, context.WBSItems);
         }
 
-        public List<ProjectLetter> GetProjectLetters()
-        {
-            var q = context.ProjectLetters.Where(i => i.ProjectID == projectID);
-            return Executor.GetList(q);
-        }
-
         public ProjectLetter AddProjectLetter()
         {
             var item = new ProjectLetter() { ProjectID = projectID };
@@ -273,35 +267,6 @@ namespace CMS.Controllers.Projects
         {
             template = GetReportTemplate();
             template.ReportLogo = null;
-        }
-
-        private byte[] LoadFile(string fileName)
-        {
-            // A missing file is reported before the extension is checked.
-            if (!File.Exists(fileName))
-            {
-                throw new FileNotFoundException(string.Format(CMS.ResX.CMS.FileNotFound, fileName));
-            }
-
-            // The comparison ignores case, so ".PNG" passes. Only these five extensions are
-            // accepted; for example, ".jpeg" and ".gif" are rejected.
-            var ext = Path.GetExtension(fileName).ToLower();
-            if (ext != ".jpg" && 
-                ext != ".bmp" && 
-                ext != ".wmf" && 
-                ext != ".emf" &&
-                ext != ".png")
-            {
-                throw new NotSupportedException("Cannot use file format");
-            }
-            else
-            {
-                // Convert to bitmap
-                Image image = Image.FromFile(fileName);
-                Bitmap originalImage = new Bitmap(image);
-                image.Dispose();
-                return CMS.Tools.Drawing.Images.ImageToByteArray(originalImage);
-            }
         }
 
         /// <summary>

@@ -104,14 +104,6 @@ namespace CMS.Controllers.Projects
         }
 
         /// <summary>
-        /// Removes a project for good; meant for one just created whose dialog was cancelled.
-        /// </summary>
-        public void AdminDeleteProject(Project item)
-        {
-            this.DeleteItem(item, context.Projects);
-        }
-
-        /// <summary>
         /// Puts the project in the recycle bin with the reason the user gave.
         /// </summary>
         public void DeleteProject(Project item, string reason)
