@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using CMS.Controllers.Drawings;
 using CMS.Controllers.Files;
+using CMS.Controllers.Projects;
 using CMS.Model;
 using Xunit;
 
@@ -233,6 +234,32 @@ namespace CMS.Tests.Controllers.Drawings
 				Assert.Equal("B1", Assert.Single(controller.GetCustomAttributes()).Symbol);
 				Assert.Null(controller.GetDrawings().Single().DesignPhase);
 			}
+		}
+
+		[SkippableFact]
+		public void OptionsAreCopiedFromAnotherProject()
+		{
+			int otherID;
+			using (var context = database.CreateContext())
+			{
+				var other = new Project { Name = "Other project", DesignPhasesName = "Phases" };
+				other.DesignPhases.Add(new DesignPhase { Name = "Draft", Symbol = "D" });
+				other.DrawingKinds.Add(new DrawingKind { Name = "Architecture", Symbol = "A" });
+				context.Projects.Add(other);
+				context.SaveChanges();
+				otherID = other.ID;
+			}
+			// The options dialog copies through its own controller, saves, and reloads its lists.
+			using (var options = new ProjectOptionsController(projectID, "admin"))
+			{
+				options.CopyOptionsFromProject(otherID, false, false, true);
+				Assert.True(options.SaveChanges());
+			}
+			using var controller = Controller();
+
+			Assert.Equal("D", Assert.Single(controller.GetDesignPhases()).Symbol);
+			Assert.Equal("A", Assert.Single(controller.GetDrawingKinds()).Symbol);
+			Assert.Equal("Phases", controller.GetProject(projectID).DesignPhasesName);
 		}
 
 		[SkippableFact]
