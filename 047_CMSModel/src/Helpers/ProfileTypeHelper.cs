@@ -17,7 +17,7 @@ namespace CMS.Model.Helpers
         {
             if (type == ProfileType.Administrator)
             {
-                return Enum.GetValues(typeof(Rights)).Cast<Rights>().Where(x => x != Rights.EditPhotosAsClient && x != Rights.EditDeficienciesAsClient).ToList();
+                return Enum.GetValues(typeof(Rights)).Cast<Rights>().Where(x => x != Rights.EditPhotosAsClient && x != Rights.DailyReportsEditAsClient && x != Rights.EditDeficienciesAsClient).ToList();
             }
             return new List<Rights>
             {

@@ -12,18 +12,25 @@ namespace CMS.Tests.Controllers
 	/// </summary>
 	static class DirectoryFileServer
 	{
-		static readonly string folder = Directory.CreateTempSubdirectory("cms-files-").FullName;
+		static readonly Lazy<string> folder = new Lazy<string>(() =>
+		{
+			var path = Directory.CreateTempSubdirectory("cms-files-").FullName;
+			AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(path, true);
+			return path;
+		});
+
+		public static string Folder => folder.Value;
 
 		public static void Use(DatabaseConnection connection)
 		{
 			connection.FileServerType = FileServerType.Directory;
-			connection.DirectoryPath = folder;
+			connection.DirectoryPath = Folder;
 			FileManagerFactory.Instance.Reset();
 		}
 
 		/// <summary>
 		/// Whether a file is stored under the ID.
 		/// </summary>
-		public static bool Holds(Guid id) => File.Exists(Path.Combine(folder, id.ToString()));
+		public static bool Holds(Guid id) => File.Exists(Path.Combine(Folder, id.ToString()));
 	}
 }
