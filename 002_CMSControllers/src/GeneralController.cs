@@ -358,6 +358,15 @@ namespace CMS.Controllers {
 		}
 
 		/// <summary>
+		/// The report layouts of the module, sorted by name.
+		/// </summary>
+		public List<Report> GetReports(ModuleType module) {
+			string name = module.ToString();
+			IQueryable<Report> query = from a in context.Set<Report>() where a.Module == name orderby a.Name select a;
+			return Executor.GetList(query);
+		}
+
+		/// <summary>
 		/// The entries of an option list in the order the user gave them.
 		/// </summary>
 		protected List<T> GetOptions<T>(DbSet<T> options) where T : OptionBase {
@@ -416,18 +425,11 @@ namespace CMS.Controllers {
 		/// <summary>
 		/// Removes the project for good with all its data (WBS, drawings, meetings, daily reports,
 		/// deficiencies, photos, QC, concrete, ...) and queues their stored files; a user whose
-		/// current project it is keeps none. Only cleared current versions of drawings are saved
-		/// here; the rest waits for SaveChanges.
+		/// current project it is keeps none. Nothing is saved here.
 		/// </summary>
 		public void AdminDeleteProject(Project item) {
 			var purged = new HashSet<object>();
 			Func<object, bool> owned = x => !(x is User);
-			// A drawing and its current version refer to each other, and no single save can order
-			// their deletes: the links are cleared and saved first.
-			if(item.Drawings.Any(x => x.CurrentVersion != null)) {
-				item.Drawings.ToList().ForEach(x => x.CurrentVersion = null);
-				SaveChanges();
-			}
 			int id = item.ID;
 			// Rows that name the project by its ID alone.
 			PurgeRows(context.Set<QCList>().Where(x => x.ProjectID == id), owned, purged);
@@ -437,6 +439,8 @@ namespace CMS.Controllers {
 			PurgeRows(context.Set<Concrete>().Where(x => x.ProjectID == id), owned, purged);
 			PurgeRows(context.Set<Performance>().Where(x => x.ProjectID == id), owned, purged);
 			PurgeRows(context.Set<TodoItem>().Where(x => x.ProjectID == id), owned, purged);
+			PurgeRows(context.SendingItems.Where(x => x.ProjectID == id), owned, purged);
+			PurgeRows(context.Designers.Where(x => x.ProjectID == id), owned, purged);
 			Purge(item, owned, purged);
 		}
 

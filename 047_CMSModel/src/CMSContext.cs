@@ -24,14 +24,13 @@ namespace CMS.Model
         private static readonly Type[] OtherEntities =
         {
             typeof(ApplicationTemplate), typeof(DeficiencyAttachment), typeof(DeficiencyCauser),
-            typeof(DeficiencyOccasion), typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem),
-            typeof(Designer), typeof(Drawing), typeof(DrawingAttachment), typeof(DrawingChange), typeof(DrawingFile),
-            typeof(DrawingVersion), typeof(Email), typeof(EmailAttachment), typeof(IncomingSendingItem),
+            typeof(DeficiencyOccasionAttendee), typeof(DeficiencyOccasionDistributionItem),
+            typeof(DrawingAttachment), typeof(DrawingChange), typeof(DrawingFile),
+            typeof(Email), typeof(EmailAttachment), typeof(IncomingSendingItem),
             typeof(MeetingTodoItem),
             typeof(OutgoingSendingItem),
             typeof(ProjectContractingPointOfContact),
             typeof(ProjectTechnicalPointOfContact), typeof(QCList), typeof(QCTemplate), typeof(Report), typeof(SendingDrawing),
-            typeof(SendingItem),
             typeof(Warranty)
         };
 
@@ -91,11 +90,17 @@ namespace CMS.Model
 
         public DbSet<Deficiency> Deficiencies { get; set; }
 
+        public DbSet<DeficiencyHistoryItem> DeficiencyHistoryItems { get; set; }
+
+        public DbSet<DeficiencyOccasion> DeficiencyOccasions { get; set; }
+
         public DbSet<DeficiencyStatus> DeficiencyStatuses { get; set; }
 
         public DbSet<DeficiencyType> DeficiencyTypes { get; set; }
 
         public DbSet<Department> Departments { get; set; }
+
+        public DbSet<Designer> Designers { get; set; }
 
         public DbSet<DesignPhase> DesignPhases { get; set; }
 
@@ -107,6 +112,8 @@ namespace CMS.Model
 
         public DbSet<DrawingCustomAttribute> DrawingCustomAttributes { get; set; }
 
+        public DbSet<DrawingHistoryItem> DrawingHistoryItems { get; set; }
+
         public DbSet<DrawingKind> DrawingKinds { get; set; }
 
         public DbSet<DrawingKindTemplate> DrawingKindTemplates { get; set; }
@@ -114,6 +121,10 @@ namespace CMS.Model
         public DbSet<DrawingType> DrawingTypes { get; set; }
 
         public DbSet<DrawingTypeTemplate> DrawingTypeTemplates { get; set; }
+
+        public DbSet<DrawingVersion> DrawingVersions { get; set; }
+
+        public DbSet<Drawing> Drawings { get; set; }
 
         public DbSet<EmailListItem> EmailListItems { get; set; }
 
@@ -207,6 +218,8 @@ namespace CMS.Model
 
         public DbSet<Role> Roles { get; set; }
 
+        public DbSet<SendingItem> SendingItems { get; set; }
+
         public DbSet<SpecialRight> SpecialRights { get; set; }
 
         public DbSet<Subcontract> Subcontracts { get; set; }
@@ -270,8 +283,7 @@ namespace CMS.Model
             modelBuilder.Entity<MeetingItemBase>().HasMany(x => x.Photos).WithMany();
             modelBuilder.Entity<MeetingItemBase>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));
             modelBuilder.Entity<ConcretePlacement>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));
-            modelBuilder.Entity<Drawing>().HasOptional(x => x.CurrentVersion).WithMany();
-            modelBuilder.Entity<DrawingVersion>().HasOptional(x => x.Drawing).WithMany();
+            modelBuilder.Entity<DrawingVersion>().HasOptional(x => x.Drawing).WithMany(x => x.Versions);
         }
 
         /// <summary>

@@ -17,12 +17,13 @@ namespace CMS.Model.Helpers
         {
             if (type == ProfileType.Administrator)
             {
-                return Enum.GetValues(typeof(Rights)).Cast<Rights>().Where(x => x != Rights.EditPhotosAsClient && x != Rights.DailyReportsEditAsClient).ToList();
+                return Enum.GetValues(typeof(Rights)).Cast<Rights>().Where(x => x != Rights.EditPhotosAsClient && x != Rights.DailyReportsEditAsClient && x != Rights.EditDeficienciesAsClient).ToList();
             }
             return new List<Rights>
             {
                 Rights.ConcreteAdd, Rights.ConcreteEdit, Rights.ConcreteDelete, Rights.DownloadPhotos, Rights.EditPhotos, Rights.PrintPhotos,
-                Rights.ProjectOptions, Rights.ParticipateInOpeningMeeting
+                Rights.ProjectOptions, Rights.ParticipateInOpeningMeeting, Rights.EditDrawings, Rights.DownloadDrawings, Rights.PrintDrawings,
+                Rights.EditSendingSlips, Rights.EditDeficiencies, Rights.PrintDeficiencies
             };
         }
     }

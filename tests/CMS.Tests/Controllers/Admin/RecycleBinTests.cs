@@ -82,8 +82,6 @@ namespace CMS.Tests.Controllers.Admin
 				project.Machines.Add(new Machine { Name = "Crane" });
 				project.EmailLists.Add(new EmailList { Name = "Site", Items = { new EmailListItem { Name = "Max" } } });
 				context.SaveChanges();
-				// A drawing and its current version refer to each other.
-				drawing.CurrentVersion = version;
 				context.Set<QCList>().Add(new QCList { ProjectID = project.ID, QCItems = { new QCItem { WBSItem = floor } } });
 				context.SaveChanges();
 			}

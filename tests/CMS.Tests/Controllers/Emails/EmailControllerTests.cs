@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using CMS.Controllers.Emails;
 using CMS.Controllers.Files;
-using CMS.DB;
 using CMS.Model;
 using CMS.Tools.Net;
 using Xunit;
@@ -21,21 +20,13 @@ namespace CMS.Tests.Controllers.Emails
 	/// </summary>
 	public sealed class EmailControllerTests : IDisposable
 	{
-		/// <summary>
-		/// CMSController keeps the first file manager it gets for the whole process, so the tests
-		/// share one folder as their file server.
-		/// </summary>
-		static readonly string files = CreateFileFolder();
-
 		static readonly byte[] content = Encoding.UTF8.GetBytes("Slump 42 cm, 14:10");
 
 		readonly ClientDatabase database = new ClientDatabase();
 
 		public EmailControllerTests()
 		{
-			database.Connection.FileServerType = FileServerType.Directory;
-			database.Connection.DirectoryPath = files;
-			FileManagerFactory.Instance.Reset();
+			DirectoryFileServer.Use(database.Connection);
 		}
 
 		public void Dispose()
@@ -115,7 +106,7 @@ namespace CMS.Tests.Controllers.Emails
 				id = attachment.GUID.Value;
 				// ForwardEmailCommand, then ShowAttachmentCommand.
 				Assert.Equal(content, manager.SaveAttachment(attachment));
-				var file = Path.Combine(files, "plan.txt");
+				var file = Path.Combine(DirectoryFileServer.Folder, "plan.txt");
 				manager.SaveAttachment(attachment, file);
 				Assert.Equal(content, File.ReadAllBytes(file));
 				File.Delete(file);
@@ -128,7 +119,7 @@ namespace CMS.Tests.Controllers.Emails
 				Assert.Equal("Dates", manager.GetEmails().Single().Subject);
 			using (var context = database.CreateContext())
 				Assert.Empty(context.Set<EmailAttachment>());
-			Assert.False(File.Exists(Path.Combine(files, id.ToString())));
+			Assert.False(DirectoryFileServer.Holds(id));
 		}
 
 		[SkippableFact]
@@ -159,13 +150,6 @@ namespace CMS.Tests.Controllers.Emails
 				manager.SaveChanges();
 				Assert.Empty(manager.GetEmailLists(projectID));
 			}
-		}
-
-		static string CreateFileFolder()
-		{
-			var folder = Directory.CreateTempSubdirectory().FullName;
-			AppDomain.CurrentDomain.ProcessExit += (sender, e) => Directory.Delete(folder, true);
-			return folder;
 		}
 	}
 }
