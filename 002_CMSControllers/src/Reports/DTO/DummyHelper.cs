@@ -249,7 +249,14 @@ namespace CMS.Controllers.Reports.DTO
                 ActualStartDate = Format(project.ActualStartDate, culture),
                 ActualEndDate = Format(project.ActualEndDate, culture),
                 TotalEndDate = Format(project.TotalEndDate, culture),
-                Companies = string.Join(", ", project.ProjectCompanies.Where(x => !x.Inactive && x.Company != null).Select(x => x.Company.Name))
+                Companies = string.Join(", ", project.ProjectCompanies.Where(x => !x.Inactive && x.Company != null).Select(x => x.Company.Name)),
+                WBSName = project.WBSName,
+                LocationName = project.LocationName,
+                DesignPhasesName = project.DesignPhasesName,
+                DesignStatesName = project.DesignStatesName,
+                DrawingKindsName = project.DrawingKindsName,
+                DrawingTypesName = project.DrawingTypesName,
+                DrawingCustomAttributesName = project.DrawingCustomAttributesName
             };
         }
 
@@ -512,6 +519,71 @@ namespace CMS.Controllers.Reports.DTO
                 CheckOK = item.CheckOK,
                 Comments = item.Comments,
                 ModifiedOn = Format(item.ModifiedOn, culture)
+            };
+        }
+
+        public static Drawing GetDummy(Model.Drawing drawing)
+        {
+            var version = drawing.CurrentVersion;
+            return new Drawing
+            {
+                Number = drawing.Number,
+                Name = drawing.Name,
+                Description = drawing.Description,
+                Scale = drawing.Scale,
+                Size = drawing.Size,
+                WBSItem = drawing.WBSItem?.FullName,
+                Designer = drawing.Designer?.FullName,
+                DesignPhase = drawing.DesignPhase?.Name,
+                DesignState = drawing.DesignState?.Name,
+                DrawingKind = drawing.DrawingKind?.Name,
+                DrawingType = drawing.DrawingType?.Name,
+                CustomAttribute = drawing.CustomAttribute?.Name,
+                Index = version?.Index,
+                VersionName = version?.Name,
+                DrawnBy = version?.DrawnBy,
+                ApprovedBy = version?.ApprovedBy
+            };
+        }
+
+        public static SendingItem GetDummy(Model.SendingItem item)
+        {
+            return new SendingItem
+            {
+                SendingNumber = item.SendingNumber,
+                Outgoing = item is OutgoingSendingItem,
+                SentBy = item.SentBy,
+                SentTo = item.SentTo,
+                ResponseReceivedBy = (item as OutgoingSendingItem)?.ResponseReceivedBy,
+                Drawings = item.Drawings.Select(x => new SendingDrawing { Number = x.Drawing?.Number, Name = x.Drawing?.Name, Index = x.DrawingVersion?.Index }).ToList()
+            };
+        }
+
+        /// <summary>
+        /// The deficiency, with the state the causer has in it where a causer is given.
+        /// </summary>
+        public static Deficiency GetDummy(Model.Deficiency deficiency, Model.Company causer, CultureInfo culture)
+        {
+            var causerState = causer == null ? null : deficiency.Causers.FirstOrDefault(x => x.Company?.ID == causer.ID);
+            return new Deficiency
+            {
+                Number = deficiency.Number?.ToString(culture),
+                Description = deficiency.Description,
+                Location = deficiency.Location,
+                WBSItem = deficiency.WBSItem?.FullName,
+                DeficiencyType = Format(deficiency.DeficiencyType, culture),
+                Occasion = deficiency.Occasion?.Name,
+                DateEntered = Format(deficiency.DateEntered, culture),
+                Deadline = Format(deficiency.Deadline, culture),
+                IsSafetyIssue = deficiency.IsSafetyIssue,
+                Status = Format(deficiency.Status, culture),
+                StatusDate = Format(deficiency.StatusDate, culture),
+                StatusEnteredBy = deficiency.StatusEnteredBy,
+                StatusComment = deficiency.StatusComment,
+                Causers = string.Join(", ", deficiency.Causers.Where(x => x.Company != null).Select(x => x.Company.Name)),
+                Causer = causer?.Name,
+                CauserStatus = Format(causerState?.Status, culture),
+                CauserStatusDate = Format(causerState?.StatusDate, culture)
             };
         }
     }

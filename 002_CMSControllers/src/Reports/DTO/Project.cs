@@ -61,5 +61,22 @@ namespace CMS.Controllers.Reports.DTO
         public string TotalEndDate { get; set; }
 
         public string Companies { get; set; }
+
+        /// <summary>
+        /// The project's names of the WBS, the locations and the drawing options.
+        /// </summary>
+        public string WBSName { get; set; }
+
+        public string LocationName { get; set; }
+
+        public string DesignPhasesName { get; set; }
+
+        public string DesignStatesName { get; set; }
+
+        public string DrawingKindsName { get; set; }
+
+        public string DrawingTypesName { get; set; }
+
+        public string DrawingCustomAttributesName { get; set; }
     }
 }

@@ -11,6 +11,8 @@ using CMS.Controllers.Acquisition;
 using CMS.Controllers.Addresses;
 using CMS.Controllers.ConcreteReports;
 using CMS.Controllers.DailyReports;
+using CMS.Controllers.Deficiencies;
+using CMS.Controllers.Drawings;
 using CMS.Controllers.Meetings;
 using CMS.Controllers.Photos;
 using CMS.Controllers.Projects;
@@ -229,7 +231,7 @@ namespace CMS.Tests.Controllers.Reports
 		[SkippableFact]
 		public void EachModulePrintsItsCurrentItem()
 		{
-			int projectID, reportID, opportunityID, listID, placementID;
+			int projectID, reportID, opportunityID, listID, placementID, causedID;
 			using (var context = database.CreateContext())
 			{
 				projectID = context.Projects.First().ID;
@@ -245,8 +247,12 @@ namespace CMS.Tests.Controllers.Reports
 				context.Set<QCList>().Add(list);
 				var placement = new ConcretePlacement { ProjectID = projectID, ConstructionElement = "Decke über EG" };
 				context.ConcretePlacements.Add(placement);
+				var caused = new Deficiency { ProjectID = projectID, Description = "Riss in der Wand" };
+				caused.Causers.Add(new DeficiencyCauser { Company = company });
+				context.Deficiencies.Add(caused);
+				context.Deficiencies.Add(new Deficiency { ProjectID = projectID, Description = "Fenster undicht" });
 				context.SaveChanges();
-				(reportID, opportunityID, listID, placementID) = (report.ID, opportunity.ID, list.ID, placement.ID);
+				(reportID, opportunityID, listID, placementID, causedID) = (report.ID, opportunity.ID, list.ID, placement.ID, caused.ID);
 			}
 
 			using (var addresses = new AddressesController("admin"))
@@ -292,6 +298,31 @@ namespace CMS.Tests.Controllers.Reports
 				var placement = concrete.GetConcretePlacement(placementID);
 				var controller = new ConcreteReportsReportController(concrete, placement, null, new List<ConcreteDeliverySlip>(), new List<ConcreteTest>());
 				Assert.Equal("Decke über EG", Printed<Dummy.ConcretePlacement>(controller, ModuleType.ConcreteReports, ReportDataType.Single).ConstructionElement);
+			}
+			using (var drawings = new DrawingsController(projectID, "admin"))
+			{
+				var drawing = drawings.AddDrawing();
+				drawing.Number = "A-101";
+				drawings.AddDrawingVersion(drawing);
+				var sending = drawings.AddOutgoingSendingItem();
+				drawings.AddSendingDrawing(sending, drawing.CurrentVersion);
+				Assert.True(drawings.SaveChanges());
+				var project = drawings.GetProject(projectID);
+				Assert.Equal("0", Printed<Dummy.Drawing>(new DrawingsReportController(project, drawings, drawing, null), ModuleType.Drawings, ReportDataType.Single).Index);
+				Assert.Equal("A-101", Printed<Dummy.SendingItem>(new SendingItemsReportController(drawings, sending), ModuleType.Drawings, ReportDataType.Single).Drawings.Single().Number);
+			}
+			using (var deficiencies = new DeficienciesController(projectID, "admin"))
+			{
+				var all = deficiencies.GetDeficiencies();
+				var causer = deficiencies.GetCompanies().First(x => x.Name == "Testfirma");
+				var current = all.Single(x => x.ID == causedID);
+				Assert.Equal("Testfirma", Printed<Dummy.Deficiency>(new DeficienciesReportController(deficiencies, current, causer, all), ModuleType.Deficiencies, ReportDataType.Single).Causer);
+				// A serial letter to a causer holds the deficiencies it caused.
+				var letter = new ProjectLetter { Name = "Mängelanzeige" };
+				var fastReport = new RecordingReport();
+				new DeficienciesLetterReportController(deficiencies, all, causer, letter).RegisterData(new Report { Module = "Deficiencies", ReportDataType = "SerialLetter" }, fastReport);
+				Assert.Equal("Mängelanzeige", fastReport.Data["ProjectLetter"].Cast<Dummy.ProjectLetter>().Single().Name);
+				Assert.Equal("Riss in der Wand", fastReport.Data["Deficiency"].Cast<Dummy.Deficiency>().Single().Description);
 			}
 			using (var photos = new PhotosController(projectID, "admin"))
 			{
