@@ -113,6 +113,8 @@ namespace CMS.Tests.Controllers.Reports
 			var copy = manager.CopyReport(added);
 			Assert.True(manager.SaveChanges());
 			Assert.NotEqual(added.GUID, copy.GUID);
+			Assert.Equal(new[] { added, copy }, manager.GetReports(ModuleType.Users));
+			Assert.Empty(manager.GetReports(ModuleType.Projects));
 			var exported = Path.Combine(folder, "Kopie.frx");
 			manager.ExportReport(exported, copy);
 			var imported = manager.ImportReport(exported, ModuleType.Users);
