@@ -67,7 +67,7 @@ namespace CMS.Export.Helpers
                 // Stored credentials are checked only after the connection is set, because
                 // validation runs against that database. An unknown connection returns here
                 // without calling Shutdown.
-                if (!Config.SetCurrentConnection(connection))
+                if (!Controllers.Configuration.Definitions.Config.SetCurrentConnection(connection))
                 {
                     MessageBox.Show("Übergebene Datenbankverbindung wurde nicht gefunden.", "Fehler", MessageBoxButton.OK,
                         MessageBoxImage.Hand, MessageBoxResult.None, MessageBoxOptions.ServiceNotification);
