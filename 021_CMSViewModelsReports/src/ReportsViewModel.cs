@@ -1,7 +1,6 @@
 using CMS.Controllers;
 using CMS.Controllers.Admin;
 using CMS.Controllers.Reports;
-using CMS.Controllers.Resources;
 using CMS.Infrastructure.UserNotifications;
 using CMS.Model;
 using CMS.Model.Helpers;
