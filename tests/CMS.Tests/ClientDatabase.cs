@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using CMS.Config.Helpers;
 using CMS.DB;
 using CMS.Model;
@@ -39,6 +40,18 @@ namespace CMS.Tests
 		public DatabaseConnection Connection => database.Connection;
 
 		public CMSContext CreateContext() => database.CreateContext();
+
+		/// <summary>
+		/// The ID of the test project that the database creation makes.
+		/// </summary>
+		public int ProjectID
+		{
+			get
+			{
+				using var context = CreateContext();
+				return context.Projects.First(x => x.Name == CMS.ResX.Config.TestProject).ID;
+			}
+		}
 
 		public void Dispose()
 		{

@@ -14,12 +14,6 @@ namespace CMS.Tests.Controllers.ConcreteReports
 	/// </summary>
 	public class ConcreteReportsControllerTests
 	{
-		static int ProjectID(ClientDatabase db)
-		{
-			using var context = db.CreateContext();
-			return context.Projects.Single().ID;
-		}
-
 		static int[] AddPlacements(ClientDatabase db, int projectID, params string[] elements)
 		{
 			using var context = db.CreateContext();
@@ -55,7 +49,7 @@ namespace CMS.Tests.Controllers.ConcreteReports
 		{
 			TestDatabase.SkipUnlessSQLiteLoads();
 			using var db = new ClientDatabase();
-			var projectID = ProjectID(db);
+			var projectID = db.ProjectID;
 			var placementIDs = AddPlacements(db, projectID, "Wall", "Slab");
 			var slipID = AddDeliverySlip(projectID, placementIDs[0], "1001", 8);
 			using (var context = db.CreateContext())
@@ -87,7 +81,7 @@ namespace CMS.Tests.Controllers.ConcreteReports
 		{
 			TestDatabase.SkipUnlessSQLiteLoads();
 			using var db = new ClientDatabase();
-			var projectID = ProjectID(db);
+			var projectID = db.ProjectID;
 			var placementID = AddPlacements(db, projectID, "Wall").Single();
 			using (var context = db.CreateContext())
 			{
@@ -143,7 +137,7 @@ namespace CMS.Tests.Controllers.ConcreteReports
 		{
 			TestDatabase.SkipUnlessSQLiteLoads();
 			using var db = new ClientDatabase();
-			var projectID = ProjectID(db);
+			var projectID = db.ProjectID;
 			var placementID = AddPlacements(db, projectID, "Wall").Single();
 			using (var manager = new ConcreteReportsController(projectID, "admin"))
 			{
@@ -169,7 +163,7 @@ namespace CMS.Tests.Controllers.ConcreteReports
 		{
 			TestDatabase.SkipUnlessSQLiteLoads();
 			using var db = new ClientDatabase();
-			var projectID = ProjectID(db);
+			var projectID = db.ProjectID;
 			var placementIDs = AddPlacements(db, projectID, "Wall", "Slab");
 			var slipID = AddDeliverySlip(projectID, placementIDs[0], "1001", 8);
 
@@ -211,7 +205,7 @@ namespace CMS.Tests.Controllers.ConcreteReports
 		{
 			TestDatabase.SkipUnlessSQLiteLoads();
 			using var db = new ClientDatabase();
-			var projectID = ProjectID(db);
+			var projectID = db.ProjectID;
 			var placementID = AddPlacements(db, projectID, "Wall").Single();
 			var slipIDs = new[] { AddDeliverySlip(projectID, placementID, "1001", 8), AddDeliverySlip(projectID, placementID, "1002", 8) };
 			using (var context = db.CreateContext())
@@ -239,7 +233,7 @@ namespace CMS.Tests.Controllers.ConcreteReports
 		{
 			TestDatabase.SkipUnlessSQLiteLoads();
 			using var db = new ClientDatabase();
-			var projectID = ProjectID(db);
+			var projectID = db.ProjectID;
 			int companyConcreteID;
 			using (var context = db.CreateContext())
 			{

@@ -17,15 +17,6 @@ namespace CMS.Tests.Controllers.DailyReports
 
 		public void Dispose() => database.Dispose();
 
-		int ProjectID
-		{
-			get
-			{
-				using var context = database.CreateContext();
-				return context.Projects.Single().ID;
-			}
-		}
-
 		/// <summary>
 		/// Stores a report as its dialog does: the workers of the company, a work item, a machine
 		/// operation, a material delivery, a photo and an attachment.
@@ -52,7 +43,7 @@ namespace CMS.Tests.Controllers.DailyReports
 		[SkippableFact]
 		public void ReportsAreAddedEditedAndDeletedWithTheirRows()
 		{
-			using var manager = new DailyReportsController(ProjectID, "admin");
+			using var manager = new DailyReportsController(database.ProjectID, "admin");
 			Assert.True(manager.CanEdit());
 			Assert.True(manager.CanPrint());
 			Assert.False(manager.CanEditAsClient());
@@ -99,7 +90,7 @@ namespace CMS.Tests.Controllers.DailyReports
 		{
 			AddReport(new DateTime(2024, 5, 7), 5, true);
 			AddReport(new DateTime(2024, 5, 6), 3);
-			using var manager = new DailyReportsController(ProjectID, "admin");
+			using var manager = new DailyReportsController(database.ProjectID, "admin");
 			var reports = manager.GetDailyReports(null);
 			Assert.Equal(new[] { new DateTime(2024, 5, 6), new DateTime(2024, 5, 7) }, reports.Select(x => x.Day));
 			Assert.Equal(10, reports.Sum(x => x.Workers.Sum(y => y.TotalWorkers)));

@@ -12,12 +12,6 @@ namespace CMS.Tests.Controllers.Meetings
 	/// </summary>
 	public class MeetingsControllerTests
 	{
-		static int ProjectID(ClientDatabase db)
-		{
-			using var context = db.CreateContext();
-			return context.Projects.Single().ID;
-		}
-
 		/// <summary>
 		/// A saved series "Site" with one meeting dated <paramref name="date"/> and the topics.
 		/// </summary>
@@ -39,7 +33,7 @@ namespace CMS.Tests.Controllers.Meetings
 		{
 			TestDatabase.SkipUnlessSQLiteLoads();
 			using var db = new ClientDatabase();
-			var projectID = ProjectID(db);
+			var projectID = db.ProjectID;
 			using (var manager = new MeetingsController(projectID, "admin"))
 			{
 				// AddMeetingCommand, then AddMeetingToTypeCommand.
@@ -73,7 +67,7 @@ namespace CMS.Tests.Controllers.Meetings
 		{
 			TestDatabase.SkipUnlessSQLiteLoads();
 			using var db = new ClientDatabase();
-			var projectID = ProjectID(db);
+			var projectID = db.ProjectID;
 			var meetingID = AddMeeting(projectID, DateTime.Today, "A", "B", "C");
 			using (var manager = new MeetingsController(projectID, "admin"))
 			{
@@ -114,7 +108,7 @@ namespace CMS.Tests.Controllers.Meetings
 		{
 			TestDatabase.SkipUnlessSQLiteLoads();
 			using var db = new ClientDatabase();
-			var projectID = ProjectID(db);
+			var projectID = db.ProjectID;
 			var firstID = AddMeeting(projectID, DateTime.Today.AddDays(-7), "General");
 			int itemID, secondID;
 			using (var manager = new MeetingsController(projectID, "admin"))
@@ -157,7 +151,7 @@ namespace CMS.Tests.Controllers.Meetings
 		{
 			TestDatabase.SkipUnlessSQLiteLoads();
 			using var db = new ClientDatabase();
-			var projectID = ProjectID(db);
+			var projectID = db.ProjectID;
 			var meetingID = AddMeeting(projectID, DateTime.Today, "General");
 			int photoID;
 			using (var context = db.CreateContext())
@@ -192,7 +186,7 @@ namespace CMS.Tests.Controllers.Meetings
 		{
 			TestDatabase.SkipUnlessSQLiteLoads();
 			using var db = new ClientDatabase();
-			var projectID = ProjectID(db);
+			var projectID = db.ProjectID;
 			var meetingID = AddMeeting(projectID, DateTime.Today, "General");
 			var due = DateTime.Today.AddDays(14);
 			int openID;
@@ -239,7 +233,7 @@ namespace CMS.Tests.Controllers.Meetings
 		{
 			TestDatabase.SkipUnlessSQLiteLoads();
 			using var db = new ClientDatabase();
-			var projectID = ProjectID(db);
+			var projectID = db.ProjectID;
 			var firstDate = DateTime.Today.AddDays(-14);
 			var firstID = AddMeeting(projectID, firstDate, "Dates", "Safety");
 			using var manager = new MeetingsController(projectID, "admin");
