@@ -57,7 +57,7 @@ namespace CMS.ViewModels.Emails
         /// <summary>
         /// A null projectID is passed straight to EmailListsViewModel when lists are picked.
         /// </summary>
-        public EmailViewModel(int? projectID)
+        public EmailViewModel(int? projectID = null)
             : base(new EmailController(UserSession.Instance.UserName))
         {
             this.projectID = projectID;

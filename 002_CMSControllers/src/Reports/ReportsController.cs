@@ -154,6 +154,34 @@ namespace CMS.Controllers.Reports
         }
 
         /// <summary>
+        /// The texts of the culture's translation by the name of their layout object; with no
+        /// culture, the texts of the standard layout.
+        /// </summary>
+        public Dictionary<string, string> GetReportTexts(Report report, CultureInfo culture)
+        {
+            var layout = XDocument.Parse(report.Data);
+            if (culture == null)
+            {
+                return layout.Root.Descendants().Where(x => x.Attribute("Name") != null && x.Attribute("Text") != null)
+                    .GroupBy(x => x.Attribute("Name").Value).ToDictionary(x => x.Key, x => x.First().Attribute("Text").Value);
+            }
+            return layout.Root.Elements(TranslationElement).Where(x => (string)x.Attribute("Language") == culture.Name).Elements(TextElement)
+                .ToDictionary(x => (string)x.Attribute("Name"), x => (string)x.Attribute("Value"));
+        }
+
+        /// <summary>
+        /// Replaces the texts of the culture's translation.
+        /// </summary>
+        public void SetReportTexts(Report report, CultureInfo culture, IDictionary<string, string> texts)
+        {
+            DeleteReportLanguage(report, culture);
+            var layout = XDocument.Parse(report.Data);
+            layout.Root.Add(new XElement(TranslationElement, new XAttribute("Language", culture.Name),
+                texts.Select(x => new XElement(TextElement, new XAttribute("Name", x.Key), new XAttribute("Value", x.Value ?? string.Empty)))));
+            report.Data = layout.ToString();
+        }
+
+        /// <summary>
         /// The layout for the report engine: the texts of the culture's translation, if it has
         /// one, and no translations.
         /// </summary>

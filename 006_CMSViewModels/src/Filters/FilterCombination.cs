@@ -8,5 +8,12 @@ namespace CMS.ViewModels.Filters
         WholeExpression = 0,
         And = 1,
         Or = 2,
+
+        /// <summary>
+        /// The names of the text search: the whole expression, all of its words, one of them.
+        /// </summary>
+        Contains = WholeExpression,
+        ContainsAll = And,
+        ContainsOne = Or,
     }
 }
