@@ -7,12 +7,12 @@ namespace CMS.ViewModels.Ribbon
         /// <summary>
         /// This overload always creates a TooltipDefinition, even when the tooltip text is null.
         /// </summary>
-        public ButtonDefinition(string header, ICommand command, string iconID, RibbonItemSize size, string toolTip, int weight = 0)
-            : this(header, command, iconID, size, new TooltipDefinition(header, toolTip), weight)
+        public ButtonDefinition(string header, ICommand command, string iconID, RibbonItemSize size, string tooltip, int weight = 0)
+            : this(header, command, iconID, size, new TooltipDefinition(header, tooltip), weight)
         { }
 
-        public ButtonDefinition(string header, ICommand command, string iconID, RibbonItemSize size, TooltipDefinition toolTip = null, int weight = 0)
-            : base(header, iconID, size, toolTip, weight)
+        public ButtonDefinition(string header, ICommand command, string iconID, RibbonItemSize size, TooltipDefinition tooltip = null, int weight = 0)
+            : base(header, iconID, size, tooltip, weight)
         {
             Command = command;
         }

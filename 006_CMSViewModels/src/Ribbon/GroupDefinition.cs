@@ -11,7 +11,7 @@ namespace CMS.ViewModels.Ribbon
             : this(header, iconID, null)
         { }
 
-        public GroupDefinition(string header, string iconID, params RibbonItem[] items)
+        public GroupDefinition(string header, string iconID, params IEnumerable<RibbonItem> items)
         {
             Header = header;
             // With no items, or a null array, Items is an empty list and never null.

@@ -14,14 +14,14 @@ namespace CMS.ViewModels.Ribbon
         /// </summary>
         public ToggleButtonDefinition(string header, ICommand command, Action<bool> changeDelegate, bool defaultValue,
             string iconID,
-            RibbonItemSize size, string toolTip, int weight = 0)
-            : this(header, command, changeDelegate, defaultValue, iconID, size, new TooltipDefinition(header, toolTip), weight)
+            RibbonItemSize size, string tooltip, int weight = 0)
+            : this(header, command, changeDelegate, defaultValue, iconID, size, new TooltipDefinition(header, tooltip), weight)
         { }
 
         public ToggleButtonDefinition(string header, ICommand command, Action<bool> changeDelegate, bool defaultValue,
             string iconID,
-            RibbonItemSize size, TooltipDefinition toolTip = null, int weight = 0)
-            : base(header, command, iconID, size, toolTip, weight)
+            RibbonItemSize size, TooltipDefinition tooltip = null, int weight = 0)
+            : base(header, command, iconID, size, tooltip, weight)
         {
             _isChecked = defaultValue;
 
