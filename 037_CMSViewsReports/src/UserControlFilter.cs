@@ -21,5 +21,14 @@ namespace CMS.Views.Reports
         /// The module and report data types the filter applies to.
         /// </summary>
         public abstract IEnumerable<Tuple<ModuleType, ReportDataType>> ModuleDataTypes { get; }
+
+        /// <summary>
+        /// Whether a date lies in the range a filter's date pickers give; a date the item lacks and
+        /// a bound the user left empty don't narrow.
+        /// </summary>
+        protected static bool InRange(DateTime? date, DatePicker from, DatePicker to)
+        {
+            return !date.HasValue || ((!from.SelectedDate.HasValue || date.Value.Date >= from.SelectedDate.Value.Date) && (!to.SelectedDate.HasValue || date.Value.Date <= to.SelectedDate.Value.Date));
+        }
     }
 }
