@@ -125,6 +125,7 @@ namespace CMS.ViewModels.General
         }
 
         public bool ClearCacheCommandCanExecute =>
+            this.ProgramSettings != null &&
             this.ProgramSettings.UseFileCache &&
             !string.IsNullOrWhiteSpace(this.ProgramSettings.FileCachePath) &&
             Directory.Exists(this.ProgramSettings.FileCachePath);

@@ -1,3 +1,5 @@
+using CMS.Controllers;
+using CMS.Controllers.Users;
 using CMS.Infrastructure.UserNotifications;
 using CMS.ResX;
 using ES.Tools.Core.MVVM;
@@ -38,6 +40,18 @@ namespace CMS.ViewModels.General
                 return false;
             }
             return true;
+        }
+
+        /// <summary>
+        /// Saves the validated password as the one of the logged-in user.
+        /// </summary>
+        public void Save()
+        {
+            using (UsersController manager = new UsersController(UserSession.Instance.UserName))
+            {
+                manager.ChangePassword(this.CurrentPassword);
+                manager.SaveChanges();
+            }
         }
     }
 }

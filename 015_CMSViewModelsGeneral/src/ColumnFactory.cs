@@ -36,12 +36,13 @@ namespace CMS.ViewModels.General
         }
 
         /// <summary>
-        /// Gets the module's columns, all visible, numbered in their default order.
+        /// Gets the module's columns, all visible and read-only (the lists are edited in their dialogs),
+        /// numbered in their default order.
         /// </summary>
         public List<ColumnDefinition> GetColumns()
         {
             var columns = defaults.TryGetValue(this.module, out var types) ? types : new ColumnType[0];
-            return columns.Select((x, i) => new ColumnDefinition { Module = this.module, ColumnType = x, Order = i, IsVisible = true }).ToList();
+            return columns.Select((x, i) => new ColumnDefinition { Module = this.module, ColumnType = x, Order = i, IsVisible = true, IsReadOnly = true }).ToList();
         }
 
         /// <summary>

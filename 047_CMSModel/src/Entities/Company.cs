@@ -8,7 +8,7 @@ namespace CMS.Model
     /// A company of the address book; <see cref="MainCompany"/> is the one it belongs to.
     /// </summary>
     [Table("companies")]
-    public class Company
+    public class Company : IComparable
     {
         public Company()
         {
@@ -75,5 +75,18 @@ namespace CMS.Model
         public DateTime? ModifiedOn { get; set; }
 
         public string ModifiedBy { get; set; }
+
+        /// <summary>
+        /// Companies sort by name.
+        /// </summary>
+        public int CompareTo(object obj)
+        {
+            return string.Compare(Name, (obj as Company)?.Name, StringComparison.CurrentCulture);
+        }
+
+        public override string ToString()
+        {
+            return Name;
+        }
     }
 }

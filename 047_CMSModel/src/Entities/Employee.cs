@@ -58,5 +58,10 @@ namespace CMS.Model
         /// </summary>
         [NotMapped]
         public string Name => string.IsNullOrWhiteSpace(FirstName) ? LastName : LastName + ", " + FirstName;
+
+        public override string ToString()
+        {
+            return Name;
+        }
     }
 }
