@@ -36,8 +36,8 @@ namespace CMS.ViewModels.General
         }
 
         /// <summary>
-        /// Gets the module's columns, all visible and read-only (the lists are edited in their dialogs),
-        /// numbered in their default order.
+        /// Gets the module's columns, all visible, numbered in their default order, and read-only: the
+        /// lists are edited in their dialogs, and the user may hide any of them (see ColumnModel).
         /// </summary>
         public List<ColumnDefinition> GetColumns()
         {
