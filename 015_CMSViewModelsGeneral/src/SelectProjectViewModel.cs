@@ -13,7 +13,7 @@ namespace CMS.ViewModels.General
   /// </summary>
   public class SelectProjectViewModel : ViewModel
   {
-    public SelectProjectViewModel(List<Project> projects, bool multiSelect, List<Project> lastProjects = null)
+    public SelectProjectViewModel(List<Project> projects, bool multiSelect = false, List<Project> lastProjects = null)
     {
       // Copy of the list, so filtering and sorting do not touch the caller's list.
       this.Projects = new List<Project>(projects);

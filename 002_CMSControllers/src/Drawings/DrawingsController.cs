@@ -145,12 +145,7 @@ namespace CMS.Controllers.Drawings
         public void DeleteDrawing(Drawing item)
         {
             Executor.GetList(from SendingDrawing x in context.Set<SendingDrawing>() where x.Drawing.ID == item.ID select x).ForEach(x => DeleteSendingDrawing(x));
-            foreach (var version in item.Versions.ToList())
-            {
-                version.Files.ToList().ForEach(x => DeleteDrawingFile(x));
-                version.Changes.ToList().ForEach(x => DeleteDrawingChange(x));
-                DeleteItem(version, context.DrawingVersions);
-            }
+            item.Versions.ToList().ForEach(x => DeleteDrawingVersion(x));
             item.History.ToList().ForEach(x => DeleteItem(x, context.DrawingHistoryItems));
             item.Attachments.ToList().ForEach(x => DeleteAttachment(x));
             DeleteItem(item, context.Drawings);
@@ -215,6 +210,16 @@ namespace CMS.Controllers.Drawings
         {
             var query = (from DrawingVersion x in context.DrawingVersions.Include(i => i.Drawing) where x.Drawing.ProjectID == projectID orderby x.Drawing.Number, x.ID select x);
             return Executor.GetList(query);
+        }
+
+        /// <summary>
+        /// Deletes the version with its files and changes; the stored files are deleted on save.
+        /// </summary>
+        public void DeleteDrawingVersion(DrawingVersion item)
+        {
+            item.Files.ToList().ForEach(x => DeleteDrawingFile(x));
+            item.Changes.ToList().ForEach(x => DeleteDrawingChange(x));
+            DeleteItem(item, context.DrawingVersions);
         }
 
         public List<DrawingChange> GetDrawingChanges(DrawingVersion version)
