@@ -1,15 +1,21 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 
 namespace CMS.Model
 {
     /// <summary>
-    /// A version (index) of a drawing with its files.
+    /// A version (index) of a drawing with its files. Who drew and approved it notify, as the
+    /// version dialog picks them.
     /// </summary>
-    public class DrawingVersion
+    public class DrawingVersion : NotifyingEntity
     {
+        private string drawnBy;
+        private string approvedBy;
+
         public DrawingVersion()
         {
-            Files = new HashSet<DrawingFile>();
+            // Observable, so the version dialog's list of files follows added and deleted files.
+            Files = new ObservableCollection<DrawingFile>();
             Changes = new HashSet<DrawingChange>();
         }
 
@@ -21,9 +27,17 @@ namespace CMS.Model
 
         public string Name { get; set; }
 
-        public string DrawnBy { get; set; }
+        public string DrawnBy
+        {
+            get => drawnBy;
+            set => Set(ref drawnBy, value);
+        }
 
-        public string ApprovedBy { get; set; }
+        public string ApprovedBy
+        {
+            get => approvedBy;
+            set => Set(ref approvedBy, value);
+        }
 
         public bool Locked { get; set; }
 

@@ -5,6 +5,12 @@ namespace CMS.Model
     /// </summary>
     public class OutgoingSendingItem : SendingItem
     {
-        public string ResponseReceivedBy { get; set; }
+        private string responseReceivedBy;
+
+        public string ResponseReceivedBy
+        {
+            get => responseReceivedBy;
+            set => Set(ref responseReceivedBy, value);
+        }
     }
 }
