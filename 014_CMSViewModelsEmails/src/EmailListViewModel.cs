@@ -63,11 +63,11 @@ namespace CMS.ViewModels.Emails
                 if (CurrentEmailList == null)
                     return null;
                 // Built once, because CurrentEmailList is fixed for this instance, and sorted by
-                // name at that moment. Entries added later are appended at the end, not re-sorted.
+                // name; the view keeps entries added later in that order.
                 if (emailListItems == null)
                 {
                     emailListItems = new ObservableCollection<EmailListItem>(CurrentEmailList.Items.OrderBy(x => x.Name));
-                    emailListItems.GetView().SortDescriptions.Add(default);
+                    emailListItems.GetView().SortDescriptions.Add(new System.ComponentModel.SortDescription(nameof(EmailListItem.Name), System.ComponentModel.ListSortDirection.Ascending));
                 }
                 return emailListItems;
             }

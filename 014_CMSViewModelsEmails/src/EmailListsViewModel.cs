@@ -105,10 +105,9 @@ namespace CMS.ViewModels.Emails
                     return null;
                 if (emailListItems == null)
                 {
-                    // Sorted by name only when built. Entries added later are appended, not
-                    // re-sorted.
+                    // Sorted by name; the view keeps entries added later in that order.
                     emailListItems = new ObservableCollection<EmailListItem>(CurrentEmailList.Items.OrderBy(x => x.Name));
-                    emailListItems.GetView().SortDescriptions.Add(default);
+                    emailListItems.GetView().SortDescriptions.Add(new System.ComponentModel.SortDescription(nameof(EmailListItem.Name), System.ComponentModel.ListSortDirection.Ascending));
                 }
                 return emailListItems;
             }

@@ -1,20 +1,19 @@
 using System;
-using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Text;
 using CMS.Controllers.Emails;
 using CMS.Controllers.Files;
+using CMS.Controllers.Users;
 using CMS.Model;
 using CMS.Tools.Net;
+using CMS.ViewModels.Emails;
 using Xunit;
 
 namespace CMS.Tests.Controllers.Emails
 {
-	using Config = CMS.Controllers.Configuration.Definitions.Config;
-
 	/// <summary>
-	/// The e-mail jobs through EmailController (and SMTPManager) as EmailViewModel, EmailsViewModel
+	/// The e-mail jobs: a mail sent through EmailViewModel, and EmailController as EmailsViewModel
 	/// and EmailListsViewModel call it, on a database made as the configuration tool makes it; mail
 	/// goes to Debian's msmtpd on 127.0.0.1, attachments to a folder as the file server.
 	/// </summary>
@@ -42,30 +41,22 @@ namespace CMS.Tests.Controllers.Emails
 			database.Connection.SMTPServer = "127.0.0.1";
 			database.Connection.SMTPPort = server.Port;
 			database.Connection.EmailAddress = "site@testfirma.de";
+			using (var users = new UserController())
+				users.SetUserData("admin", "admin", null);
 			var subject = "Slab 3 poured " + Guid.NewGuid();
-			using var manager = new EmailController("admin");
-			var body = "<p>Slab 3 is poured.</p><br />" + manager.GetSignature();
-			var attachments = new ObservableCollection<MailAttachment> { new MailAttachment(content, "slump.txt") };
 
-			// SendMailCommand: sent from the connection's address, replies to the user's.
-			var connection = Config.GetCurrentConnection();
-			var sent = new SMTPManager(connection).SendMail(new EmailConfig
-			{
-				From = connection.EmailAddress,
-				FromName = manager.GetUserName(),
-				ReplyAddress = manager.GetUserEmailAddress(),
-				To = new[] { "tanja.test@testfirma.de" },
-				CC = new[] { "office@testfirma.de" },
-				BCC = new[] { "archive@testfirma.de" },
-				Subject = subject,
-				Body = body,
-				BodyIsHTML = true,
-				Attachments = attachments
-			});
-			manager.AddEmail(subject, body, manager.GetUserEmailAddress(), manager.GetUserName(), "tanja.test@testfirma.de", "office@testfirma.de", "archive@testfirma.de", DateTime.Now, attachments);
-			manager.SaveChanges();
+			// The mail written in the e-mail dialog: sent from the connection's address, replies
+			// to the user's.
+			using var viewModel = new EmailViewModel();
+			viewModel.To = "tanja.test@testfirma.de";
+			viewModel.CC = "office@testfirma.de";
+			viewModel.BCC = "archive@testfirma.de";
+			viewModel.Subject = subject;
+			viewModel.Body = "<p>Slab 3 is poured.</p>" + viewModel.Body;
+			viewModel.Attachments.Add(new MailAttachment(content, "slump.txt"));
+			viewModel.SendMailCommand.Execute(null);
 
-			Assert.True(sent);
+			Assert.True(viewModel.IsSent);
 			var mail = server.FindMail(subject);
 			Assert.Equal(new[] { "archive@testfirma.de", "office@testfirma.de", "tanja.test@testfirma.de" }, mail.Split('\n')[0].Split(' ').Skip(1).OrderBy(x => x));
 			Assert.Contains("From: \"Administrator\" <site@testfirma.de>", mail);

@@ -141,10 +141,15 @@ namespace CMS.Tests.Controllers.Reports
 			var text = XDocument.Parse(report.Data).Root.Element("Translation").Element("Text");
 			Assert.Equal("Title", (string)text.Attribute("Name"));
 			Assert.Equal("Benutzer", (string)text.Attribute("Value"));
+			// The translation's texts as EditReportTranslationViewModel edits them.
+			manager.SetReportTexts(report, CultureInfo.GetCultureInfo("fr"), new Dictionary<string, string> { ["Title"] = "Utilisateurs" });
+			Assert.True(manager.SaveChanges());
 
 			manager.EditReport(report, null, null);
 			Assert.True(manager.SaveChanges());
 			Assert.Equal(new[] { "fr" }, manager.GetReportLanguages(report, false));
+			Assert.Equal("Utilisateurs", manager.GetReportTexts(report, CultureInfo.GetCultureInfo("fr"))["Title"]);
+			Assert.Equal("Benutzer", manager.GetReportTexts(report, null)["Title"]);
 
 			manager.DeleteReportLanguage(report, CultureInfo.GetCultureInfo("fr"));
 			Assert.True(manager.SaveChanges());
