@@ -22,6 +22,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
+using Company = CMS.Model.Company;
+using Deficiency = CMS.Model.Deficiency;
 
 namespace CMS.ViewModels.Deficiencies
 {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
@@ -52,6 +53,13 @@ namespace CMS.Controllers.Acquisition
         {
             var query = (from Opportunity x in context.Opportunities where x.ID == id select x);
             return Executor.GetFirstOrDefault(query);
+        }
+
+        public Opportunity AddOpportunity()
+        {
+            var item = new Opportunity();
+            context.Opportunities.Add(item);
+            return item;
         }
 
         public void LoadOpportunityDetails(List<Opportunity> items)
@@ -170,6 +178,48 @@ namespace CMS.Controllers.Acquisition
             context.Projects.Add(project);
             opportunity.Converted = true;
             return project;
+        }
+        #endregion
+
+        #region Items, points of contact and submission results
+        public OpportunityItem AddOpportunityItem(Opportunity opportunity)
+        {
+            var item = new OpportunityItem() { Date = DateTime.Now };
+            opportunity.Items.Add(item);
+            return item;
+        }
+
+        public void DeleteOpportunityItem(OpportunityItem item)
+        {
+            this.DeleteItem(item, context.OpportunityItems);
+        }
+
+        public void DeletePointOfContact(OpportunityContractingPointOfContact item)
+        {
+            this.DeleteItem(item, context.OpportunityContractingPointsOfContact);
+        }
+
+        public void DeletePointOfContact(OpportunityTechnicalPointOfContact item)
+        {
+            this.DeleteItem(item, context.OpportunityTechnicalPointsOfContact);
+        }
+
+        public List<SubmissionResult> GetSubmissionResults(Opportunity opportunity)
+        {
+            var query = (from SubmissionResult x in context.SubmissionResults where x.Opportunity.ID == opportunity.ID orderby x.Amount select x);
+            return Executor.GetList(query);
+        }
+
+        public SubmissionResult AddSubmissionResult(Opportunity opportunity)
+        {
+            var item = new SubmissionResult() { Opportunity = opportunity };
+            context.SubmissionResults.Add(item);
+            return item;
+        }
+
+        public void DeleteSubmissionResult(SubmissionResult item)
+        {
+            this.DeleteItem(item, context.SubmissionResults);
         }
         #endregion
 

@@ -154,6 +154,39 @@ namespace CMS.Controllers.Addresses
         }
         #endregion
 
+        #region Company certificates and projects
+        public List<Certificate> GetCompanyCertificates(Company company)
+        {
+            var query = (from Certificate x in context.Certificates.Include(i => i.Attachments) where x.Company.ID == company.ID select x);
+            return Executor.GetList(query);
+        }
+
+        public Certificate AddCompanyCertificate(Company company)
+        {
+            var item = new Certificate()
+            {
+                Company = company
+            };
+            context.Certificates.Add(item);
+            return item;
+        }
+
+        public void DeleteCompanyCertificate(Certificate item)
+        {
+            item.Attachments.ToList().ForEach(DeleteAttachment);
+            this.DeleteItem(item, context.Certificates);
+        }
+
+        /// <summary>
+        /// The projects the company works on, with its category there.
+        /// </summary>
+        public List<ProjectCompany> GetProjectCompanies(Company company)
+        {
+            var query = (from ProjectCompany x in context.ProjectCompanies.Include(i => i.Project).Include(i => i.Category) where x.CompanyID == company.ID orderby x.Project.Name select x);
+            return Executor.GetList(query);
+        }
+        #endregion
+
         #region Departments
         public List<Department> GetDepartments(Company company)
         {

@@ -74,6 +74,23 @@ namespace CMS.Controllers.Deficiencies
         }
 
         /// <summary>
+        /// A new deficiency of the project with the next number, entered now.
+        /// </summary>
+        public Deficiency AddDeficiency()
+        {
+            var numbers = Executor.GetList(from Deficiency x in context.Deficiencies where x.ProjectID == projectID select x.Number);
+            var item = new Deficiency()
+            {
+                ProjectID = projectID,
+                Number = (numbers.Max() ?? 0) + 1,
+                DateEntered = DateTime.Now,
+                EnteredByClient = CanEditAsClient()
+            };
+            context.Deficiencies.Add(item);
+            return item;
+        }
+
+        /// <summary>
         /// The copy is a new deficiency with the next number, the source's data and its causing
         /// companies; its status and the causers' statuses start empty.
         /// </summary>
@@ -112,6 +129,21 @@ namespace CMS.Controllers.Deficiencies
             item.History.ToList().ForEach(x => DeleteItem(x, context.DeficiencyHistoryItems));
             item.Attachments.ToList().ForEach(x => DeleteAttachment(x));
             DeleteItem(item, context.Deficiencies);
+        }
+
+        public DeficiencyCauser AddCauser(Deficiency deficiency, Company company)
+        {
+            var item = new DeficiencyCauser()
+            {
+                Company = company
+            };
+            deficiency.Causers.Add(item);
+            return item;
+        }
+
+        public void DeleteCauser(DeficiencyCauser item)
+        {
+            DeleteItem(item, context.Set<DeficiencyCauser>());
         }
 
         public void AddDeficiencyHistoryItem(Deficiency deficiency, string text, DateTime? deadline, string comment)
