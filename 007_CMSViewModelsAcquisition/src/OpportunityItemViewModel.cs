@@ -34,7 +34,10 @@ namespace CMS.ViewModels.Acquisition
             // confirmed. The employee is replaced only when the dialog is confirmed and the
             // selection is an Employee.
             if (win.ShowDialog() == true && viewModel.SelectedEmployee is Employee user)
+            {
                 CurrentItem.Employee = user;
+                OnPropertyChanged(() => CurrentItem);
+            }
         }
 
         private bool SelectItemResponsibleCommandCanExecute
@@ -61,6 +64,7 @@ namespace CMS.ViewModels.Acquisition
         private void RemoveItemResponsibleCommandExecute()
         {
             CurrentItem.Employee = null;
+            OnPropertyChanged(() => CurrentItem);
         }
 
         private bool RemoveItemResponsibleCommandCanExecute

@@ -268,6 +268,8 @@ namespace CMS.ViewModels.Acquisition
         private void EditItemCommandExecute()
         {
             ViewFactory.Instance.CreateView(new OpportunityItemViewModel(manager, CurrentItem), true).ShowDialog();
+            // A new list shows the edited values, as the items don't tell their changes.
+            items = new ObservableCollection<OpportunityItem>(Items);
             OnPropertyChanged(() => Items);
         }
 
@@ -311,6 +313,8 @@ namespace CMS.ViewModels.Acquisition
         private void EditPointOfContact(IOpportunityPointOfContact pointOfContact)
         {
             ViewFactory.Instance.CreateView(new POCViewModel(manager, pointOfContact), true).ShowDialog();
+            contractingPointsOfContact = new ObservableCollection<OpportunityContractingPointOfContact>(ContractingPointsOfContact);
+            technicalPointsOfContact = new ObservableCollection<OpportunityTechnicalPointOfContact>(TechnicalPointsOfContact);
             OnPropertyChanged(() => ContractingPointsOfContact);
             OnPropertyChanged(() => TechnicalPointsOfContact);
         }
@@ -362,6 +366,7 @@ namespace CMS.ViewModels.Acquisition
         private void EditSubmissionResultCommandExecute()
         {
             ViewFactory.Instance.CreateView(new SubmissionResultViewModel(CurrentSubmissionResult), true).ShowDialog();
+            submissionResults = new ObservableCollection<SubmissionResult>(SubmissionResults);
             OnPropertyChanged(() => SubmissionResults);
         }
 

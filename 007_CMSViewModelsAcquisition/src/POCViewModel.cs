@@ -46,6 +46,7 @@ namespace CMS.ViewModels.Acquisition
                     // consistent with each other.
                     oppPOC.Company = ciVM.SelectedCompany;
                     oppPOC.Employee = ciVM.SelectedEmployee;
+                    OnPropertyChanged(() => PointOfContact);
                 }
             }
         }

@@ -31,6 +31,8 @@ namespace CMS.ViewModels.Addresses {
             }
         }
 
+        public List<CertificateType> CertificateTypes => manager.GetCertificateTypes();
+
         #region EditEmployeeCertificateAttachmentsCommand
         private System.Windows.Input.ICommand editEmployeeCertificateAttachmentsCommand;
         public System.Windows.Input.ICommand EditEmployeeCertificateAttachmentsCommand {

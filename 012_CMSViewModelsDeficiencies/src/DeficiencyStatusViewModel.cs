@@ -100,6 +100,7 @@ namespace CMS.ViewModels.Deficiencies
 
                 // Confirming with nothing selected clears StatusEnteredBy.
                 this.Item.StatusEnteredBy = result;
+                OnPropertyChanged(() => Item);
             }
         }
 

@@ -210,6 +210,8 @@ namespace CMS.ViewModels.Deficiencies
                     causer.Status = status;
                 }
             }
+            // A new list shows the causers' new statuses, as they don't tell their changes.
+            causers = new ObservableCollection<DeficiencyCauser>(Causers);
             OnPropertyChanged(() => CurrentDeficiency);
             OnPropertyChanged(() => Causers);
         }

@@ -50,5 +50,7 @@ namespace CMS.Model
                 }
             }
         }
+
+        public override string ToString() => Name;
     }
 }

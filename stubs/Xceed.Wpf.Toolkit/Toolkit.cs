@@ -101,8 +101,43 @@ namespace Xceed.Wpf.Toolkit
     {
     }
 
+    /// <summary>
+    /// A rich text box whose Text is the document's plain text, in both directions.
+    /// </summary>
     public class RichTextBox : System.Windows.Controls.RichTextBox
     {
+        public static readonly DependencyProperty TextProperty = DependencyProperty.Register(
+            nameof(Text), typeof(string), typeof(RichTextBox),
+            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((RichTextBox)d).ShowText()));
+
+        private bool updating;
+
+        public string Text
+        {
+            get => (string)GetValue(TextProperty);
+            set => SetValue(TextProperty, value);
+        }
+
+        private void ShowText()
+        {
+            if (!updating)
+            {
+                updating = true;
+                Document = new System.Windows.Documents.FlowDocument(new System.Windows.Documents.Paragraph(new System.Windows.Documents.Run(Text ?? string.Empty)));
+                updating = false;
+            }
+        }
+
+        protected override void OnTextChanged(TextChangedEventArgs e)
+        {
+            base.OnTextChanged(e);
+            if (!updating)
+            {
+                updating = true;
+                Text = new System.Windows.Documents.TextRange(Document.ContentStart, Document.ContentEnd).Text.TrimEnd('\r', '\n');
+                updating = false;
+            }
+        }
     }
 
     /// <summary>

@@ -75,5 +75,7 @@ namespace CMS.Model
         public DateTime? ModifiedOn { get; set; }
 
         public string ModifiedBy { get; set; }
+
+        public override string ToString() => Name;
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 
 namespace CMS.Model
 {
@@ -9,8 +10,8 @@ namespace CMS.Model
     {
         public DeficiencyOccasion()
         {
-            Attendees = new HashSet<DeficiencyOccasionAttendee>();
-            DistributionItems = new HashSet<DeficiencyOccasionDistributionItem>();
+            Attendees = new ObservableCollection<DeficiencyOccasionAttendee>();
+            DistributionItems = new ObservableCollection<DeficiencyOccasionDistributionItem>();
         }
 
         public int ID { get; set; }
@@ -24,5 +25,7 @@ namespace CMS.Model
         public virtual ICollection<DeficiencyOccasionAttendee> Attendees { get; set; }
 
         public virtual ICollection<DeficiencyOccasionDistributionItem> DistributionItems { get; set; }
+
+        public override string ToString() => Name;
     }
 }

@@ -10,5 +10,7 @@ namespace CMS.Model
         public string Name { get; set; }
 
         public virtual Company Company { get; set; }
+
+        public override string ToString() => Name;
     }
 }

@@ -58,5 +58,7 @@ namespace CMS.Model
         /// </summary>
         [NotMapped]
         public string Name => string.IsNullOrWhiteSpace(FirstName) ? LastName : LastName + ", " + FirstName;
+
+        public override string ToString() => Name;
     }
 }

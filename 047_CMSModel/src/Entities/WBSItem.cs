@@ -72,5 +72,7 @@ namespace CMS.Model
                 Sort = Sort
             };
         }
+
+        public override string ToString() => FullName;
     }
 }
