@@ -86,6 +86,8 @@ namespace CMS.Model
 
         public DbSet<DailyReportAttachment> DailyReportAttachments { get; set; }
 
+        public DbSet<DailyReportMeeting> DailyReportMeetings { get; set; }
+
         public DbSet<DailyReport> DailyReports { get; set; }
 
         public DbSet<Deficiency> Deficiencies { get; set; }
@@ -99,6 +101,8 @@ namespace CMS.Model
         public DbSet<DeficiencyType> DeficiencyTypes { get; set; }
 
         public DbSet<Department> Departments { get; set; }
+
+        public DbSet<Distortion> Distortions { get; set; }
 
         public DbSet<Designer> Designers { get; set; }
 
@@ -135,6 +139,8 @@ namespace CMS.Model
         public DbSet<EmployeeCertificate> EmployeeCertificates { get; set; }
 
         public DbSet<Employee> Employees { get; set; }
+
+        public DbSet<Instruction> Instructions { get; set; }
 
         public DbSet<Language> Languages { get; set; }
 
@@ -284,6 +290,7 @@ namespace CMS.Model
             modelBuilder.Entity<MeetingItemBase>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));
             modelBuilder.Entity<ConcretePlacement>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));
             modelBuilder.Entity<DrawingVersion>().HasOptional(x => x.Drawing).WithMany(x => x.Versions);
+            modelBuilder.Entity<DailyReport>().HasMany(x => x.Meetings).WithRequired().Map(x => x.MapKey("dailyreport_id"));
         }
 
         /// <summary>

@@ -19,6 +19,9 @@ namespace CMS.Model
             MaterialDeliveries = new HashSet<MaterialDelivery>();
             Photos = new HashSet<Photo>();
             Attachments = new HashSet<DailyReportAttachment>();
+            Distortions = new HashSet<Distortion>();
+            Instructions = new HashSet<Instruction>();
+            Meetings = new HashSet<DailyReportMeeting>();
         }
 
         public int ID { get; set; }
@@ -54,6 +57,12 @@ namespace CMS.Model
         public virtual ICollection<Photo> Photos { get; set; }
 
         public virtual ICollection<DailyReportAttachment> Attachments { get; set; }
+
+        public virtual ICollection<Distortion> Distortions { get; set; }
+
+        public virtual ICollection<Instruction> Instructions { get; set; }
+
+        public virtual ICollection<DailyReportMeeting> Meetings { get; set; }
 
         /// <summary>
         /// The workers of all companies.

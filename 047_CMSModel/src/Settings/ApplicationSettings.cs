@@ -23,5 +23,15 @@ namespace CMS.Model
         /// Gets or sets the address of the QC web service, ending in a slash.
         /// </summary>
         public string QCServer { get; set; } = "http://qc.example/";
+
+        /// <summary>
+        /// Gets or sets the address of the weather web service (APIXU), ending in a slash.
+        /// </summary>
+        public string WeatherServer { get; set; } = "http://api.apixu.com/v1/";
+
+        /// <summary>
+        /// Gets or sets the key the weather web service gives its users.
+        /// </summary>
+        public string WeatherAPIKey { get; set; }
     }
 }
