@@ -1,0 +1,69 @@
+using ES.Tools.Core.MVVM;
+
+namespace CMS.Views.DailyReports
+{
+	/// <summary>
+	/// Dialog that looks up the weather of a daily report's day; OK takes it into the report.
+	/// </summary>
+	public partial class WindowWeatherLookup : System.Windows.Window, IView
+	{
+		public WindowWeatherLookup()
+		{
+			InitializeComponent();
+
+			Title = ResX.CMS.LookupWeather;
+		}
+
+		#region IView Members
+
+		public IViewModel ViewModel
+		{
+			get { return DataContext as IViewModel; }
+			set { DataContext = value; }
+		}
+
+		bool? IView.ShowDialog()
+		{
+			return ShowDialog();
+		}
+
+		System.Windows.Window IView.Owner
+		{
+			get { return Owner; }
+			set { Owner = value; }
+		}
+
+		bool IView.Topmost
+		{
+			get { return Topmost; }
+			set { Topmost = value; }
+		}
+
+		void IView.Show()
+		{
+			Show();
+		}
+
+		void IView.Hide()
+		{
+			Hide();
+		}
+
+		void IView.Close()
+		{
+			Close();
+		}
+
+		#endregion
+
+		private void buttonCancel_Click(object sender, System.Windows.RoutedEventArgs e)
+		{
+			DialogResult = false;
+		}
+
+		private void buttonOK_Click(object sender, System.Windows.RoutedEventArgs e)
+		{
+			DialogResult = true;
+		}
+	}
+}

@@ -1,0 +1,69 @@
+using ES.Tools.Core.MVVM;
+
+namespace CMS.Views.DailyReports
+{
+	/// <summary>
+	/// Dialog for the workers of a company on the day of a daily report; ViewModel is the DataContext.
+	/// </summary>
+	public partial class WindowWorker : System.Windows.Window, IView
+	{
+		public WindowWorker()
+		{
+			InitializeComponent();
+
+			Title = ResX.CMS.Worker;
+		}
+
+		#region IView Members
+
+		public IViewModel ViewModel
+		{
+			get { return DataContext as IViewModel; }
+			set { DataContext = value; }
+		}
+
+		bool? IView.ShowDialog()
+		{
+			return ShowDialog();
+		}
+
+		System.Windows.Window IView.Owner
+		{
+			get { return Owner; }
+			set { Owner = value; }
+		}
+
+		bool IView.Topmost
+		{
+			get { return Topmost; }
+			set { Topmost = value; }
+		}
+
+		void IView.Show()
+		{
+			Show();
+		}
+
+		void IView.Hide()
+		{
+			Hide();
+		}
+
+		void IView.Close()
+		{
+			Close();
+		}
+
+		#endregion
+
+		private void buttonCancel_Click(object sender, System.Windows.RoutedEventArgs e)
+		{
+			DialogResult = false;
+		}
+
+		private void buttonOK_Click(object sender, System.Windows.RoutedEventArgs e)
+		{
+			DialogResult = true;
+		}
+	}
+}
