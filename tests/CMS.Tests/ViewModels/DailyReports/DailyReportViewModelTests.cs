@@ -38,6 +38,7 @@ namespace CMS.Tests.ViewModels.DailyReports
 				vm.CurrentDailyReport.Workers.Add(new Worker { Craftsmen = 3 });
 				vm.CurrentDailyReport.Distortions.Add(new Distortion { Description = "Kran ausgefallen" });
 				vm.CurrentDailyReport.Instructions.Add(new Instruction { InstructedBy = "Bauherr", Description = "Fenster tauschen" });
+				vm.CurrentDailyReport.Meetings.Add(new DailyReportMeeting { Header = "Baubesprechung" });
 				vm.ItemSaved += (sender, e) => saved.Add(e.Item);
 				vm.SaveChanges();
 				id = vm.CurrentDailyReport.ID;
@@ -58,6 +59,7 @@ namespace CMS.Tests.ViewModels.DailyReports
 				Assert.Equal(3, Assert.Single(vm.Workers).TotalWorkers);
 				Assert.Equal("Kran ausgefallen", Assert.Single(vm.Distortions).Description);
 				Assert.Equal("Bauherr", Assert.Single(vm.Instructions).InstructedBy);
+				Assert.Equal("Baubesprechung", Assert.Single(vm.Meetings).Header);
 				Assert.False(vm.GotoNextCommand.CanExecute(null));
 				vm.GotoPreviousCommand.Execute(null);
 				Assert.Equal(1, vm.CurrentDailyReport.Number);
