@@ -19,6 +19,7 @@ namespace CMS.ViewModels.ConcreteReports
     /// </summary>
     public class DeliverySlipViewModel : ProjectViewModelBase<ConcreteReportsController>, IValidatingViewModel
     {
+        private ConcreteDeliverySlip currentDeliverySlip;
         private ConcreteCement currentCement;
         private ConcreteAggregate currentAggregate;
         private ConcreteAdditive currentAdditive;
@@ -99,7 +100,15 @@ namespace CMS.ViewModels.ConcreteReports
 
         public bool CanPrint { get; private set; }
 
-        public ConcreteDeliverySlip CurrentDeliverySlip { get; private set; }
+        public ConcreteDeliverySlip CurrentDeliverySlip
+        {
+            get { return currentDeliverySlip; }
+            private set
+            {
+                currentDeliverySlip = value;
+                OnPropertyChanged(nameof(CurrentDeliverySlip));
+            }
+        }
 
         public ConcreteCement CurrentCement
         {

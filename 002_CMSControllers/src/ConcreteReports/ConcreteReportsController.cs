@@ -55,6 +55,19 @@ namespace CMS.Controllers.ConcreteReports
             return Executor.GetFirstOrDefault(query);
         }
 
+        /// <summary>
+        /// A new placement of the project.
+        /// </summary>
+        public ConcretePlacement AddConcretePlacement()
+        {
+            var item = new ConcretePlacement()
+            {
+                ProjectID = projectID
+            };
+            context.ConcretePlacements.Add(item);
+            return item;
+        }
+
         public void LoadConcretePlacementDetails(List<ConcretePlacement> items)
         {
             if (items == null || items.Count == 0)
@@ -280,6 +293,20 @@ namespace CMS.Controllers.ConcreteReports
         {
             var query = context.ConcreteTests.Where(x => x.ID == id);
             return Executor.GetFirstOrDefault(query);
+        }
+
+        /// <summary>
+        /// A new test of a sample of the slip's concrete in the placement.
+        /// </summary>
+        public ConcreteTest AddTest(ConcretePlacement placement, ConcreteDeliverySlip slip)
+        {
+            var item = new ConcreteTest()
+            {
+                Placement = placement,
+                DeliverySlip = slip
+            };
+            context.ConcreteTests.Add(item);
+            return item;
         }
 
         public void RefreshTest(ConcreteTest item)

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace CMS.Model
@@ -13,5 +14,15 @@ namespace CMS.Model
         public virtual ConcretePlacement Placement { get; set; }
 
         public virtual ConcreteDeliverySlip DeliverySlip { get; set; }
+
+        public string TestNumber { get; set; }
+
+        public string Responsible { get; set; }
+
+        public DateTime? SampleTaken { get; set; }
+
+        public double? ConcreteTemperature { get; set; }
+
+        public bool DeviationFromStandards { get; set; }
     }
 }

@@ -11,5 +11,9 @@ namespace CMS.Model
         public int ID { get; set; }
 
         public virtual ConcreteDeliverySlip DeliverySlip { get; set; }
+
+        public string Description { get; set; }
+
+        public double? Quantity { get; set; }
     }
 }
