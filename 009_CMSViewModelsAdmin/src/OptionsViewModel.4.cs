@@ -771,7 +771,7 @@ namespace CMS.ViewModels.Admin
 			// added to CompanyCategories only after a confirmed edit and a successful save. A
 			// cancel deletes it from the manager again.
 			var category = manager.AddCompanyCategory(CMS.ResX.CMS.CompanyCategory);
-			if (this.EditOption(category))
+			if (EditOption(category))
 			{
 				manager.SaveChanges();
 				CompanyCategories.Add(category);

@@ -27,7 +27,7 @@ namespace CMS.ViewModels.Admin
         private bool MoveTimeCategoryUpCommandCanExecute => CanEdit && CurrentTimeCategory != null && OptionsHelper.CanMoveUp(CurrentTimeCategory, TimeCategories);
 
 
-        public ICommand MoveTimeCategoryDownCommand => CommandFactory.CreateCommand(p => MoveTimeCategoryDownCommandExecute(), p => MoveTimeCategoryDownCommandCanExecute);
+        public ICommand MoveTimeCategoryDownCommand { get; }
 
         private void MoveTimeCategoryDownCommandExecute()
         {
@@ -40,7 +40,7 @@ namespace CMS.ViewModels.Admin
         private bool MoveTimeCategoryDownCommandCanExecute => CanEdit && CurrentTimeCategory != null && OptionsHelper.CanMoveDown(CurrentTimeCategory, TimeCategories);
 
 
-        public ICommand SortTimeCategoriesCommand => CommandFactory.CreateCommand(p => SortTimeCategoriesCommandExecute(p), p => SortTimeCategoriesCommandCanExecute(p));
+        public ICommand SortTimeCategoriesCommand { get; }
 
         private void SortTimeCategoriesCommandExecute(object p)
         {
@@ -63,7 +63,7 @@ namespace CMS.ViewModels.Admin
 
         #region Concrete types
 
-        public ICommand AddConcreteTypeCommand => CommandFactory.CreateCommand(p => AddConcreteTypeCommandExecute(), p => AddConcreteTypeCommandCanExecute);
+        public ICommand AddConcreteTypeCommand { get; }
 
         private void AddConcreteTypeCommandExecute()
         {
@@ -90,7 +90,7 @@ namespace CMS.ViewModels.Admin
         private bool AddConcreteTypeCommandCanExecute => CanEdit && ConcreteTypesVisible;
 
 
-        public ICommand EditConcreteTypeCommand => CommandFactory.CreateCommand(p => EditConcreteTypeCommandExecute(), p => EditConcreteTypeCommandCanExecute);
+        public ICommand EditConcreteTypeCommand { get; }
 
         private void EditConcreteTypeCommandExecute()
         {
@@ -104,7 +104,7 @@ namespace CMS.ViewModels.Admin
         private bool EditConcreteTypeCommandCanExecute => CanEdit && ConcreteTypesVisible && CurrentConcreteType != null;
 
 
-        public ICommand DeleteConcreteTypeCommand => CommandFactory.CreateCommand(p => DeleteConcreteTypeCommandExecute(), p => DeleteConcreteTypeCommandCanExecute);
+        public ICommand DeleteConcreteTypeCommand { get; }
 
         private void DeleteConcreteTypeCommandExecute()
         {
@@ -117,7 +117,7 @@ namespace CMS.ViewModels.Admin
         private bool DeleteConcreteTypeCommandCanExecute => CanEdit && ConcreteTypesVisible && CurrentConcreteType != null;
 
 
-        public ICommand ImportConcreteRegisterCommand => CommandFactory.CreateCommand(p => ImportConcreteRegisterCommandExecute(), p => ImportConcreteRegisterCommandCanExecute);
+        public ICommand ImportConcreteRegisterCommand { get; }
 
         private void ImportConcreteRegisterCommandExecute()
         {
@@ -177,26 +177,26 @@ namespace CMS.ViewModels.Admin
                                             {
                                                 case CMS.ViewModels.ConcreteReports.ImportRegisterViewModel.ConcreteDataType.Number:
                                                     break;
-                                                case ImportRegisterViewModel.ConcreteDataType.Exposition:
+                                                case ImportRegisterViewModel.ConcreteDataType.ExpositionClass:
                                                     concrete.ExpositionClass = value;
                                                     break;
-                                                case ImportRegisterViewModel.ConcreteDataType.Humidity:
+                                                case ImportRegisterViewModel.ConcreteDataType.MoistureClass:
                                                     concrete.MoistureClass = GetNearestOption(value, data.MoistureClasses.Select(x => x.Name), vm, r, c);
                                                     break;
-                                                case ImportRegisterViewModel.ConcreteDataType.Strength:
+                                                case ImportRegisterViewModel.ConcreteDataType.StrengthClass:
                                                     concrete.StrengthClass = GetNearestOption(value, data.StrengthClasses.Select(x => x.Name), vm, r, c);
                                                     break;
-                                                case ImportRegisterViewModel.ConcreteDataType.Slump:
+                                                case ImportRegisterViewModel.ConcreteDataType.ConsistencyClass:
                                                     concrete.ConsistencyClass = GetNearestOption(value, data.ConsistencyClasses.Select(x => x.Name), vm, r, c);
                                                     break;
-                                                case ImportRegisterViewModel.ConcreteDataType.GrainSize:
+                                                case ImportRegisterViewModel.ConcreteDataType.MaxGrainSize:
                                                     // A grain size that does not parse is logged and
                                                     // leaves the previous value in place, unlike the
                                                     // class columns, which always assign.
                                                     if (int.TryParse(value, out int g)) concrete.MaxGrainSize = g;
                                                     else vm.Add(string.Format(ResX.CMS.CannotParseToNumber, value));
                                                     break;
-                                                case ImportRegisterViewModel.ConcreteDataType.Monitoring:
+                                                case ImportRegisterViewModel.ConcreteDataType.MonitoringClass:
                                                     concrete.MonitoringClass = value;
                                                     break;
                                                 case ImportRegisterViewModel.ConcreteDataType.StrengthDevelopment:
