@@ -215,6 +215,15 @@ namespace CMS.ViewModels.ConcreteReports
             }
         }
 
+        /// <summary>
+        /// The slip's lines are announced anew after each save, as adding or deleting a line saves.
+        /// </summary>
+        protected override void OnSaved()
+        {
+            base.OnSaved();
+            OnPropertyChanged(nameof(CurrentDeliverySlip));
+        }
+
         protected void OnItemSaved(ConcreteDeliverySlip item)
         {
             ItemSaved?.Invoke(this, new ItemEventArgs<int>(item.ID));

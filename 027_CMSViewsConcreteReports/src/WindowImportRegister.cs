@@ -17,13 +17,9 @@ using System.ComponentModel;
 
 namespace CMS.Views.ConcreteReports
 {
-	public class WindowImportRegister : Window, IView, IComponentConnector
+	public partial class WindowImportRegister : Window, IView, IComponentConnector
 	{
 		private string[,] excel;
-
-		internal Grid grid;
-
-		private bool _contentLoaded;
 
 		public WindowImportRegister()
 		{
@@ -165,41 +161,6 @@ namespace CMS.Views.ConcreteReports
 			if (flag)
 			{
 				this.DialogResult = new bool?(true);
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
-		{
-			bool contentLoaded = this._contentLoaded;
-			if (!contentLoaded)
-			{
-				this._contentLoaded = true;
-				Uri resourceLocator = new Uri("/CMS.Views.ConcreteReports;component/windowimportregister.xaml", UriKind.Relative);
-				Application.LoadComponent(this, resourceLocator);
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		void IComponentConnector.Connect(int connectionId, object target)
-		{
-			switch (connectionId)
-			{
-			case 1:
-				this.grid = (Grid)target;
-				break;
-			case 2:
-				((Button)target).Click += new RoutedEventHandler(this.buttonOK_Click);
-				break;
-			case 3:
-				((Button)target).Click += new RoutedEventHandler(this.buttonCancel_Click);
-				break;
-			default:
-				this._contentLoaded = true;
-				break;
 			}
 		}
 

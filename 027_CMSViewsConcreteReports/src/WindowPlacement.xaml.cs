@@ -11,10 +11,8 @@ using CMS.Views;
 
 namespace CMS.Views.ConcreteReports
 {
-	public class WindowPlacement : Window, IView, IComponentConnector
+	public partial class WindowPlacement : Window, IView, IComponentConnector
 	{
-		private bool _contentLoaded;
-
 		public WindowPlacement()
 		{
 			this.InitializeComponent();
@@ -49,38 +47,6 @@ namespace CMS.Views.ConcreteReports
 			{
                   (sender as ComboBox).SelectedItem = null;
                   (sender as ComboBox).IsDropDownOpen = false;
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
-		{
-			bool contentLoaded = this._contentLoaded;
-			if (!contentLoaded)
-			{
-				this._contentLoaded = true;
-				Uri resourceLocator = new Uri("/CMS.Views.ConcreteReports;component/windowplacement.xaml", UriKind.Relative);
-				Application.LoadComponent(this, resourceLocator);
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		void IComponentConnector.Connect(int connectionId, object target)
-		{
-			switch (connectionId)
-			{
-			case 1:
-				((Button)target).Click += new RoutedEventHandler(this.buttonOK_Click);
-				break;
-			case 2:
-				((Button)target).Click += new RoutedEventHandler(this.buttonCancel_Click);
-				break;
-			default:
-				this._contentLoaded = true;
-				break;
 			}
 		}
 

@@ -11,10 +11,8 @@ using System.Windows.Markup;
 
 namespace CMS.Views.ConcreteReports
 {
-	public class WindowSplitDeliverySlip : Window, IView, IComponentConnector
+	public partial class WindowSplitDeliverySlip : Window, IView, IComponentConnector
 	{
-		private bool _contentLoaded;
-
 		public WindowSplitDeliverySlip()
 		{
 			this.InitializeComponent();
@@ -44,38 +42,6 @@ namespace CMS.Views.ConcreteReports
 			if (flag)
 			{
 				this.DialogResult = new bool?(true);
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		public void InitializeComponent()
-		{
-			bool contentLoaded = this._contentLoaded;
-			if (!contentLoaded)
-			{
-				this._contentLoaded = true;
-				Uri resourceLocator = new Uri("/CMS.Views.ConcreteReports;component/windowsplitdeliveryslip.xaml", UriKind.Relative);
-				Application.LoadComponent(this, resourceLocator);
-			}
-		}
-
-		[DebuggerNonUserCode]
-		[GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-		[EditorBrowsable(EditorBrowsableState.Never)]
-		void IComponentConnector.Connect(int connectionId, object target)
-		{
-			switch (connectionId)
-			{
-			case 1:
-				((Button)target).Click += new RoutedEventHandler(this.buttonOK_Click);
-				break;
-			case 2:
-				((Button)target).Click += new RoutedEventHandler(this.buttonCancel_Click);
-				break;
-			default:
-				this._contentLoaded = true;
-				break;
 			}
 		}
 

@@ -31,5 +31,13 @@ namespace CMS.Model
         public string StrengthDevelopment { get; set; }
 
         public string FieldOfApplication { get; set; }
+
+        /// <summary>
+        /// The number, as the lists and filters of the concrete reports show the type.
+        /// </summary>
+        public override string ToString()
+        {
+            return Number;
+        }
     }
 }

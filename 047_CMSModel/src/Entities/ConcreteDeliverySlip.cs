@@ -12,6 +12,8 @@ namespace CMS.Model
     {
         private double? deliverySlipQuantity;
         private string concreteSpecification;
+        private Company supplier;
+        private string concreteType;
 
         public ConcreteDeliverySlip()
         {
@@ -27,13 +29,21 @@ namespace CMS.Model
 
         public int ProjectID { get; set; }
 
-        public virtual Company Supplier { get; set; }
+        public virtual Company Supplier
+        {
+            get => supplier;
+            set => Set(ref supplier, value);
+        }
 
         public string SlipNumber { get; set; }
 
         public DateTime? DeliveryDate { get; set; }
 
-        public string ConcreteType { get; set; }
+        public string ConcreteType
+        {
+            get => concreteType;
+            set => Set(ref concreteType, value);
+        }
 
         public double? DeliverySlipQuantity
         {
