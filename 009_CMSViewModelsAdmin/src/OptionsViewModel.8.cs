@@ -486,7 +486,6 @@ namespace CMS.ViewModels.Admin
             {
                 var topic = CurrentMeetingTopicTemplate;
                 manager.DeleteMeetingTopicTemplate(topic);
-                CurrentMeetingTemplate.Topics.Remove(topic);
                 // The topics after it move up, so the order has no gap.
                 CurrentMeetingTemplate.Topics.Where(x => x.Order > topic.Order).ToList().ForEach(x => x.Order--);
                 manager.SaveChanges();
