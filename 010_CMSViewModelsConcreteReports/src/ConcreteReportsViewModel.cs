@@ -926,8 +926,6 @@ namespace CMS.ViewModels.ConcreteReports
             {
                 FilterConcreteTypes.Clear();
             }
-            // The supplier list is cleared here but never filled again in this method.
-            FilterSuppliers.Clear();
 
             CollectionView cv = ConcretePlacements.GetView();
             if (cv != null)
