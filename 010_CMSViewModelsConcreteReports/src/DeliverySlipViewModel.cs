@@ -19,6 +19,7 @@ namespace CMS.ViewModels.ConcreteReports
     /// </summary>
     public class DeliverySlipViewModel : ProjectViewModelBase<ConcreteReportsController>, IValidatingViewModel
     {
+        private ConcreteDeliverySlip currentDeliverySlip;
         private ConcreteCement currentCement;
         private ConcreteAggregate currentAggregate;
         private ConcreteAdditive currentAdditive;
@@ -99,7 +100,15 @@ namespace CMS.ViewModels.ConcreteReports
 
         public bool CanPrint { get; private set; }
 
-        public ConcreteDeliverySlip CurrentDeliverySlip { get; private set; }
+        public ConcreteDeliverySlip CurrentDeliverySlip
+        {
+            get { return currentDeliverySlip; }
+            private set
+            {
+                currentDeliverySlip = value;
+                OnPropertyChanged(nameof(CurrentDeliverySlip));
+            }
+        }
 
         public ConcreteCement CurrentCement
         {
@@ -204,6 +213,15 @@ namespace CMS.ViewModels.ConcreteReports
                 base.SaveChanges();
                 OnItemSaved(CurrentDeliverySlip);
             }
+        }
+
+        /// <summary>
+        /// The slip's lines are announced anew after each save, as adding or deleting a line saves.
+        /// </summary>
+        protected override void OnSaved()
+        {
+            base.OnSaved();
+            OnPropertyChanged(nameof(CurrentDeliverySlip));
         }
 
         protected void OnItemSaved(ConcreteDeliverySlip item)
