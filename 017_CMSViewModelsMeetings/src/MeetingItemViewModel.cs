@@ -26,6 +26,22 @@ namespace CMS.ViewModels.Meetings
         }
 
         /// <summary>
+        /// An item of the current project, paged through the filtered items.
+        /// </summary>
+        public MeetingItemViewModel(int id, List<int> filteredItemIDs)
+            : this(UserSession.Instance.CurrentProjectID.Value, id, filteredItemIDs)
+        {
+        }
+
+        /// <summary>
+        /// A new item of the meeting, in the topic or else in the meeting's first topic.
+        /// </summary>
+        public MeetingItemViewModel(int meetingID, int? topicID)
+            : this(UserSession.Instance.CurrentProjectID.Value, meetingID, topicID, null, null)
+        {
+        }
+
+        /// <summary>
         /// Either id is given and an existing item is loaded, or meetingID is given and a new item
         /// is added to a topic of that meeting; with both null the cast of meetingID throws.
         /// </summary>
@@ -312,7 +328,7 @@ namespace CMS.ViewModels.Meetings
 
         public override ModuleType Module
         {
-            get { return ModuleType.MeetingMinutes; }
+            get { return ModuleType.Meetings; }
         }
 
         public ICommand AddResponsibleCommand { get; }

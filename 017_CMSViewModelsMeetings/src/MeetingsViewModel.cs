@@ -23,10 +23,11 @@ using CMS.Views.Converters;
 using CMS.Views.Reports;
 using CMS.WPF.Controls;
 using CMS.WPF.Converters;
-using ResX = CMS.ResX.CMS;
 
 namespace CMS.ViewModels.Meetings
 {
+	using ResX = CMS.ResX.CMS;
+
 	/// <summary>
 	/// View model for the meetings screen. The tree holds meeting types, their meetings ordered by
 	/// Date, and each meeting's topics. The item list shows the agenda items of the selected node,

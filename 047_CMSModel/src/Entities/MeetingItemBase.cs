@@ -11,6 +11,7 @@ namespace CMS.Model
     public class MeetingItemBase : NotifyingEntity
     {
         private bool runningPoint;
+        private Employee initiatedBy;
 
         public MeetingItemBase()
         {
@@ -32,7 +33,11 @@ namespace CMS.Model
 
         public DateTime? Date { get; set; }
 
-        public virtual Employee InitiatedBy { get; set; }
+        public virtual Employee InitiatedBy
+        {
+            get => initiatedBy;
+            set => Set(ref initiatedBy, value);
+        }
 
         public virtual ICollection<Employee> Responsibles { get; set; }
 
