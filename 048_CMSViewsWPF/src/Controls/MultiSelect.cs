@@ -1,5 +1,7 @@
+using System;
 using System.Collections;
 using System.Collections.Specialized;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -36,14 +38,51 @@ namespace CMS.WPF.Controls
 
             selector.SelectionChanged -= Selector_SelectionChanged;
             selector.SelectionChanged += Selector_SelectionChanged;
+            selector.Loaded -= Selector_Loaded;
+            selector.Loaded += Selector_Loaded;
 
+            // Weak, so a list of a view model that outlives its panel keeps no panel alive.
             if (e.OldValue is INotifyCollectionChanged oldList)
             {
-                oldList.CollectionChanged -= GetResetHandler(selector);
+                CollectionChangedEventManager.RemoveHandler(oldList, GetResetHandler(selector));
             }
             if (e.NewValue is INotifyCollectionChanged newList)
             {
-                newList.CollectionChanged += GetResetHandler(selector);
+                CollectionChangedEventManager.AddHandler(newList, GetResetHandler(selector));
+            }
+        }
+
+        /// <summary>
+        /// A panel made anew for a view model (e.g. when its tab is shown again) selects what the
+        /// list holds; what it does not show leaves the list.
+        /// </summary>
+        private static void Selector_Loaded(object sender, RoutedEventArgs e)
+        {
+            var selector = (Selector)sender;
+            IList list = GetSelectedItems(selector);
+            IList selected = (selector as ListBox)?.SelectedItems ?? (selector as MultiSelector)?.SelectedItems;
+            if (list == null || selected == null)
+            {
+                return;
+            }
+
+            foreach (object item in list.Cast<object>().ToList())
+            {
+                if (!selector.Items.Contains(item))
+                {
+                    list.Remove(item);
+                }
+                else if (!selected.Contains(item))
+                {
+                    if ((selector as ListBox)?.SelectionMode == SelectionMode.Single)
+                    {
+                        selector.SelectedItem = item;
+                    }
+                    else
+                    {
+                        selected.Add(item);
+                    }
+                }
             }
         }
 
@@ -71,14 +110,15 @@ namespace CMS.WPF.Controls
         }
 
         private static readonly DependencyProperty ResetHandlerProperty = DependencyProperty.RegisterAttached(
-            "ResetHandler", typeof(NotifyCollectionChangedEventHandler), typeof(MultiSelect));
+            "ResetHandler", typeof(EventHandler<NotifyCollectionChangedEventArgs>), typeof(MultiSelect));
 
         /// <summary>
-        /// The handler, one per control, that unselects all when the list is cleared.
+        /// The handler, one per control and kept by it, that unselects all when the list is
+        /// cleared.
         /// </summary>
-        private static NotifyCollectionChangedEventHandler GetResetHandler(Selector selector)
+        private static EventHandler<NotifyCollectionChangedEventArgs> GetResetHandler(Selector selector)
         {
-            var handler = (NotifyCollectionChangedEventHandler)selector.GetValue(ResetHandlerProperty);
+            var handler = (EventHandler<NotifyCollectionChangedEventArgs>)selector.GetValue(ResetHandlerProperty);
             if (handler == null)
             {
                 handler = (sender, e) =>
