@@ -5,7 +5,7 @@ namespace CMS.ViewModels.QC
     /// </summary>
     public enum QCTreeViewSort
     {
-        PhaseTrade,
-        TradePhase
+        byPhaseAndTrade,
+        byTradeAndPhase
     }
 }

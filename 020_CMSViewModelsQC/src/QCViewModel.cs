@@ -119,7 +119,7 @@ namespace CMS.ViewModels.QC
         /// A new list is built on every read. Bind to it, but do not keep it expecting the same
         /// instance back.
         /// </summary>
-        public List<QCTreeViewSort> TreeViewSorts => new List<QCTreeViewSort> { QCTreeViewSort.PhaseTrade, QCTreeViewSort.TradePhase };
+        public List<QCTreeViewSort> TreeViewSorts => new List<QCTreeViewSort> { QCTreeViewSort.byPhaseAndTrade, QCTreeViewSort.byTradeAndPhase };
         public QCTreeViewSort CurrentTreeViewSort
         {
             get
@@ -152,10 +152,10 @@ namespace CMS.ViewModels.QC
                 {
                     var qcLists = this.manager.GetQCLists();
                     this.treeItems = new ObservableCollection<TreeViewContainerItem<IOption>>();
-                    // PhaseTrade puts phases at the root with trades as children. Any other sort
+                    // byPhaseAndTrade puts phases at the root with trades as children. Any other sort
                     // puts trades at the root with phases as children. Both levels are ordered by
                     // Order.
-                    if (this.CurrentTreeViewSort == QCTreeViewSort.PhaseTrade)
+                    if (this.CurrentTreeViewSort == QCTreeViewSort.byPhaseAndTrade)
                     {
                         foreach (var phase in qcLists.Select(x => x.QCPhase).Where(x => x != null).Distinct().OrderBy(x => x.Order))
                         {

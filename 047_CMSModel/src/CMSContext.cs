@@ -244,6 +244,8 @@ namespace CMS.Model
 
         public DbSet<Topic> Topics { get; set; }
 
+        public DbSet<UserLogin> UserLogins { get; set; }
+
         public DbSet<User> Users { get; set; }
 
         public DbSet<VisibleProject> VisibleProjects { get; set; }
@@ -281,6 +283,7 @@ namespace CMS.Model
             modelBuilder.Entity<Project>().HasMany(x => x.ExecutingCompanies).WithMany().Map(x => x.ToTable("project_executing_companies"));
             modelBuilder.Entity<MeetingItemBase>().HasMany(x => x.Responsibles).WithMany();
             modelBuilder.Entity<MeetingItemBase>().HasMany(x => x.Photos).WithMany();
+            modelBuilder.Entity<QCItem>().HasMany(x => x.Photos).WithMany().Map(x => x.ToTable("qc_item_photos").MapLeftKey("qc_item_id").MapRightKey("photo_id"));
             modelBuilder.Entity<MeetingItemBase>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));
             modelBuilder.Entity<ConcretePlacement>().HasOptional(x => x.WBSItem).WithMany().Map(x => x.MapKey("wbs_id"));
             modelBuilder.Entity<DrawingVersion>().HasOptional(x => x.Drawing).WithMany(x => x.Versions);

@@ -81,6 +81,16 @@ namespace CMS.Controllers.QC
         }
 
         /// <summary>
+        /// A new empty list for the phase and the trade, as the list and matrix editors start one.
+        /// </summary>
+        public QCList AddQCList(int phaseID, int tradeID)
+        {
+            var phase = Executor.GetFirstOrDefault(context.QCPhases.Where(x => x.ID == phaseID));
+            var trade = Executor.GetFirstOrDefault(context.QCTrades.Where(x => x.ID == tradeID));
+            return AddQCList(phase, trade, new QCItem[0]);
+        }
+
+        /// <summary>
         /// A copy of the list with copies of its items.
         /// </summary>
         public QCList CopyQCList(QCList source)
@@ -147,6 +157,29 @@ namespace CMS.Controllers.QC
             return Executor.GetList(query);
         }
 
+        /// <summary>
+        /// The item with its list, WBS item and photos.
+        /// </summary>
+        public QCItem GetQCItem(int id)
+        {
+            var query = context.QCItems.Include(x => x.QCList).Include(x => x.WBSItem).Include(x => x.Photos).Where(x => x.ID == id && x.QCList.ProjectID == projectID);
+            return Executor.GetFirstOrDefault(query);
+        }
+
+        public QCItem AddQCItem(QCList list)
+        {
+            var item = new QCItem() { QCList = list };
+            list.QCItems.Add(item);
+            context.QCItems.Add(item);
+            return item;
+        }
+
+        public void DeleteQCItem(QCItem item)
+        {
+            item.QCList.QCItems.Remove(item);
+            DeleteItem(item, context.QCItems);
+        }
+
         public void RefreshQCItem(QCItem item)
         {
             RefreshItem(item, context.QCItems);
@@ -161,5 +194,21 @@ namespace CMS.Controllers.QC
             Executor.GetList(context.QCItems.Include(x => x.QCList).Include(x => x.WBSItem).Where(x => ids.Contains(x.ID)));
         }
         #endregion
+
+        /// <summary>
+        /// A new template of the check for the phase and the trade, waiting for its approval.
+        /// </summary>
+        public QCTemplate AddQCTemplate(string check, int? phaseID, int? tradeID)
+        {
+            var item = new QCTemplate()
+            {
+                Check = check,
+                QCPhase = Executor.GetFirstOrDefault(context.QCPhases.Where(x => x.ID == phaseID)),
+                QCTrade = Executor.GetFirstOrDefault(context.QCTrades.Where(x => x.ID == tradeID)),
+                ApprovalPending = true
+            };
+            context.Set<QCTemplate>().Add(item);
+            return item;
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading;
 using CMS.Controllers.License;
@@ -58,6 +59,14 @@ namespace CMS.Controllers.Users
                 licenseController.DataError += (sender, args) => OnDataError(args.ErrorException);
                 licenseController.ReleaseUserLicenses(userName);
             }
+        }
+
+        /// <summary>
+        /// Records a login of the user at this time; SaveChanges stores it.
+        /// </summary>
+        public void AddLogin(string userName)
+        {
+            context.UserLogins.Add(new UserLogin { User = GetUser(userName), LoggedInOn = DateTime.Now });
         }
 
         private User GetUser(string userName)

@@ -63,6 +63,15 @@ namespace CMS.Controllers.Users
         }
 
         /// <summary>
+        /// The user's logins, the last first.
+        /// </summary>
+        public List<UserLogin> GetLogins(User user)
+        {
+            var userID = user.ID;
+            return Executor.GetList(context.UserLogins.Where(x => x.User.ID == userID).OrderByDescending(x => x.LoggedInOn));
+        }
+
+        /// <summary>
         /// The password becomes the initial one, the user name.
         /// </summary>
         public void ResetPassword(string userName)
@@ -116,6 +125,43 @@ namespace CMS.Controllers.Users
         public List<Role> GetProjectRoles(int userID, int projectID)
         {
             return Executor.GetList(context.VisibleProjects.Where(x => x.User.ID == userID && x.ProjectID == projectID).SelectMany(x => x.Roles).OrderBy(x => x.Name));
+        }
+
+        public Role AddRole()
+        {
+            Role item = new Role();
+            context.Roles.Add(item);
+            return item;
+        }
+
+        /// <summary>
+        /// Takes the role from the users and the projects that hold it, then deletes it.
+        /// </summary>
+        public void DeleteRole(Role item)
+        {
+            var roleID = item.ID;
+            Executor.GetList(context.Users.Where(x => x.GeneralRoles.Any(y => y.ID == roleID))).ForEach(x => x.GeneralRoles.Remove(item));
+            Executor.GetList(context.VisibleProjects.Where(x => x.Roles.Any(y => y.ID == roleID))).ForEach(x => x.Roles.Remove(item));
+            item.Rights.Clear();
+            DeleteItem(item, context.Roles);
+        }
+
+        public void RefreshRole(Role item)
+        {
+            RefreshItem(item, context.Roles);
+        }
+
+        /// <summary>
+        /// Every right, with its module.
+        /// </summary>
+        public List<SpecialRight> GetRights()
+        {
+            return Executor.GetList(context.SpecialRights.Include(x => x.Module).OrderBy(x => x.Name));
+        }
+
+        public List<Region> GetRegions()
+        {
+            return GetOptions(context.Regions);
         }
 
         public void AddGeneralRoleToUser(User user, Role role)

@@ -1,14 +1,22 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace CMS.Model
 {
     /// <summary>
-    /// A check of a quality control list.
+    /// A check of a quality control list; the views follow its result.
     /// </summary>
     [Table("qc_items")]
-    public class QCItem
+    public class QCItem : NotifyingEntity
     {
+        private bool checkOK;
+
+        public QCItem()
+        {
+            Photos = new HashSet<Photo>();
+        }
+
         public int ID { get; set; }
 
         public virtual QCList QCList { get; set; }
@@ -21,9 +29,18 @@ namespace CMS.Model
 
         public string Check { get; set; }
 
-        public bool CheckOK { get; set; }
+        public bool CheckOK
+        {
+            get => checkOK;
+            set => Set(ref checkOK, value);
+        }
 
         public string Comments { get; set; }
+
+        /// <summary>
+        /// The photos taken of the check (table qc_item_photos).
+        /// </summary>
+        public virtual ICollection<Photo> Photos { get; set; }
 
         public DateTime? CreatedOn { get; set; }
 
