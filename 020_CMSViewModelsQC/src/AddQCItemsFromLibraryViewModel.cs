@@ -37,9 +37,9 @@ namespace CMS.ViewModels.QC
         {
             if (phase != null || trade != null)
             {
-                // Reads Templates only to force the one-time template load. The result is
-                // discarded.
-                this.Templates.ToList(); 
+                // Loads the templates and gathers their phases and trades, the choices the
+                // phase and trade are looked up in below.
+                this.SetFilters();
             }
             if (phase != null)
             {

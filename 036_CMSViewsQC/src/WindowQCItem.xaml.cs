@@ -42,8 +42,8 @@ namespace CMS.Views.QC
     {
       if( e.Key == Key.Delete )
       {
-        ( sender as Controls.ComboBox ).SelectedItem = null;
-        ( sender as Controls.ComboBox ).IsDropDownOpen = false;
+        ( sender as System.Windows.Controls.ComboBox ).SelectedItem = null;
+        ( sender as System.Windows.Controls.ComboBox ).IsDropDownOpen = false;
       }
     }
   }
