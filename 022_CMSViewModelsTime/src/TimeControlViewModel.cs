@@ -3,6 +3,7 @@ using CMS.Controllers.Time;
 using CMS.Model;
 using ES.Tools.Core.MVVM;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
@@ -24,6 +25,7 @@ namespace CMS.ViewModels.Time
         private DateTime? selectedFilterMonth;
         private TimeCategory selectedFilterCategory;
         private Employee selectedFilterEmployee;
+        private List<TimeCategory> categories;
 
         public TimeControlViewModel() : base(new TimeController(UserSession.Instance.UserName))
         {
@@ -67,6 +69,14 @@ namespace CMS.ViewModels.Time
                     OnPropertyChanged(() => CurrentDay);
                 }
             }
+        }
+
+        /// <summary>
+        /// The categories a day can be given.
+        /// </summary>
+        public List<TimeCategory> Categories
+        {
+            get { if (categories == null) { categories = manager.GetTimeCategories(); } return categories; }
         }
 
         public ObservableCollection<DateTime> FilterMonths

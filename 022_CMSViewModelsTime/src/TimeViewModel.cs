@@ -430,7 +430,10 @@ namespace CMS.ViewModels.Time
         private void StandardsCommandExecute()
         {
             StandardsViewModel standards = new StandardsViewModel(this.manager);
-            ViewFactory.Instance.CreateView(standards, true).ShowDialog();
+            if (ViewFactory.Instance.CreateView(standards, true).ShowDialog() == true)
+            {
+                this.manager.SaveChanges();
+            }
         }
 
         private bool StandardsCommandCanExecute
