@@ -146,11 +146,6 @@ namespace CMS.Controllers.Users
             DeleteItem(item, context.Roles);
         }
 
-        public void RefreshRole(Role item)
-        {
-            RefreshItem(item, context.Roles);
-        }
-
         /// <summary>
         /// Every right, with its module.
         /// </summary>
