@@ -33,16 +33,21 @@ namespace CMS.Tests.Controllers.QC
 		{
 			using var manager = new QCController(projectID, "admin");
 			Assert.True(manager.CanEdit());
-			// SelectPhaseAndTradeViewModel offers these; the list's editor saves the new list in
-			// its own controller, then AddEmptyListCommand/AddMatrixTableCommand read it back.
+			// SelectPhaseAndTradeViewModel offers these; the list's editor (QCListViewModel,
+			// QCMatrixViewModel) starts the list with its checks in its own controller and saves it,
+			// then AddEmptyListCommand/AddMatrixTableCommand read it back.
 			var phase = manager.GetQCPhases().Single();
 			var trade = manager.GetQCTrades().Single();
 			int id;
-			using (var context = database.CreateContext())
+			using (var editor = new QCController(projectID, "admin"))
 			{
-				var list = new QCList { ProjectID = projectID, Name = "Floor 1", IsMatrix = true, QCPhase = context.QCPhases.Find(phase.ID), QCTrade = context.QCTrades.Find(trade.ID) };
-				context.Set<QCList>().Add(list);
-				context.SaveChanges();
+				var list = editor.AddQCList(phase.ID, trade.ID);
+				list.Name = "Floor 1";
+				list.IsMatrix = true;
+				editor.AddQCItem(list).Check = "Formwork clean";
+				// A check removed again before the save is not stored.
+				editor.DeleteQCItem(editor.AddQCItem(list));
+				Assert.True(editor.SaveChanges());
 				id = list.ID;
 			}
 
@@ -50,6 +55,7 @@ namespace CMS.Tests.Controllers.QC
 
 			Assert.True(added.IsMatrix);
 			Assert.Same(added, manager.GetQCLists(phase, trade).Single());
+			Assert.Equal("Formwork clean", added.QCItems.Single().Check);
 		}
 
 		[SkippableFact]
