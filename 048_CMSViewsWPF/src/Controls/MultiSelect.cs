@@ -7,91 +7,95 @@ using System.Windows.Controls.Primitives;
 namespace CMS.WPF.Controls
 {
     /// <summary>
-    /// Keeps a view model's list of selected items (e.g. a module's SelectedPhotos or a filter's
-    /// SelectedFilterDates) in step with the items selected in a list box or data grid: a
-    /// selection adds to the list and an unselection removes from it; when the view model clears
-    /// the list, the control unselects all.
+    /// Keeps a list or grid's selected items in step with a view model's collection (the module
+    /// panels' SelectedX and SelectedFilterX lists): selecting in the control fills the collection,
+    /// and the view model clearing or changing the collection changes the selection.
     /// </summary>
     public static class MultiSelect
     {
         public static readonly DependencyProperty SelectedItemsProperty = DependencyProperty.RegisterAttached(
             "SelectedItems", typeof(IList), typeof(MultiSelect), new PropertyMetadata(null, OnSelectedItemsChanged));
 
-        public static IList GetSelectedItems(DependencyObject element)
-        {
-            return (IList)element.GetValue(SelectedItemsProperty);
-        }
+        private static readonly DependencyProperty IsSyncingProperty = DependencyProperty.RegisterAttached(
+            "IsSyncing", typeof(bool), typeof(MultiSelect), new PropertyMetadata(false));
 
-        public static void SetSelectedItems(DependencyObject element, IList value)
-        {
-            element.SetValue(SelectedItemsProperty, value);
-        }
+        private static readonly DependencyProperty HandlerProperty = DependencyProperty.RegisterAttached(
+            "Handler", typeof(NotifyCollectionChangedEventHandler), typeof(MultiSelect));
+
+        public static IList GetSelectedItems(DependencyObject element) => (IList)element.GetValue(SelectedItemsProperty);
+
+        public static void SetSelectedItems(DependencyObject element, IList value) => element.SetValue(SelectedItemsProperty, value);
+
+        private static IList ControlItems(Selector selector) => selector is MultiSelector grid ? grid.SelectedItems : ((ListBox)selector).SelectedItems;
 
         private static void OnSelectedItemsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            if (!(d is Selector selector))
+            var selector = (Selector)d;
+            NotifyCollectionChangedEventHandler collectionChanged = (sender, args) => Sync(selector, () => CopyTo(GetSelectedItems(selector), ControlItems(selector)));
+            if (e.OldValue is INotifyCollectionChanged oldItems)
             {
-                return;
+                oldItems.CollectionChanged -= (NotifyCollectionChangedEventHandler)selector.GetValue(HandlerProperty);
             }
-
             selector.SelectionChanged -= Selector_SelectionChanged;
-            selector.SelectionChanged += Selector_SelectionChanged;
-
-            if (e.OldValue is INotifyCollectionChanged oldList)
+            if (e.NewValue is INotifyCollectionChanged newItems)
             {
-                oldList.CollectionChanged -= GetResetHandler(selector);
+                selector.SetValue(HandlerProperty, collectionChanged);
+                newItems.CollectionChanged += collectionChanged;
             }
-            if (e.NewValue is INotifyCollectionChanged newList)
+            if (e.NewValue != null)
             {
-                newList.CollectionChanged += GetResetHandler(selector);
+                selector.SelectionChanged += Selector_SelectionChanged;
+                Sync(selector, () => CopyTo((IList)e.NewValue, ControlItems(selector)));
             }
         }
 
         private static void Selector_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // The selections of controls inside the items (e.g. a combo box in a cell) bubble up
-            // here too; only the control's own count.
-            IList list = GetSelectedItems((DependencyObject)sender);
-            if (list == null || e.OriginalSource != sender)
+            var selector = (Selector)sender;
+            // Only the control's own selection, not that of a combo box in one of its rows.
+            if (e.OriginalSource == selector)
             {
-                return;
-            }
-
-            foreach (object item in e.RemovedItems)
-            {
-                list.Remove(item);
-            }
-            foreach (object item in e.AddedItems)
-            {
-                if (!list.Contains(item))
-                {
-                    list.Add(item);
-                }
+                Sync(selector, () => CopyTo(ControlItems(selector), GetSelectedItems(selector)));
             }
         }
 
-        private static readonly DependencyProperty ResetHandlerProperty = DependencyProperty.RegisterAttached(
-            "ResetHandler", typeof(NotifyCollectionChangedEventHandler), typeof(MultiSelect));
+        private static void Sync(Selector selector, System.Action copy)
+        {
+            if ((bool)selector.GetValue(IsSyncingProperty))
+            {
+                return;
+            }
+            selector.SetValue(IsSyncingProperty, true);
+            try
+            {
+                copy();
+            }
+            finally
+            {
+                selector.SetValue(IsSyncingProperty, false);
+            }
+        }
 
         /// <summary>
-        /// The handler, one per control, that unselects all when the list is cleared.
+        /// Makes the target hold the items of the source, removing and adding only the difference.
         /// </summary>
-        private static NotifyCollectionChangedEventHandler GetResetHandler(Selector selector)
+        private static void CopyTo(IList source, IList target)
         {
-            var handler = (NotifyCollectionChangedEventHandler)selector.GetValue(ResetHandlerProperty);
-            if (handler == null)
+            var items = new ArrayList(source);
+            foreach (var item in new ArrayList(target))
             {
-                handler = (sender, e) =>
+                if (!items.Contains(item))
                 {
-                    if (e.Action == NotifyCollectionChangedAction.Reset)
-                    {
-                        (selector as ListBox)?.UnselectAll();
-                        (selector as MultiSelector)?.UnselectAll();
-                    }
-                };
-                selector.SetValue(ResetHandlerProperty, handler);
+                    target.Remove(item);
+                }
             }
-            return handler;
+            foreach (var item in items)
+            {
+                if (!target.Contains(item))
+                {
+                    target.Add(item);
+                }
+            }
         }
     }
 }
