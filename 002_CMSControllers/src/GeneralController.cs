@@ -297,6 +297,17 @@ namespace CMS.Controllers {
 			return GetOptions(context.Countries);
 		}
 
+		/// <summary>
+		/// All regions, of every country, in one list.
+		/// </summary>
+		public List<Region> GetRegions() {
+			return GetOptions(context.Regions);
+		}
+
+		public List<BuildingType> GetBuildingTypes() {
+			return GetOptions(context.BuildingTypes);
+		}
+
 		public List<CertificateType> GetCertificateTypes() {
 			return GetOptions(context.CertificateTypes);
 		}

@@ -87,13 +87,6 @@ namespace CMS.Controllers.Admin {
 			DeleteSorted(item, context.Countries);
 		}
 
-		/// <summary>
-		/// All regions, of every country, in one list.
-		/// </summary>
-		public List<Region> GetRegions() {
-			return GetOptions(context.Regions);
-		}
-
 		public Region AddRegion(string defaultName) {
 			return AddOption(context.Regions, defaultName);
 		}
@@ -146,10 +139,6 @@ namespace CMS.Controllers.Admin {
 		public void DeleteContractType(ContractType item, ContractType replacement) {
 			MoveReferences(context.Opportunities, x => x.ContractType, item, replacement);
 			DeleteSorted(item, context.ContractTypes);
-		}
-
-		public List<BuildingType> GetBuildingTypes() {
-			return GetOptions(context.BuildingTypes);
 		}
 
 		public BuildingType AddBuildingType(string defaultName) {

@@ -154,11 +154,6 @@ namespace CMS.Controllers.Users
             return Executor.GetList(context.SpecialRights.Include(x => x.Module).OrderBy(x => x.Name));
         }
 
-        public List<Region> GetRegions()
-        {
-            return GetOptions(context.Regions);
-        }
-
         public void AddGeneralRoleToUser(User user, Role role)
         {
             user.GeneralRoles.Add(role);
