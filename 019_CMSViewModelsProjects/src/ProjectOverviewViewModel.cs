@@ -50,7 +50,7 @@ namespace CMS.ViewModels.Projects
 		private List<FilterDefinition> filterDefinitions = new List<FilterDefinition>();
 		private List<SortingDefinition> sortingDefinitions = new List<SortingDefinition>();
 		private List<GroupingDefinition> groupingDefinitions = new List<GroupingDefinition>();
-		private FilterCombinationType filterCombinationType = FilterCombinationType.OR;
+		private FilterCombinationType filterCombinationType = FilterCombinationType.Or;
 		private double zoom = 1;
 
 		public ProjectOverviewViewModel(List<Project> projects) : this(projects, null, default(FilterCombinationType), null, null)
@@ -595,16 +595,16 @@ namespace CMS.ViewModels.Projects
 							// OR returns on the first match, and AND returns on the first miss.
 							// Reaching the end means AND matched everything and OR matched
 							// nothing.
-							if ((filterCombinationType == FilterCombinationType.OR) & flg)
+							if ((filterCombinationType == FilterCombinationType.Or) & flg)
 							{
 								return true;
 							}
-							if ((filterCombinationType == FilterCombinationType.AND) & !flg)
+							if ((filterCombinationType == FilterCombinationType.And) & !flg)
 							{
 								return false;
 							}
 						}
-						return filterCombinationType == FilterCombinationType.AND;
+						return filterCombinationType == FilterCombinationType.And;
 					};
 				}
 

@@ -209,6 +209,31 @@ namespace CMS.Controllers.Projects
         }
         #endregion
 
+        #region Points of contact and warranties
+        public void DeletePointOfContact(ProjectContractingPointOfContact item)
+        {
+            this.DeleteItem(item, context.Set<ProjectContractingPointOfContact>());
+        }
+
+        public void DeletePointOfContact(ProjectTechnicalPointOfContact item)
+        {
+            this.DeleteItem(item, context.Set<ProjectTechnicalPointOfContact>());
+        }
+
+        public Warranty AddWarranty(Project project)
+        {
+            var item = new Warranty();
+            context.Set<Warranty>().Add(item);
+            project.Warranty.Add(item);
+            return item;
+        }
+
+        public void DeleteWarranty(Warranty item)
+        {
+            this.DeleteItem(item, context.Set<Warranty>());
+        }
+        #endregion
+
         #region Attachments
         public List<ProjectAttachment> GetAttachments(Project item)
         {
