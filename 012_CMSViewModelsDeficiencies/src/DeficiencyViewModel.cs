@@ -221,11 +221,12 @@ namespace CMS.ViewModels.Deficiencies
         public ICommand EditTodoItemsCommand { get; }
 
         /// <summary>
-        /// The to-dos of the deficiency, due at its deadline, for its first causer.
+        /// The to-dos of the deficiency, due at its deadline; its causers are companies, so a new
+        /// to-do gets its responsible employee in its own dialog.
         /// </summary>
         private void EditTodoItemsCommandExecute()
         {
-            using (ViewModel viewModel = TodoViewModelFactory.Instance.CreateViewModel(ModuleType.Deficiencies, CurrentDeficiency.ID, projectID, CurrentDeficiency.Deadline, CurrentDeficiency.Causers.FirstOrDefault()?.Company?.ID, CurrentDeficiency.Description))
+            using (ViewModel viewModel = TodoViewModelFactory.Instance.CreateViewModel(ModuleType.Deficiencies, CurrentDeficiency.ID, projectID, CurrentDeficiency.Deadline, null, CurrentDeficiency.Description))
             {
                 ViewFactory.Instance.CreateView(viewModel, true).ShowDialog();
             }

@@ -41,7 +41,7 @@ namespace CMS.ViewModels.Todo
         /// is given. The project name is looked up only when a project ID is passed; otherwise it
         /// stays null.
         /// </summary>
-        public EditTodoItemsViewModel(ModuleType module, int itemID, int? projectID, DateTime? dueDate, int? responsibleID, string description, string userName) : base(new TodoController(CMS.Controllers.UserSession.Instance.UserName))
+        public EditTodoItemsViewModel(ModuleType module, int itemID, int? projectID, DateTime? dueDate, int? responsibleID, string description) : base(new TodoController(CMS.Controllers.UserSession.Instance.UserName))
         {
             this.module = module;
             this.itemID = itemID;

@@ -7,12 +7,12 @@ namespace CMS.ViewModels.Ribbon
         /// <summary>
         /// This overload always creates a TooltipDefinition, even when the tooltip text is null.
         /// </summary>
-        public ButtonDefinition(string header, ICommand command, string iconID, RibbonItemSize size = null, string tooltip = null, int weight = 0)
-            : this(header, command, iconID, size, new TooltipDefinition(header, tooltip), weight)
+        public ButtonDefinition(string header, ICommand command, string iconID, RibbonItemSize size = null, string tooltip = null, int priority = 0)
+            : this(header, command, iconID, size, new TooltipDefinition(header, tooltip), priority)
         { }
 
-        public ButtonDefinition(string header, ICommand command, string iconID, RibbonItemSize size = null, TooltipDefinition tooltip = null, int weight = 0)
-            : base(header, iconID, size, tooltip, weight)
+        public ButtonDefinition(string header, ICommand command, string iconID, RibbonItemSize size = null, TooltipDefinition tooltip = null, int priority = 0)
+            : base(header, iconID, size, tooltip, priority)
         {
             Command = command;
         }

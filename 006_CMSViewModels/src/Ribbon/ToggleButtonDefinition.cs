@@ -20,8 +20,8 @@ namespace CMS.ViewModels.Ribbon
 
         public ToggleButtonDefinition(string header, ICommand command, Action<bool> changeDelegate, bool defaultValue,
             string iconID,
-            RibbonItemSize size, TooltipDefinition tooltip = null, int weight = 0)
-            : base(header, command, iconID, size, tooltip, weight)
+            RibbonItemSize size, TooltipDefinition tooltip = null, int priority = 0)
+            : base(header, command, iconID, size, tooltip, priority)
         {
             _isChecked = defaultValue;
 
