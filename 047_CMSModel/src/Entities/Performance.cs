@@ -5,8 +5,10 @@ namespace CMS.Model
     /// <summary>
     /// The performance of a project in one month.
     /// </summary>
-    public class Performance
+    public class Performance : NotifyingEntity
     {
+        private bool verified;
+
         public int ID { get; set; }
 
         public int PerformanceMonthID { get; set; }
@@ -55,7 +57,11 @@ namespace CMS.Model
 
         public decimal RemainingAmount { get; set; }
 
-        public bool Verified { get; set; }
+        public bool Verified
+        {
+            get => verified;
+            set => Set(ref verified, value);
+        }
 
         public string Comments { get; set; }
     }

@@ -6,6 +6,7 @@ namespace CMS.Model
     public class ProjectCompany : NotifyingEntity
     {
         private CompanyCategory category;
+        private int evaluation;
 
         public int ID { get; set; }
 
@@ -25,7 +26,11 @@ namespace CMS.Model
             set => Set(ref category, value);
         }
 
-        public int Evaluation { get; set; }
+        public int Evaluation
+        {
+            get => evaluation;
+            set => Set(ref evaluation, value);
+        }
 
         public bool Inactive { get; set; }
     }
