@@ -53,7 +53,7 @@ namespace CMS.ViewModels.Projects
       {
         var project = projects.GetProject(projectID);
         var folder = Directory.CreateDirectory(Path.Combine(path, GetFileName(project.Name))).FullName;
-        var sections = new List<KeyValuePair<ModuleType, List<object>>>();
+        var sections = new List<KeyValuePair<ModuleType, List<Dictionary<string, object>>>>();
 
         // Each step loads the module's items of the project and writes its reports while its
         // controller is open.
@@ -136,11 +136,12 @@ namespace CMS.ViewModels.Projects
     private static KeyValuePair<ModuleType, Action> Step(ModuleType module, Action action) => new KeyValuePair<ModuleType, Action>(module, action);
 
     /// <summary>
-    /// Keeps the items as the module's section and writes each report as Reports/&lt;name&gt;.pdf.
+    /// Keeps the values of the items as the module's section, read while its controller is open,
+    /// and writes each report as Reports/&lt;name&gt;.pdf.
     /// </summary>
-    private void Export<T>(List<KeyValuePair<ModuleType, List<object>>> sections, ModuleType module, List<T> items, List<Report> reports, ReportControllerBase reportController, string folder)
+    private void Export<T>(List<KeyValuePair<ModuleType, List<Dictionary<string, object>>>> sections, ModuleType module, List<T> items, List<Report> reports, ReportControllerBase reportController, string folder)
     {
-      sections.Add(new KeyValuePair<ModuleType, List<object>>(module, items.Cast<object>().ToList()));
+      sections.Add(new KeyValuePair<ModuleType, List<Dictionary<string, object>>>(module, items.ConvertAll(x => GetValues(x))));
       if (reports == null || reports.Count == 0)
       {
         return;
@@ -155,21 +156,16 @@ namespace CMS.ViewModels.Projects
       }
     }
 
-    /// <summary>
-    /// Each section lists its items with their values: numbers, texts, dates and flags as they
-    /// are, the items they name (status, company, ...) by their text; lists are left out.
-    /// </summary>
-    private static void WriteData(string folder, string title, List<KeyValuePair<ModuleType, List<object>>> sections, bool exportHTML, bool exportXML, bool exportJSON, Logo logo, string styleSheet)
+    private static void WriteData(string folder, string title, List<KeyValuePair<ModuleType, List<Dictionary<string, object>>>> sections, bool exportHTML, bool exportXML, bool exportJSON, Logo logo, string styleSheet)
     {
-      var data = sections.ConvertAll(x => new KeyValuePair<string, List<Dictionary<string, object>>>(x.Key.ToString(), x.Value.ConvertAll(GetValues)));
       if (exportXML)
       {
-        new XDocument(new XElement("Project", data.Select(section => new XElement(section.Key,
+        new XDocument(new XElement("Project", sections.Select(section => new XElement(section.Key.ToString(),
           section.Value.Select(item => new XElement("Item", item.Select(value => new XElement(value.Key, value.Value)))))))).Save(Path.Combine(folder, "project.xml"));
       }
       if (exportJSON)
       {
-        File.WriteAllText(Path.Combine(folder, "project.json"), JsonConvert.SerializeObject(data.ToDictionary(x => x.Key, x => x.Value), Formatting.Indented));
+        File.WriteAllText(Path.Combine(folder, "project.json"), JsonConvert.SerializeObject(sections.ToDictionary(x => x.Key.ToString(), x => x.Value), Formatting.Indented));
       }
       if (exportHTML)
       {
@@ -188,7 +184,7 @@ namespace CMS.ViewModels.Projects
         html.Append("<h1>" + WebUtility.HtmlEncode(title) + "</h1>\n");
         foreach (var section in sections)
         {
-          var rows = section.Value.ConvertAll(GetValues);
+          var rows = section.Value;
           html.Append("<h2>" + WebUtility.HtmlEncode(ModuleTypeHelper.GetName(section.Key)) + "</h2>\n<table>\n");
           if (rows.Count > 0)
           {
@@ -202,10 +198,14 @@ namespace CMS.ViewModels.Projects
       }
     }
 
+    /// <summary>
+    /// The stored values of an item: numbers, texts, dates and flags as they are, the items it
+    /// names (status, company, ...) by their text; lists are left out.
+    /// </summary>
     private static Dictionary<string, object> GetValues(object item)
     {
       var values = new Dictionary<string, object>();
-      foreach (var property in item.GetType().GetProperties().Where(x => x.CanRead && x.GetIndexParameters().Length == 0))
+      foreach (var property in item.GetType().GetProperties().Where(x => x.CanRead && x.CanWrite && x.GetIndexParameters().Length == 0))
       {
         var type = Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType;
         if (type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal) || type == typeof(DateTime))
