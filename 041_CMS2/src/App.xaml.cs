@@ -294,12 +294,15 @@ namespace CMS2
       ViewFactory.Instance.Register<ReportDataViewModel, WindowReportData>();
       ViewFactory.Instance.Register<ReportsViewModel, WindowReports>();
       ViewFactory.Instance.Register<LoginsViewModel, WindowLogins>();
-      ViewFactory.Instance.Register<SerialViewModel, WindowSerial>();
+      // SerialViewModel and WindowSerial: no folder holds either, and nothing opens them (README).
+      // ViewFactory.Instance.Register<SerialViewModel, WindowSerial>();
       ViewFactory.Instance.Register<UserViewModel, WindowUser>();
       ViewFactory.Instance.Register<RolesViewModel, WindowRoles>();
       ViewFactory.Instance.Register<RoleViewModel, WindowRole>();
       ViewFactory.Instance.Register<StandardsViewModel, WindowStandards>();
-      ViewFactory.Instance.Register<PerformanceViewModel, WindowPerformance>();
+      ViewFactory.Instance.Register<CMS.ViewModels.Projects.PerformanceViewModel, CMS.Views.Projects.WindowPerformance>();
+      // The time module's bookings dialog (TimeViewModel's Add/EditPerformanceCommand).
+      ViewFactory.Instance.Register<CMS.ViewModels.Time.PerformanceViewModel, CMS.Views.Time.WindowPerformance>();
       ViewFactory.Instance.Register<DayViewModel, WindowDay>();
       ViewFactory.Instance.Register<PerformanceControlViewModel, WindowPerformanceControl>();
       ViewFactory.Instance.Register<TimeControlViewModel, WindowTimeControl>();

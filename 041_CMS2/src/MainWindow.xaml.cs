@@ -30,6 +30,8 @@ namespace CMS2
     {
         bool showIntranet;
 
+        WebBrowserEvents browserEvents;
+
         public MainWindow()
         {
             // Everything below needs the named elements from the XAML, so this call must come
@@ -334,6 +336,19 @@ namespace CMS2
                 {
                     Cancel = true;
                 }
+            }
+        }
+
+        /// <summary>
+        /// The address bar shows the page loaded, also after a link was followed; the browser
+        /// behind the first page loaded gets the download and new-window handlers.
+        /// </summary>
+        private void WebBrowser_LoadCompleted(object sender, System.Windows.Navigation.NavigationEventArgs e)
+        {
+            MainViewModel.Instance.FrontPageViewModel.URL = e.Uri?.ToString();
+            if (browserEvents == null && WebBrowser.Document != null)
+            {
+                browserEvents = WebBrowserEvents.Connect(WebBrowser.Document, WebBrowser_FileDownload, WebBrowser_NewWindow);
             }
         }
 

@@ -49,6 +49,34 @@ namespace CMS.Controllers.Users
         }
 
         /// <summary>
+        /// Opens the user's session in the database: the user is online, the session named after
+        /// this computer, until <see cref="CloseSession"/> ends it (saved at once, with what else the
+        /// controller holds, e.g. the login of <see cref="AddLogin"/>).
+        /// </summary>
+        public void OpenSession(string userName)
+        {
+            User user = GetUser(userName);
+            user.Online = true;
+            user.Session = Environment.MachineName;
+            SaveChanges();
+        }
+
+        /// <summary>
+        /// True when the user may open the module: an administrator, or one of the user's general
+        /// roles or roles of the project holds a right of the module; a module with no rights of
+        /// its own is open to every user.
+        /// </summary>
+        public bool CanOpenModule(string userName, ModuleType module, int? projectID)
+        {
+            string name = module.ToString();
+            User user = GetUser(userName);
+            var roles = user.GeneralRoles.Concat(user.VisibleProjects.Where(x => x.ProjectID == projectID).SelectMany(x => x.Roles)).ToList();
+            return roles.Any(x => x.IsAdmin)
+                || Executor.GetFirstOrDefault(context.SpecialRights.Where(x => x.Module.Name == name)) == null
+                || roles.Any(x => x.Rights.Any(y => y.Module != null && y.Module.Name == name));
+        }
+
+        /// <summary>
         /// Closes the user's session in the database: the user goes offline and the module
         /// licences the user holds are released (saved at once).
         /// </summary>

@@ -118,15 +118,15 @@ namespace CMS2.ViewModels
         }
 
         /// <summary>
-        /// Action runs on a thread-pool thread through a delegate BeginInvoke, so StatusChanged and
-        /// Status notifications arrive off the UI thread.
+        /// Action runs on a thread-pool thread (delegates have no BeginInvoke on .NET), so
+        /// StatusChanged and Status notifications arrive off the UI thread.
         /// </summary>
         public void Start()
         {
             Status = ImportStatus.Working;
             _isSkipping = false;
             System.Action action = () => Action();
-            action.BeginInvoke(AsyncCallback, null);
+            System.Threading.Tasks.Task.Run(action).ContinueWith(AsyncCallback);
         }
 
         public void Cancel()
