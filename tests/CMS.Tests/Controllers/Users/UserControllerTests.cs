@@ -105,5 +105,35 @@ namespace CMS.Tests.Controllers.Users
 				Assert.False(controller.IsPasswordValid("admin", "admin"));
 			}
 		}
+
+		[SkippableFact]
+		public void ModulesOpenThroughTheRightsOfTheUsersRoles()
+		{
+			int projectID = database.ProjectID, otherID;
+			using (var context = database.CreateContext())
+			{
+				var user = context.Users.Add(new CMS.Model.User { UserName = "tanja" });
+				context.Projects.Add(new CMS.Model.Project { Name = "Other site" });
+				var acquisition = new CMS.Model.Role { Name = "Acquisition" };
+				acquisition.Rights.Add(context.SpecialRights.Single(x => x.Name == "AcquisitionEdit"));
+				user.GeneralRoles.Add(acquisition);
+				var site = new CMS.Model.Role { Name = "Site", IsProjectBased = true };
+				site.Rights.Add(context.SpecialRights.Single(x => x.Name == "DailyReportsEdit"));
+				var visible = new CMS.Model.VisibleProject { User = user, ProjectID = projectID };
+				visible.Roles.Add(site);
+				context.VisibleProjects.Add(visible);
+				context.SaveChanges();
+				otherID = context.Projects.Single(x => x.Name == "Other site").ID;
+			}
+			using var controller = new UserController();
+			Assert.True(controller.CanOpenModule("tanja", CMS.Model.ModuleType.Acquisition, null));
+			Assert.False(controller.CanOpenModule("tanja", CMS.Model.ModuleType.Addresses, null));
+			// A module without rights of its own is open to all; an administrator opens every one.
+			Assert.True(controller.CanOpenModule("tanja", CMS.Model.ModuleType.Emails, null));
+			Assert.True(controller.CanOpenModule("admin", CMS.Model.ModuleType.Addresses, null));
+			// A project role counts in its project only.
+			Assert.True(controller.CanOpenModule("tanja", CMS.Model.ModuleType.DailyReports, projectID));
+			Assert.False(controller.CanOpenModule("tanja", CMS.Model.ModuleType.DailyReports, otherID));
+		}
 	}
 }
