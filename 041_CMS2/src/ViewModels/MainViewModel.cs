@@ -75,6 +75,7 @@ namespace CMS2.ViewModels
         private BarLocation projectBarLocation;
         private Project currentProject;
         private IProgressProvider progress;
+        private readonly HashSet<ModuleType> licensedModules = new HashSet<ModuleType>();
 
         #endregion Fields
 
@@ -155,6 +156,10 @@ namespace CMS2.ViewModels
                 if (menuIsOpen != value)
                 {
                     menuIsOpen = value;
+                    if (value && LoginName != null)
+                    {
+                        RefreshLicences();
+                    }
                     OnPropertyChanged(() => MenuIsOpen);
                 }
             }
@@ -352,6 +357,7 @@ namespace CMS2.ViewModels
 
         private void RefreshMainMenu()
         {
+            RefreshLicences();
             using (var controller = new UserController())
             {
                 MainMenuItems = modules.Keys
@@ -368,14 +374,22 @@ namespace CMS2.ViewModels
         /// </summary>
         private bool CanOpenModule(ModuleType module)
         {
-            if (ModuleTypeHelper.GetProjectBasedModuleTypes().Contains(module) && UserSession.Instance.CurrentProjectID == null)
-            {
-                return false;
-            }
+            return (!ModuleTypeHelper.GetProjectBasedModuleTypes().Contains(module) || UserSession.Instance.CurrentProjectID != null)
+                && licensedModules.Contains(module);
+        }
 
+        /// <summary>
+        /// Reads the modules with a licence for the user, one the user holds or a free one: when the
+        /// menu is built or opened and when a tab opens or closes, not each time the menu's commands
+        /// are asked whether they can run.
+        /// </summary>
+        private void RefreshLicences()
+        {
+            licensedModules.Clear();
+            var user = GetUser();
             using (var licenses = new LicenseController())
             {
-                return LicenseController.UserHasLicense(module, GetUser()) || licenses.LicenseAvailable(module);
+                licensedModules.UnionWith(modules.Keys.Where(x => LicenseController.UserHasLicense(x, user) || licenses.LicenseAvailable(x)));
             }
         }
 
@@ -388,6 +402,7 @@ namespace CMS2.ViewModels
             var tab = Tabs.FirstOrDefault(x => x.Module == module);
             if (tab == null)
             {
+                RefreshLicences();
                 if (!CanOpenModule(module))
                 {
                     UserNotificationService.Instance.Notify(CMS.ResX.CMS.MessageNoLicenseAvailableError, MessageType.Error);
@@ -437,6 +452,7 @@ namespace CMS2.ViewModels
                 }
             }
 
+            RefreshLicences();
             if (ActiveTab != null && !Tabs.Contains(ActiveTab))
             {
                 ActiveTab = Tabs.LastOrDefault();
