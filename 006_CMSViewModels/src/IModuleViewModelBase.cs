@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Windows.Input;
 using System.Windows.Media;
 
 using CMS.Tools.General;
@@ -92,6 +93,11 @@ namespace CMS.ViewModels
         /// Returns the underlying module type
         /// </summary>
         ModuleType Module { get; }
+
+        /// <summary>
+        /// Exports the module's list to a file the user chooses.
+        /// </summary>
+        ICommand ExportDataCommand { get; }
 
         /// <summary>
         /// Saves the columns.

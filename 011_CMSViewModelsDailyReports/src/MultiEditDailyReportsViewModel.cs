@@ -11,6 +11,10 @@ namespace CMS.ViewModels.DailyReports
     /// </summary>
     public class MultiEditDailyReportsViewModel : ViewModel
     {
+        private bool editWeather;
+        private bool editWeatherCausedDelay;
+        private bool editComments;
+
         public MultiEditDailyReportsViewModel(List<DailyReport> dailyReports)
         {
             DailyReports = dailyReports;
@@ -20,15 +24,48 @@ namespace CMS.ViewModels.DailyReports
 
         public string Weather { get; set; }
 
-        public bool EditWeather { get; set; }
+        public bool EditWeather
+        {
+            get { return editWeather; }
+            set
+            {
+                if (editWeather != value)
+                {
+                    editWeather = value;
+                    OnPropertyChanged(() => EditWeather);
+                }
+            }
+        }
 
         public bool WeatherCausedDelay { get; set; }
 
-        public bool EditWeatherCausedDelay { get; set; }
+        public bool EditWeatherCausedDelay
+        {
+            get { return editWeatherCausedDelay; }
+            set
+            {
+                if (editWeatherCausedDelay != value)
+                {
+                    editWeatherCausedDelay = value;
+                    OnPropertyChanged(() => EditWeatherCausedDelay);
+                }
+            }
+        }
 
         public string Comments { get; set; }
 
-        public bool EditComments { get; set; }
+        public bool EditComments
+        {
+            get { return editComments; }
+            set
+            {
+                if (editComments != value)
+                {
+                    editComments = value;
+                    OnPropertyChanged(() => EditComments);
+                }
+            }
+        }
 
         public void ApplyMultiEditValues()
         {

@@ -23,6 +23,7 @@ namespace CMS.ViewModels.General
             [ModuleType.Meetings] = new[] { ColumnType.ID, ColumnType.MeetingItemStructure, ColumnType.MeetingItemTopic, ColumnType.MeetingItemWBSItem, ColumnType.MeetingItemHeadline, ColumnType.MeetingItemTodoUntil, ColumnType.MeetingItemIsDone, ColumnType.MeetingItemDoneOn, ColumnType.MeetingItemResponsibles, ColumnType.MeetingItemInitiatedBy, ColumnType.MeetingItemUpdatedOn },
             [ModuleType.Photos] = new[] { ColumnType.ID, ColumnType.Headline, ColumnType.WBS, ColumnType.PhotoTaken, ColumnType.PhotoTakenBy, ColumnType.Keywords, ColumnType.EventOccasion },
             [ModuleType.Performance] = new[] { ColumnType.Contract, ColumnType.ProjectNumber, ColumnType.SolicitationNumber, ColumnType.ProjectName, ColumnType.CostAccount, ColumnType.ProjectAmount, ColumnType.TotalAmount, ColumnType.Status, ColumnType.Region, ColumnType.AwardDate, ColumnType.ProjectManager, ColumnType.StartDate, ColumnType.EndDate, ColumnType.ModificationAmount, ColumnType.LastPercentComplete, ColumnType.LastPerformance, ColumnType.PercentComplete, ColumnType.PerformanceAmount, ColumnType.RemainingAmount, ColumnType.CurrentPerformance, ColumnType.Comments },
+            [ModuleType.ProjectList] = new[] { ColumnType.ID, ColumnType.Contract, ColumnType.ProjectNumber, ColumnType.SolicitationNumber, ColumnType.Title, ColumnType.CostAccount, ColumnType.Amount, ColumnType.TotalAmount, ColumnType.Status, ColumnType.DateOfAward, ColumnType.ProjectManager, ColumnType.Owner },
             [ModuleType.Projects] = new[] { ColumnType.ID, ColumnType.ProjectContract, ColumnType.ProjectProjectNumber, ColumnType.ProjectSolicitationNumber, ColumnType.ProjectName, ColumnType.ProjectCostAccount, ColumnType.ProjectAmount, ColumnType.ProjectTotalAmount, ColumnType.ProjectStatus, ColumnType.ProjectRegion, ColumnType.ProjectProjectManager, ColumnType.ProjectAwardDate },
             [ModuleType.QC] = new[] { ColumnType.ID, ColumnType.QCItemCheck, ColumnType.QCItemCategory, ColumnType.QCItemSystem, ColumnType.QCItemLocation, ColumnType.QCItemStatus, ColumnType.QCItemComments },
             [ModuleType.Todo] = new[] { ColumnType.CNSC, ColumnType.T_Prioridad, ColumnType.Descripción, ColumnType.Fecha_de_Entrega, ColumnType.Due_In_Days, ColumnType.Estado, ColumnType.Responsable, ColumnType.T_Proyecto, ColumnType.Módulo },
@@ -36,13 +37,15 @@ namespace CMS.ViewModels.General
         }
 
         /// <summary>
-        /// Gets the module's columns, all visible, numbered in their default order, and read-only: the
-        /// lists are edited in their dialogs, and the user may hide any of them (see ColumnModel).
+        /// Gets the module's columns, all visible, numbered in their default order, and read-only but
+        /// for the month's percent complete and comments of the performance grid: the other lists are
+        /// edited in their dialogs, and the user may hide any column (see ColumnModel).
         /// </summary>
         public List<ColumnDefinition> GetColumns()
         {
             var columns = defaults.TryGetValue(this.module, out var types) ? types : new ColumnType[0];
-            return columns.Select((x, i) => new ColumnDefinition { Module = this.module, ColumnType = x, Order = i, IsVisible = true, IsReadOnly = true }).ToList();
+            return columns.Select((x, i) => new ColumnDefinition { Module = this.module, ColumnType = x, Order = i, IsVisible = true,
+                IsReadOnly = this.module != ModuleType.Performance || (x != ColumnType.PercentComplete && x != ColumnType.Comments) }).ToList();
         }
 
         /// <summary>

@@ -68,8 +68,12 @@ namespace CMS.ViewModels.Projects
 			columnDefinitions = new List<ColumnDefinition>();
 
 			// Order is renumbered to 0..n-1 by position after sorting, so gaps or duplicates in
-			// the stored orders do not matter.
+			// the stored orders do not matter; without stored columns the defaults are shown.
 			List<CMS.Model.ColumnDefinition> tmpCols = UserSettingsHelper.Settings.Columns.Where(x => x.Module == ModuleType.ProjectList).OrderBy(x => x.Order).ToList();
+			if (tmpCols.Count == 0)
+			{
+				tmpCols = new ColumnFactory(ModuleType.ProjectList).GetColumns();
+			}
 			tmpCols.ForEach(x => columnDefinitions.Add(new ColumnDefinition { ColumnType = x.ColumnType, Order = tmpCols.IndexOf(x) }));
 			ChartCanvas = new Canvas { Height = 50, Width = 50, HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Top, Background = Brushes.White };
 			GridCanvas = new Canvas { Height = 50, Width = 5, HorizontalAlignment = HorizontalAlignment.Left, VerticalAlignment = VerticalAlignment.Top, Background = Brushes.White };

@@ -7,8 +7,8 @@ using SendingItem = CMS.Model.SendingItem;
 namespace CMS.Controllers.Drawings
 {
     /// <summary>
-    /// Feeds sendings of drawings to the reports: the current sending, e.g. as the cover sheet of
-    /// its e-mail, or the list.
+    /// Feeds sendings of drawings to the reports: the current sending, also as the user-defined
+    /// report attached to its e-mail, or the list.
     /// </summary>
     public class SendingItemsReportController : ReportControllerBase
     {
@@ -37,7 +37,7 @@ namespace CMS.Controllers.Drawings
 
         public override ReportDataType[] ReportTypes
         {
-            get { return new[] { ReportDataType.Single, ReportDataType.List }; }
+            get { return new[] { ReportDataType.Single, ReportDataType.List, ReportDataType.UserDefinedEmail }; }
         }
 
         public override bool ProjectLogoRequired(ReportDataType dataType)
@@ -47,7 +47,7 @@ namespace CMS.Controllers.Drawings
 
         public override void RegisterData(Report report, FastReport.Report fastReport)
         {
-            if (report.GetReportDataType() == ReportDataType.Single)
+            if (report.GetReportDataType() == ReportDataType.Single || report.GetReportDataType() == ReportDataType.UserDefinedEmail)
                 RegisterSendingItem(report, fastReport);
 
             if (report.GetReportDataType() == ReportDataType.List)

@@ -381,7 +381,7 @@ namespace CMS2.ViewModels
         /// <summary>
         /// Reads the modules with a licence for the user, one the user holds or a free one: when the
         /// menu is built or opened and when a tab opens or closes, not each time the menu's commands
-        /// are asked whether they can run.
+        /// are asked whether they can run; the performance module, which the projects start, with them.
         /// </summary>
         private void RefreshLicences()
         {
@@ -389,27 +389,38 @@ namespace CMS2.ViewModels
             var user = GetUser();
             using (var licenses = new LicenseController())
             {
-                licensedModules.UnionWith(modules.Keys.Where(x => LicenseController.UserHasLicense(x, user) || licenses.LicenseAvailable(x)));
+                licensedModules.UnionWith(modules.Keys.Append(ModuleType.Performance).Where(x => LicenseController.UserHasLicense(x, user) || licenses.LicenseAvailable(x)));
             }
         }
 
-        /// <summary>
-        /// Shows the module's tab, opening it first: its licence is taken for the user.
-        /// </summary>
         public void OpenModule(ModuleType module)
+        {
+            OpenModule(module, modules[module]);
+        }
+
+        /// <summary>
+        /// Shows the module's tab, opening it first when the user's roles open the module and it
+        /// has a licence for the user: the licence is taken for the user.
+        /// </summary>
+        private void OpenModule(ModuleType module, Func<IModuleViewModelBase> createTab)
         {
             MenuIsOpen = MainMenuDocked;
             var tab = Tabs.FirstOrDefault(x => x.Module == module);
             if (tab == null)
             {
                 RefreshLicences();
-                if (!CanOpenModule(module))
+                bool allowed;
+                using (var controller = new UserController())
+                {
+                    allowed = controller.CanOpenModule(LoginName, module, UserSession.Instance.CurrentProjectID);
+                }
+                if (!allowed || !CanOpenModule(module))
                 {
                     UserNotificationService.Instance.Notify(CMS.ResX.CMS.MessageNoLicenseAvailableError, MessageType.Error);
                     return;
                 }
 
-                tab = modules[module]();
+                tab = createTab();
                 tab.Title = ModuleTypeHelper.GetName(module);
                 Tabs.Add(tab);
             }
@@ -467,14 +478,7 @@ namespace CMS2.ViewModels
 
         private void Tab_StartMainModule(object sender, ItemEventArgs<IModuleViewModelBase> e)
         {
-            var tab = Tabs.FirstOrDefault(x => x.Module == e.Item.Module);
-            if (tab == null)
-            {
-                tab = e.Item;
-                Tabs.Add(tab);
-            }
-
-            ActiveTab = tab;
+            OpenModule(e.Item.Module, () => e.Item);
         }
 
         #endregion Modules
@@ -483,7 +487,7 @@ namespace CMS2.ViewModels
 
         /// <summary>
         /// The ribbon's tools: the application settings, the user's password, messages, the import
-        /// from a mobile device, about and licence, the intranet and, for administrators, the
+        /// from a mobile device, the export of the active module's list, about and licence, the intranet and, for administrators, the
         /// options and the recycle bin.
         /// </summary>
         public IList<GroupDefinition> GetRibbonToolsTabItems()
@@ -494,7 +498,8 @@ namespace CMS2.ViewModels
                     new ButtonDefinition(CMS.ResX.CMS.ApplicationSettings, new ActionCommand(ShowApplicationSettings), "Options", RibbonItemSize.Default, CMS.ResX.CMS.ApplicationSettings),
                     new ButtonDefinition(CMS.ResX.CMS.ChangePassword, new ActionCommand(ChangePassword), "Lock", RibbonItemSize.Default, CMS.ResX.CMS.ChangePassword),
                     new ButtonDefinition(CMS.ResX.CMS.ProjectSetup, new ActionCommand(ShowProjectSetup, () => CurrentProject != null), "Projects", RibbonItemSize.Default, CMS.ResX.CMS.ProjectSetup),
-                    new ButtonDefinition(CMS.ResX.CMS.ImportFromMobile, new ActionCommand(() => ShowDialog(new ImportFromMobileViewModel())), "Download", RibbonItemSize.Default, CMS.ResX.CMS.ImportFromMobile)),
+                    new ButtonDefinition(CMS.ResX.CMS.ImportFromMobile, new ActionCommand(() => ShowDialog(new ImportFromMobileViewModel())), "Download", RibbonItemSize.Default, CMS.ResX.CMS.ImportFromMobile),
+                    new ButtonDefinition(CMS.ResX.CMS.Export, new ActionCommand(() => ActiveTab.ExportDataCommand.Execute(null), () => ActiveTab?.ExportDataCommand.CanExecute(null) == true), "WebExport", RibbonItemSize.Default, CMS.ResX.CMS.ExportTooltip)),
                 new GroupDefinition(CMS.ResX.CMS.Help, null,
                     new ButtonDefinition(CMS.ResX.CMS.Intranet, new ActionCommand(() => ShowIntranet?.Invoke(this, new ItemEventArgs<bool>(true)), () => CanShowFrontPage), "Links", RibbonItemSize.Default, CMS.ResX.CMS.Intranet),
                     new ButtonDefinition(CMS.ResX.CMS.About, new ActionCommand(() => ShowDialog(new AboutViewModel())), "Document", RibbonItemSize.Default, CMS.ResX.CMS.About)),

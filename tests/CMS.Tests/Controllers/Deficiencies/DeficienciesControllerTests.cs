@@ -87,6 +87,8 @@ namespace CMS.Tests.Controllers.Deficiencies
 				controller.GetDeficiencies().Single().Occasion = occasion;
 				Assert.True(controller.SaveChanges());
 				controller.DeleteOccasionAttendee(occasion.Attendees.First());
+				// The occasion's dialog lists its attendees: they follow the change at once.
+				Assert.Single(occasion.Attendees);
 				Assert.True(controller.SaveChanges());
 			}
 			using (var controller = Controller())

@@ -316,7 +316,11 @@ namespace CMS.Tests.Controllers.Reports
 				Assert.True(drawings.SaveChanges());
 				var project = drawings.GetProject(projectID);
 				Assert.Equal("0", Printed<Dummy.Drawing>(new DrawingsReportController(project, drawings, drawing, null), ModuleType.Drawings, ReportDataType.Single).Index);
-				Assert.Equal("A-101", Printed<Dummy.SendingItem>(new SendingItemsReportController(drawings, sending), ModuleType.Drawings, ReportDataType.Single).Drawings.Single().Number);
+				var sendingReports = new SendingItemsReportController(drawings, sending);
+				Assert.Equal("A-101", Printed<Dummy.SendingItem>(sendingReports, ModuleType.Drawings, ReportDataType.Single).Drawings.Single().Number);
+				// The report e-mailed with a sending is a user-defined one, filled with the sending.
+				Assert.Contains(ReportDataType.UserDefinedEmail, sendingReports.ReportTypes);
+				Assert.Equal("A-101", Printed<Dummy.SendingItem>(sendingReports, ModuleType.Drawings, ReportDataType.UserDefinedEmail).Drawings.Single().Number);
 			}
 			using (var deficiencies = new DeficienciesController(projectID, "admin"))
 			{
