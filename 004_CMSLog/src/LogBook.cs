@@ -75,9 +75,8 @@ namespace CMS.Log
 				return;
 			}
 
-			// Providers use the opposite comparison, so with threshold Error an Error provider
-			// passes, but with Information it is dropped.
-			if (provider.DetailType >= LogDetail)
+			// Providers pass as plain messages do: at or below the threshold.
+			if (provider.DetailType <= LogDetail)
 			{
 				foreach (var logger in loggers.Values)
 				{

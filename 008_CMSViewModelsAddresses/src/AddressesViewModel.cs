@@ -937,20 +937,20 @@ namespace CMS.ViewModels.Addresses
             this.EmployeeColumns.Clear();
             this.CompanyColumns.Clear();
             base.RefreshColumns();
-            // Columns are split by the prefix of their tag, in display order. Columns without a
-            // "Company" or "Employee" prefix appear in neither grid.
+            // Columns are split by the prefix of their tag, in display order: those with an
+            // "Employee" prefix go to the employee grid, all others to the company grid.
             foreach (var column in this.Columns.OrderBy(x => x.DisplayIndex))
             {
                 ITaggableDataGridColumn taggableColumn = column as ITaggableDataGridColumn;
                 if (taggableColumn != null)
                 {
-                    if (taggableColumn.Tag.ToString().StartsWith("Company") && !this.CompanyColumns.Contains(column))
-                    {
-                        this.CompanyColumns.Add(column);
-                    }
-                    else if (taggableColumn.Tag.ToString().StartsWith("Employee"))
+                    if (taggableColumn.Tag.ToString().StartsWith("Employee"))
                     {
                         this.EmployeeColumns.Add(column);
+                    }
+                    else if (!this.CompanyColumns.Contains(column))
+                    {
+                        this.CompanyColumns.Add(column);
                     }
                 }
             }

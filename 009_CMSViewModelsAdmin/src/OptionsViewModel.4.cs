@@ -439,8 +439,9 @@ namespace CMS.ViewModels.Admin
 			bool? result = window.ShowDialog();
 			if (result == true)
 			{
-				// The rename changes only the entity here and is not saved by this command.
+				// The rename is saved at once, as the other logo commands save theirs.
 				this.CurrentLogo.Name = viewModel.Text;
+				manager.SaveChanges();
 			}
 		}
 

@@ -109,8 +109,9 @@ namespace CMS.ViewModels.Admin
         private void DeleteConcreteTypeCommandExecute()
         {
             // Removed from the manager first while CurrentConcreteType still points at the item;
-            // removing it from the list can change the selection.
+            // removing it from the list can change the selection. The deletion is saved at once.
             manager.DeleteConcrete(CurrentConcreteType);
+            manager.SaveChanges();
             ConcreteTypes.Remove(CurrentConcreteType);
         }
 

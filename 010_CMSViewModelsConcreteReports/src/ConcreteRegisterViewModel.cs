@@ -191,9 +191,9 @@ namespace CMS.ViewModels.ConcreteReports
 
         private void DeleteConcreteTypeCommandExecute()
         {
-            // The mix is deleted through the manager before it leaves the visible list; no
-            // SaveChanges call follows here.
+            // The mix is deleted through the manager and saved before it leaves the visible list.
             manager.DeleteConcrete(CurrentConcreteType);
+            manager.SaveChanges();
             ConcreteTypes.Remove(CurrentConcreteType);
         }
 

@@ -15,6 +15,7 @@ namespace CMS.ViewModels.DailyReports {
         public DailyReportsOverviewViewModel() : base(new DailyReportsController(UserSession.Instance.CurrentProjectID.Value, UserSession.Instance.UserName)) {
             CanEdit = manager.CanEdit();
             IsClient = manager.CanEditAsClient();
+            reports = manager.GetDailyReports(null);
         }
         public override ModuleType Module => ModuleType.DailyReports;
 
@@ -44,6 +45,7 @@ namespace CMS.ViewModels.DailyReports {
                     // OverviewItems is rebuilt on every read, so this notification makes the view
                     // regroup for the new company.
                     OnPropertyChanged(() => OverviewItems);
+                    OnPropertyChanged(() => TotalWorkers);
                 }
             }
         }
@@ -63,8 +65,7 @@ namespace CMS.ViewModels.DailyReports {
         }
 
         /// <summary>
-        /// Filled only by the OverviewItems getter and never reloaded afterwards; TotalWorkers and
-        /// TotalWeatherDelay return 0 until OverviewItems has been read once.
+        /// Loaded with this view model and never reloaded afterwards.
         /// </summary>
         private List<DailyReport> reports;
 

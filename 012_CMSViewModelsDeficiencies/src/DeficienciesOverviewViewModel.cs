@@ -18,8 +18,8 @@ namespace CMS.ViewModels.Deficiencies
     public class DeficienciesOverviewViewModel : ProjectViewModelBase<DeficienciesController>
     {
         /// <summary>
-        /// Deficiencies and companies load lazily on first read of OverviewItems and stay cached
-        /// for this view model's lifetime.
+        /// Deficiencies load with this view model, companies on first read of OverviewItems; both
+        /// stay cached for this view model's lifetime.
         /// </summary>
         private List<Deficiency> deficiencies;
         private List<Company> companies;
@@ -30,6 +30,7 @@ namespace CMS.ViewModels.Deficiencies
         {
             this.CanEdit = manager.CanEdit();
             this.IsClient = manager.CanEditAsClient();
+            this.deficiencies = manager.GetDeficiencies();
         }
 
         public override ModuleType Module { get { return ModuleType.Deficiencies; } }

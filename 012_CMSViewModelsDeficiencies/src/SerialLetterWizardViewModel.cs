@@ -86,7 +86,7 @@ namespace CMS.ViewModels.Deficiencies
                         }
                     }
 
-                    this.reports.Sort();
+                    this.reports.Sort((x, y) => string.Compare(x.Name, y.Name));
                 }
 
                 return this.reports;
@@ -117,7 +117,7 @@ namespace CMS.ViewModels.Deficiencies
                 if (this.serialLetters == null)
                 {
                     this.serialLetters = this.manager.GetLetters();
-                    this.reports.Sort();
+                    this.serialLetters.Sort((x, y) => string.Compare(x.Name, y.Name));
                 }
 
                 return this.serialLetters;

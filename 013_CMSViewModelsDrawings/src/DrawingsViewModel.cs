@@ -822,7 +822,7 @@ namespace CMS.ViewModels.Drawings
                 ShowNewFolderButton = true
             })
             {
-                var choice = UserNotificationService.Instance.Notify(CMS.MessageArchiveOldDrawingsQuestion, MessageType.WARNING, true);
+                var choice = UserNotificationService.Instance.Notify(CMS.MessageArchiveOldDrawingsQuestion, MessageType.Question, true);
                 /// choice == true betyder valgt at komprimere.
                 if (choice == false)
                 {

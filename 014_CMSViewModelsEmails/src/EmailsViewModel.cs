@@ -116,11 +116,13 @@ namespace CMS.ViewModels.Emails
 
         /// <summary>
         /// The email is read and deleted through the controller before the collection changes, so
-        /// the same instance is both deleted and removed from the list.
+        /// the same instance is both deleted and removed from the list; the deletion is saved, with
+        /// the attachments' files.
         /// </summary>
         private void RemoveEmailCommandExecute()
         {
             manager.DeleteEmail(CurrentEmail);
+            manager.SaveChanges();
             Emails.Remove(CurrentEmail);
         }
 

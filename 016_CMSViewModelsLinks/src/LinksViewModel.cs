@@ -454,11 +454,20 @@ namespace CMS.ViewModels.Links
             Links.Add(link);
             CurrentLink = link;
             manager.SaveChanges();
-            LinkViewModel vm = new LinkViewModel(link.ID);
-            if (ViewFactory.Instance.CreateView(vm, true).ShowDialog() != true)
+            using (LinkViewModel vm = new LinkViewModel(link.ID))
             {
-                manager.DeleteLink(link);
-                Links.Remove(link);
+                if (ViewFactory.Instance.CreateView(vm, true).ShowDialog() != true)
+                {
+                    manager.DeleteLink(link);
+                    Links.Remove(link);
+                }
+                else
+                {
+                    // The dialog edits the link through its own controller: its edits are saved,
+                    // and the instance shown in the list is reloaded.
+                    vm.SaveChanges();
+                    manager.RefreshLink(link);
+                }
             }
             manager.SaveChanges();
             SetFilters();

@@ -346,8 +346,7 @@ namespace CMS.ViewModels.Time
         {
             TimePerformance performance = this.CurrentPerformance;
             this.manager.DeletePerformance(performance);
-            // Only the local list is updated here; nothing is saved until a later SaveChanges
-            // call.
+            this.manager.SaveChanges();
             this.Performances.Remove(performance);
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows.Input;
 using CMS.Controllers;
 using CMS.Controllers.Todo;
@@ -151,7 +152,7 @@ namespace CMS.ViewModels.Todo
             // and nothing is deleted.
             if (result.HasValue && result == true)
             {
-                foreach (TodoItem todoItem in SelectedTodoItems)
+                foreach (TodoItem todoItem in SelectedTodoItems.ToList())
                 {
                     // Items the user may not edit are skipped without notice and stay in the list.
                     // Each deletion is saved on its own, so a failure partway through leaves the

@@ -1,3 +1,4 @@
+using System;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Globalization;
 
@@ -6,7 +7,7 @@ namespace CMS.Model
     /// <summary>
     /// An entry of a list of options, named in each language the options are kept in.
     /// </summary>
-    public abstract class OptionBase : IOption, ISortableItem
+    public abstract class OptionBase : IOption, ISortableItem, IComparable
     {
         public int ID { get; set; }
 
@@ -49,6 +50,14 @@ namespace CMS.Model
                         return NameEN;
                 }
             }
+        }
+
+        /// <summary>
+        /// Entries sort by name.
+        /// </summary>
+        public int CompareTo(object obj)
+        {
+            return string.Compare(Name, (obj as OptionBase)?.Name, StringComparison.CurrentCulture);
         }
 
         public override string ToString() => Name;

@@ -1,7 +1,7 @@
 namespace CMS.Log.Loggers
 {
 	/// <summary>
-	/// Accepts and discards every message.
+	/// Writes every message to the debug output.
 	/// </summary>
 	public class DebugLogger : LoggerBase
 	{
@@ -9,6 +9,7 @@ namespace CMS.Log.Loggers
 
 		protected override void ProtectedAdd(string message)
 		{
+			System.Diagnostics.Debug.WriteLine(message);
 		}
 
 		public override void Clear()

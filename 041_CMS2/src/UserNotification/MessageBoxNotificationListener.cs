@@ -48,7 +48,8 @@ namespace CMS2.UserNotification
                 }
             });
 
-            // OK and Yes give true; No and Cancel both give false; anything else gives null.
+            // OK and Yes give true; Cancel gives false, and so does No unless Cancel is offered
+            // besides it: then No gives null; anything else gives null.
             switch(result)
             {
             case MessageBoxResult.OK:
@@ -58,7 +59,7 @@ namespace CMS2.UserNotification
             case MessageBoxResult.Yes:
                 return true;
             case MessageBoxResult.No:
-                return false;
+                return canCancel ? (bool?)null : false;
             default:
                 return null;
             }

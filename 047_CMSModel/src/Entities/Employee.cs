@@ -7,7 +7,7 @@ namespace CMS.Model
     /// An employee of a company.
     /// </summary>
     [Table("employees")]
-    public class Employee
+    public class Employee : IComparable
     {
         public int ID { get; set; }
 
@@ -58,6 +58,14 @@ namespace CMS.Model
         /// </summary>
         [NotMapped]
         public string Name => string.IsNullOrWhiteSpace(FirstName) ? LastName : LastName + ", " + FirstName;
+
+        /// <summary>
+        /// Employees sort by name.
+        /// </summary>
+        public int CompareTo(object obj)
+        {
+            return string.Compare(Name, (obj as Employee)?.Name, StringComparison.CurrentCulture);
+        }
 
         public override string ToString()
         {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using CMS.Log;
 using CMS.Log.Decorators;
@@ -47,7 +48,7 @@ namespace CMS.Tests.Log
 		{
 			LogBook.Instance.Add("user", LogDetail.User);
 			LogBook.Instance.Add("sql", LogDetail.SQL);
-			LogBook.Instance.Add(new ExceptionLogProvider(new Exception("dropped at Information")));
+			LogBook.Instance.Add(new ExceptionLogProvider(new Exception("passes at Information")));
 			LogBook.Instance.LogDetail = LogDetail.Full;
 			LogBook.Instance.Add("sql again", LogDetail.SQL);
 			LogBook.Instance.LogDetail = LogDetail.Error;
@@ -55,7 +56,7 @@ namespace CMS.Tests.Log
 			LogBook.Instance.LogDetail = LogDetail.None;
 			LogBook.Instance.Add("none", LogDetail.Error);
 
-			Assert.Equal(new[] { "user", "sql again", "passes at Error" }, logger.Lines.FindAll(l => !l.StartsWith(" ")));
+			Assert.Equal(new[] { "user", "passes at Information", "sql again", "passes at Error" }, logger.Lines.FindAll(l => !l.StartsWith(" ")));
 		}
 
 		[Fact]
@@ -102,6 +103,27 @@ namespace CMS.Tests.Log
 			}
 
 			Assert.Equal(new[] { "third" }, File.ReadAllLines(file));
+		}
+
+		[Fact]
+		public void DebugLoggerWritesToTheDebugOutput()
+		{
+			var output = new StringWriter();
+			var listener = new TextWriterTraceListener(output);
+			Trace.Listeners.Add(listener);
+			var debugLogger = new DebugLogger();
+			LogBook.Instance.RegisterLogger(debugLogger);
+			try
+			{
+				LogBook.Instance.Add("to the debugger", LogDetail.Error);
+			}
+			finally
+			{
+				LogBook.Instance.UnregisterLogger(debugLogger.ID);
+				Trace.Listeners.Remove(listener);
+			}
+
+			Assert.Contains("to the debugger", output.ToString());
 		}
 
 		[Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
+using CMS.Controllers.Deficiencies;
 using CMS.Model;
 using CMS.ViewModels.Deficiencies;
 using Xunit;
@@ -27,6 +28,25 @@ namespace CMS.Tests.ViewModels.Deficiencies
 			viewModel.SaveChanges();
 			Assert.Equal(viewModel.CurrentDeficiency.ID, savedID);
 			return savedID;
+		}
+
+		[SkippableFact]
+		public void TheSerialLetterWizardOffersLayoutsAndLettersByName()
+		{
+			using (var context = session.Database.CreateContext())
+			{
+				foreach (var name in new[] { "Mahnung", "Anzeige" })
+				{
+					context.Set<Report>().Add(new Report { Name = name, Module = "Deficiencies", ReportDataType = "SerialLetter", Language = "de" });
+					context.ProjectLetters.Add(new ProjectLetter { Name = name, ProjectID = session.Database.ProjectID });
+				}
+				context.SaveChanges();
+			}
+
+			using var manager = new DeficienciesController(session.Database.ProjectID, "admin");
+			using var wizard = new SerialLetterWizardViewModel(manager, manager.GetDeficiencies());
+			Assert.Equal(new[] { "Anzeige", "Mahnung" }, wizard.SerialLetters.Select(x => x.Name));
+			Assert.Equal(new[] { "Anzeige", "Mahnung" }, wizard.Reports.Select(x => x.Name));
 		}
 
 		[SkippableFact]
