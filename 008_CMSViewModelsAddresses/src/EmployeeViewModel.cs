@@ -272,9 +272,8 @@ namespace CMS.ViewModels.Addresses {
                     UserNotificationService.Instance.Notify(ResX.CMS.MessageNoValidDataError, MessageType.Error, false);
                     return;
                 }
-                // On .NET Framework, Process.Start with a string uses the shell, so a URL or
-                // mailto opens in its associated program.
-                Process.Start(data);
+                // Started through the shell, so a URL or mailto opens in its associated program.
+                Process.Start(new ProcessStartInfo(data) { UseShellExecute = true });
             }
             catch (Exception ex) {
                 // Any failure, such as a missing handler, is shown as a message instead of

@@ -60,7 +60,7 @@ namespace CMS.ViewModels.Drawings
 
             try
             {
-                return Process.Start(tempPath) != null;
+                return Process.Start(new ProcessStartInfo(tempPath) { UseShellExecute = true }) != null;
             }
             catch (Exception)
             {

@@ -549,8 +549,7 @@ namespace CMS.ViewModels.Drawings
                                 }
                             }
 
-                            AssemblyName assemblyName = AssemblyName.GetAssemblyName("cms2.exe");
-                            data.Version = assemblyName.Version.ToString(3);
+                            data.Version = Globals.ApplicationVersion.ToString(3);
 
                             list.Add(data);
                             fastReport.RegisterData(list, "ReportTemplate");

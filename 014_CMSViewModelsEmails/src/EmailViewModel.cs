@@ -526,7 +526,7 @@ namespace CMS.ViewModels.Emails
                 {
                     at.ContentStream.Position = 0;
                     CMS.Tools.SystemTools.IO.StreamToFile(at.ContentStream, fileName);
-                    Process.Start(fileName);
+                    Process.Start(new ProcessStartInfo(fileName) { UseShellExecute = true });
                 }
                 catch (Exception e)
                 {

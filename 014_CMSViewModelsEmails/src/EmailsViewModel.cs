@@ -235,7 +235,7 @@ namespace CMS.ViewModels.Emails
                         // presence is checked before it is opened.
                         if (System.IO.File.Exists(fileName))
                         {
-                            Process.Start(fileName);
+                            Process.Start(new ProcessStartInfo(fileName) { UseShellExecute = true });
                         }
                         else
                         {

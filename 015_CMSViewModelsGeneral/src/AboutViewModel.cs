@@ -131,7 +131,7 @@ namespace CMS.ViewModels.General
         public ICommand OpenWebsiteCommand { get; }
         private void OpenWebsiteCommandExecute()
         {
-            Process.Start(new ProcessStartInfo("http://www.product-site.example/"));
+            Process.Start(new ProcessStartInfo("http://www.product-site.example/") { UseShellExecute = true });
         }
         private bool OpenWebsiteCommandCanExecute => true;
     }

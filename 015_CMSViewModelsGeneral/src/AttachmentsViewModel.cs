@@ -326,7 +326,7 @@ namespace CMS.ViewModels.General
 
             try
             {
-                Process.Start(fileName);
+                Process.Start(new ProcessStartInfo(fileName) { UseShellExecute = true });
             }
             catch (Exception ex)
             {
@@ -417,7 +417,7 @@ namespace CMS.ViewModels.General
             this.IsBusy = true;
             this.fileHasChanged = false;
 
-            this.process = Process.Start(this.fileName);
+            this.process = Process.Start(new ProcessStartInfo(this.fileName) { UseShellExecute = true });
 
             this.fi = new FileInfo(this.fileName);
             this.oldDate = this.fi.LastWriteTime;

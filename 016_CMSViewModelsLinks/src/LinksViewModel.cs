@@ -498,7 +498,7 @@ namespace CMS.ViewModels.Links
                 // The URL is handed to the shell, which opens it with the registered program.
                 // Failures such as no handler or a malformed target are shown to the user instead
                 // of being thrown.
-                Process.Start(CurrentLink.URL);
+                Process.Start(new ProcessStartInfo(CurrentLink.URL) { UseShellExecute = true });
             }
             catch (Exception e)
             {

@@ -468,7 +468,7 @@ namespace CMS.ViewModels.Photos
                             new CMS.Controllers.Photos.HtmlPhotoGallery(this.CurrentProject).Export(fileBrowserDialog.SelectedPath, photos);
                             // Opens the gallery's index.html in the default browser. Any failure
                             // from loading, exporting or opening is reported as a gallery error.
-                            Process.Start(fileBrowserDialog.SelectedPath + @"\index.html");
+                            Process.Start(new ProcessStartInfo(fileBrowserDialog.SelectedPath + @"\index.html") { UseShellExecute = true });
                         }
                         catch (Exception ex)
                         {

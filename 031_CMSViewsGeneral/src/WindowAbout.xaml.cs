@@ -35,7 +35,7 @@ namespace CMS.Views.General
         {
             // The URI is handed to the shell so the system default browser opens it, because a
             // Hyperlink outside a navigation host does not navigate on its own.
-            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(e.Uri.AbsoluteUri));
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
             // Marking the event handled stops WPF from trying to navigate the window itself.
             e.Handled = true;
         }

@@ -42,7 +42,7 @@ namespace CMS.Views.Projects
       /// </summary>
       private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
       {
-         Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
+         Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
          e.Handled = true;
       }
 

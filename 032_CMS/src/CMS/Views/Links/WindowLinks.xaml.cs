@@ -174,7 +174,7 @@ namespace CMS.Views.Links
             {
                 // The file is opened by the shell through its associated program; a missing file
                 // or association raises an error that is reported to the user.
-                System.Diagnostics.Process.Start(((FrameworkElement)sender).Tag.ToString());
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(((FrameworkElement)sender).Tag.ToString()) { UseShellExecute = true });
             }
             catch (Exception ex)
             {
