@@ -381,7 +381,8 @@ namespace CMS2.ViewModels
         /// <summary>
         /// Reads the modules with a licence for the user, one the user holds or a free one: when the
         /// menu is built or opened and when a tab opens or closes, not each time the menu's commands
-        /// are asked whether they can run; the performance module, which the projects start, with them.
+        /// are asked whether they can run. The performance module, which the projects start, is read
+        /// with them.
         /// </summary>
         private void RefreshLicences()
         {
@@ -487,8 +488,8 @@ namespace CMS2.ViewModels
 
         /// <summary>
         /// The ribbon's tools: the application settings, the user's password, messages, the import
-        /// from a mobile device, the export of the active module's list, about and licence, the intranet and, for administrators, the
-        /// options and the recycle bin.
+        /// from a mobile device, the export of the active module's list, about and licence, the
+        /// intranet and, for administrators, the options and the recycle bin.
         /// </summary>
         public IList<GroupDefinition> GetRibbonToolsTabItems()
         {
