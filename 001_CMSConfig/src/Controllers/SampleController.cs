@@ -82,7 +82,8 @@ namespace CMS.Config.Controllers
                 item.Email = ("info@" + item.Name.ToLower().Replace(".", "") + ".de").Replace(" ", "").Replace("&", "");
                 item.Zip = oRandom.Next(10000, 100000).ToString();
                 item.Street = strAddress;
-                item.Category = context.CompanyCategories.ToList()[oRandom.Next(context.CompanyCategories.Count())];
+                if (context.CompanyCategories.Any())
+                    item.Category = context.CompanyCategories.ToList()[oRandom.Next(context.CompanyCategories.Count())];
 
                 context.Companies.Add(item);
 
@@ -435,7 +436,7 @@ namespace CMS.Config.Controllers
             {
                 var reports = context.DailyReports.Where(x => x.ProjectID == project.ID).OrderByDescending(x => x.Day).ToList();
                 if (reports != null)
-                    oDate = reports.Last().Day;
+                    oDate = reports.First().Day.AddDays(1);
             }
 
             // find current max report number

@@ -111,6 +111,9 @@ namespace CMS.Tests.ConfigTool
 			using var context = database.CreateContext();
 			Assert.Equal(4, context.Companies.Count());
 			Assert.Equal(3, context.DailyReports.Count(x => x.ProjectID == viewModel.SelectedProject.ID));
+			// A second run goes on after the last day instead of filling the same days again.
+			viewModel.AddProjectSampleData();
+			Assert.Equal(6, context.DailyReports.Where(x => x.ProjectID == viewModel.SelectedProject.ID).Select(x => x.Day).Distinct().Count());
 		}
 
 		[SkippableFact]
