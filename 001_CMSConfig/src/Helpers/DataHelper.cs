@@ -32,6 +32,8 @@ namespace CMS.Config.Helpers
         public event EventHandler<MessageEventArgs> Progress;
         #endregion
 
+        private DbTransaction currentTransaction;
+
         #region Public Methods
         /// <summary>
         /// Creates the database.
@@ -356,6 +358,7 @@ namespace CMS.Config.Helpers
             {
                 using (DbTransaction transaction = conn.BeginTransaction())
                 {
+                    currentTransaction = transaction;
                     string script = "";
                     string line;
                     while ((line = reader.ReadLine()) != null)
@@ -442,6 +445,10 @@ namespace CMS.Config.Helpers
             // Runs one statement on the caller's open connection; exceptions propagate to the
             // caller, which rolls back.
             DbCommand cmnd = manager.GetCommand(conn, Script);
+            if (currentTransaction != null && currentTransaction.Connection == conn)
+            {
+                cmnd.Transaction = currentTransaction;
+            }
             cmnd.ExecuteNonQuery();
             manager.UnregisterEvents();
         }
