@@ -31,23 +31,23 @@ namespace CMS.Config.Updates
                             list.Add(reader.GetInt32(0));
                     }
             }
-            // With zero or one row there is nothing to deduplicate; returning here also skips the
-            // employee columns below.
-            if (list.Count <= 1)
-                return true;
-
-            helper.ClearSQL();
-            List<DBFilterBase> filters = new List<DBFilterBase>();
-            // Keeps the first id read and deletes all others. For ids 3, 7, 9 the filter becomes
-            // id=7 OR id=9. The order depends on the database, because the select has no sort.
-            foreach (Int32 id in list)
+            // With zero or one row there is nothing to deduplicate; the employee columns below
+            // are still added.
+            if (list.Count > 1)
             {
-                if (id != list[0])
-                    filters.Add(new DBColumnFilter("id", ComparisonOperator.Equal, id));
+                helper.ClearSQL();
+                List<DBFilterBase> filters = new List<DBFilterBase>();
+                // Keeps the first id read and deletes all others. For ids 3, 7, 9 the filter becomes
+                // id=7 OR id=9. The order depends on the database, because the select has no sort.
+                foreach (Int32 id in list)
+                {
+                    if (id != list[0])
+                        filters.Add(new DBColumnFilter("id", ComparisonOperator.Equal, id));
+                }
+                helper.Delete("users_rights", new DBMultiFilter(FilterCombinationType.Or, filters.ToArray()));
+                if (!manager.ProcessSQL(helper.SQL))
+                    return false;
             }
-            helper.Delete("users_rights", new DBMultiFilter(FilterCombinationType.Or, filters.ToArray()));
-            if (!manager.ProcessSQL(helper.SQL))
-                return false;
 
             helper.ClearSQL();
             helper.AddColumn("employees", "private_fax", typeof(String), 45);
