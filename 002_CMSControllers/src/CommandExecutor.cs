@@ -35,9 +35,8 @@ namespace CMS.Controllers
             {
                 if (employee.Entity is CMS.Model.Employee)
                 {
-                    // Requires a non-null original CompanyID; otherwise the unboxing cast throws
-                    // outside the try below.
-                    if(employee.CurrentValues["CompanyID"] == null)
+                    // Only restored when the original CompanyID is not null as well.
+                    if(employee.CurrentValues["CompanyID"] == null && employee.OriginalValues["CompanyID"] != null)
                     {
                         (employee.Entity as CMS.Model.Employee).CompanyID = (int)employee.OriginalValues["CompanyID"];
                     }
