@@ -269,8 +269,14 @@ namespace CMS.Controllers.Configuration
         /// <param name="transaction">optional transaction</param>
         private bool ProcessStatement(DbConnection conn, string statement, DbTransaction transaction = null)
         {
-            // A piece that starts with "--" is skipped whole, so a statement following a comment
-            // in the same piece is not run.
+            // Leading "--" comment lines are removed, so a piece made only of comments is skipped.
+            statement = statement?.TrimStart();
+            while (statement != null && statement.StartsWith("--", StringComparison.Ordinal))
+            {
+                var end = statement.IndexOf('\n');
+                statement = end < 0 ? string.Empty : statement.Substring(end + 1).TrimStart();
+            }
+
             if (!string.IsNullOrWhiteSpace(statement) && !statement.StartsWith("--", StringComparison.Ordinal))
             {
                 statement = statement.Trim();
