@@ -34,8 +34,8 @@ namespace CMS.Controllers.Emails
         /// <summary>
         /// Gets a value indicating whether sending mails is possible
         /// </summary>
-        public bool CanTrySendMail => !string.IsNullOrWhiteSpace(connection.User) && !string.IsNullOrWhiteSpace(connection.Server) &&
-                                      !string.IsNullOrWhiteSpace(connection.Password);
+        public bool CanTrySendMail => !string.IsNullOrWhiteSpace(connection.SMTPUser) && !string.IsNullOrWhiteSpace(connection.SMTPServer) &&
+                                      !string.IsNullOrWhiteSpace(connection.SMTPPassword);
 
         /// <summary>
         /// Sends e-mail message
