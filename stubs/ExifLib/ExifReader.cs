@@ -22,7 +22,9 @@ namespace ExifLib
         ExposureTime = ExifDirectoryBase.TagExposureTime,
         FNumber = ExifDirectoryBase.TagFNumber,
         FocalLength = ExifDirectoryBase.TagFocalLength,
+        GPSLatitudeRef = GpsDirectory.TagLatitudeRef,
         GPSLatitude = GpsDirectory.TagLatitude,
+        GPSLongitudeRef = GpsDirectory.TagLongitudeRef,
         GPSLongitude = GpsDirectory.TagLongitude
     }
 
@@ -47,7 +49,8 @@ namespace ExifLib
         {
             value = default;
             int id = (int)tag;
-            bool gps = tag == ExifTags.GPSLatitude || tag == ExifTags.GPSLongitude;
+            bool gps = tag == ExifTags.GPSLatitudeRef || tag == ExifTags.GPSLatitude ||
+                       tag == ExifTags.GPSLongitudeRef || tag == ExifTags.GPSLongitude;
             var directory = directories.FirstOrDefault(x => (gps ? x is GpsDirectory : x is ExifIfd0Directory || x is ExifSubIfdDirectory) && x.ContainsTag(id));
             if (directory == null)
             {

@@ -206,7 +206,7 @@ namespace CMS.Controllers.Photos
                 {
                     // Only used when EXIF gave no date, because PhotoTaken is otherwise already
                     // set before this branch.
-                    if (fi.CreationTime != DateTime.MinValue)
+                    if (newItem.PhotoTaken == null && fi.CreationTime != DateTime.MinValue)
                     {
                         newItem.PhotoTaken = fi.CreationTime;
                     }
@@ -294,16 +294,24 @@ namespace CMS.Controllers.Photos
                     if (newItem.GPSLatitude == null && reader.GetTagValue(ExifTags.GPSLatitude, out latitude))
                     {
                         // EXIF stores latitude as degrees, minutes and seconds; this folds them
-                        // into decimal degrees, e.g. 48, 30, 36 gives 48 + 0.5 + 0.01 = 48.51. The
-                        // hemisphere reference tag is not read, so the value is never negative.
+                        // into decimal degrees, e.g. 48, 30, 36 gives 48 + 0.5 + 0.01 = 48.51. A
+                        // southern hemisphere reference makes the value negative.
                         newItem.GPSLatitude = latitude[0] + latitude[1] / 60 + latitude[2] / 3600;
+                        if (reader.GetTagValue(ExifTags.GPSLatitudeRef, out s) && s != null && s.StartsWith("S"))
+                        {
+                            newItem.GPSLatitude = -newItem.GPSLatitude;
+                        }
                     }
                     double[] longitude;
                     if (newItem.GPSLongitude == null && reader.GetTagValue(ExifTags.GPSLongitude, out longitude))
                     {
-                        // Same degrees, minutes and seconds conversion as latitude; the east/west
-                        // reference is not read, so the result is never negative.
+                        // Same degrees, minutes and seconds conversion as latitude; a western
+                        // reference makes the result negative.
                         newItem.GPSLongitude = longitude[0] + longitude[1] / 60 + longitude[2] / 3600;
+                        if (reader.GetTagValue(ExifTags.GPSLongitudeRef, out s) && s != null && s.StartsWith("W"))
+                        {
+                            newItem.GPSLongitude = -newItem.GPSLongitude;
+                        }
                     }
                     if (newItem.FocalLength == null && reader.GetTagValue(ExifTags.FocalLength, out dbl))
                     {

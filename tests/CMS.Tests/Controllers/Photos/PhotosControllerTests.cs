@@ -64,6 +64,33 @@ namespace CMS.Tests.Controllers.Photos
 			Assert.Equal(("bild1.jpg", "Decke über EG", "Achse 3", "Abnahme"), (stored.FileName, stored.Headline, stored.Location, stored.Occasion));
 			Assert.NotNull(stored.PhotoTakenBy);
 			Assert.True(DirectoryFileServer.Holds(stored.GUID.Value));
+
+			// Without a date entered, a camera's photo takes its day and place from its EXIF data.
+			var file = Path.Combine(folder, "kamera.jpg");
+			File.WriteAllBytes(file, CameraJpeg());
+			var camera = manager.AddPhoto(file, null, null, null, null, null, null, null, null, false, true);
+			Assert.Equal(new DateTime(2026, 3, 2, 8, 15, 0), camera.PhotoTaken);
+			Assert.Equal((-48.51, -11.58), (Math.Round(camera.GPSLatitude.Value, 6), Math.Round(camera.GPSLongitude.Value, 6)));
+		}
+
+		/// <summary>
+		/// A JPEG holding only EXIF data: digitized on 2 March 2026 at 8:15, at 48° 30' 36" south
+		/// and 11° 34' 48" west.
+		/// </summary>
+		static byte[] CameraJpeg()
+		{
+			var tiff = new MemoryStream();
+			var w = new BinaryWriter(tiff);
+			void Entry(ushort tag, ushort type, uint count, uint value) { w.Write(tag); w.Write(type); w.Write(count); w.Write(value); }
+			w.Write(Encoding.ASCII.GetBytes("II")); w.Write((ushort)42); w.Write(8u);
+			// IFD0 at 8 points to the EXIF IFD at 38 and the GPS IFD at 76.
+			w.Write((ushort)2); Entry(0x8769, 4, 1, 38); Entry(0x8825, 4, 1, 76); w.Write(0u);
+			w.Write((ushort)1); Entry(0x9004, 2, 20, 56); w.Write(0u);
+			w.Write(Encoding.ASCII.GetBytes("2026:03:02 08:15:00\0"));
+			w.Write((ushort)4); Entry(1, 2, 2, 'S'); Entry(2, 5, 3, 130); Entry(3, 2, 2, 'W'); Entry(4, 5, 3, 154); w.Write(0u);
+			foreach (uint x in new uint[] { 48, 30, 36, 11, 34, 48 }) { w.Write(x); w.Write(1u); }
+			var exif = Encoding.ASCII.GetBytes("Exif\0\0").Concat(tiff.ToArray()).ToArray();
+			return new byte[] { 0xFF, 0xD8, 0xFF, 0xE1, (byte)((exif.Length + 2) >> 8), (byte)(exif.Length + 2) }.Concat(exif).Concat(new byte[] { 0xFF, 0xD9 }).ToArray();
 		}
 
 		[SkippableFact]
