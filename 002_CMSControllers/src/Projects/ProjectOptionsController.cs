@@ -78,7 +78,7 @@ namespace CMS.Controllers.Projects
             {
                 // Moving the links to the item being deleted would leave them pointing at a
                 // removed row.
-                if (item == replacement)
+                if (IsInTree(item, replacement))
                 {
                     OnDataError(new ApplicationException("Item " + item + " and replacement cannot be equal"));
                     return;
@@ -118,6 +118,11 @@ namespace CMS.Controllers.Projects
             }
 
             DeleteTree(item);
+        }
+
+        private bool IsInTree(WBSItem item, WBSItem node)
+        {
+            return item == node || item.Children.Any(x => IsInTree(x, node));
         }
 
         private void DeleteTree(WBSItem item)
@@ -295,7 +300,7 @@ namespace CMS.Controllers.Projects
                 target.LocationName = source.LocationName;
                 // The source's top-level WBS items are cloned into the target. CopyWBSItems then
                 // recurses into the children of each one.
-                CopyWBSItems(target, source.WBSItems, target.WBSItems);
+                CopyWBSItems(target, new System.Collections.ObjectModel.ObservableCollection<WBSItem>(source.WBSItems.Where(x => x.Parent == null)), target.WBSItems);
                 foreach (var item in source.Letters)
                 {
                     var letter = item.Clone();

@@ -88,6 +88,40 @@ namespace CMS.Tests.Controllers.Projects
 		}
 
 		[SkippableFact]
+		public void TheWBSTreeIsCopiedOnceAndNotDeletedIntoItsOwnBranch()
+		{
+			int sourceID, targetID;
+			using (var context = database.CreateContext())
+			{
+				var source = new Project { Name = "Schule" };
+				var target = new Project { Name = "Turnhalle" };
+				context.Projects.Add(source);
+				context.Projects.Add(target);
+				context.SaveChanges();
+				(sourceID, targetID) = (source.ID, target.ID);
+			}
+			using (var options = new ProjectOptionsController(sourceID, "admin"))
+			{
+				options.AddWBSItem(options.AddWBSItem("Floor"), "Room");
+				Assert.True(options.SaveChanges());
+			}
+			using var manager = new ProjectOptionsController(targetID, "admin");
+			var errors = new List<Exception>();
+			manager.DataError += (sender, e) => errors.Add(e.ErrorException);
+
+			manager.CopyOptionsFromProject(sourceID, true, false, false);
+			Assert.True(manager.SaveChanges());
+			var floor = Assert.Single(manager.GetWBSItems());
+			var room = Assert.Single(floor.Children);
+			Assert.Equal(2, manager.GetAllWBSItems().Count);
+
+			manager.DeleteWBSItem(floor, room);
+			Assert.True(manager.SaveChanges());
+			Assert.Single(errors);
+			Assert.Equal(new[] { "Floor", "Room" }, manager.GetAllWBSItems().Select(x => x.Name));
+		}
+
+		[SkippableFact]
 		public void FrameworkContractsAreAddedAndDeleted()
 		{
 			using var manager = new ProjectsController("admin");
