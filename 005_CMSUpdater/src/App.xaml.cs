@@ -70,6 +70,10 @@ namespace CMS.Updater
                     Application.Current.Shutdown(1);
                 }
             }
+            else
+            {
+                Application.Current.Shutdown(1);
+            }
         }
 
         private void WindowProgress_Cancelled(object sender, EventArgs e)
