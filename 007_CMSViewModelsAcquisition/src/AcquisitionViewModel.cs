@@ -418,9 +418,9 @@ namespace CMS.ViewModels.Acquisition
 				{
 					opportunityViewModel.ItemSaved += (sender, e) =>
 					{
-						// A saved item is refreshed on a worker thread, and the list is modified
+						// A saved item is refreshed on the UI thread, and the list is modified
 						// from that thread as well.
-						_ = Task.Run(() =>
+						DispatcherWrapper.Default.InvokeIfRequired(() =>
 						{
 							Opportunity opportunity = Opportunities.FirstOrDefault(x => x.ID == e.Item);
 							if (opportunity != null)
@@ -432,7 +432,7 @@ namespace CMS.ViewModels.Acquisition
 								if (opportunity.InArchive != ShowArchive && Opportunities.Contains(opportunity))
 									Opportunities.Remove(opportunity);
 							}
-						});
+						}, DispatcherPriority.Normal);
 					};
 					if (ViewFactory.Instance.CreateView(opportunityViewModel, true).ShowDialog() == true)
 					{
@@ -617,7 +617,7 @@ namespace CMS.ViewModels.Acquisition
 			// set before this command runs.
 			opportunities = null;
 			OnPropertyChanged(() => Opportunities);
-			SetFilters();
+			DoFilter();
 		}
 
 		/// <summary>
