@@ -320,15 +320,16 @@ namespace CMS.ViewModels.Addresses
             {
                 if (ViewFactory.Instance.CreateView(viewModel).ShowDialog() == true)
                 {
-                    // An empty first address line is filled with the company name before saving.
-                    if (String.IsNullOrWhiteSpace(company.Address1))
-                    {
-                        company.Address1 = company.Name;
-                    }
                     viewModel.SaveChanges();
                     // The dialog saves through its own view model, so the company is refreshed
                     // here to pick up those values and details before it is shown.
                     this.manager.RefreshCompany(company);
+                    // An empty first address line is filled with the company name and saved.
+                    if (String.IsNullOrWhiteSpace(company.Address1))
+                    {
+                        company.Address1 = company.Name;
+                        this.manager.SaveChanges();
+                    }
                     this.manager.LoadCompanyDetails(new List<Company>() { company });
                     this.Companies.Add(company);
                     // The new company's category, country, town and fields are added to the filter
@@ -402,7 +403,7 @@ namespace CMS.ViewModels.Addresses
                 vm.ItemSaved += (sender, e) =>
                 {
                     // Update employee collection
-                    Task.Run(() =>
+                    Application.Current.Dispatcher.Invoke(() =>
                     {
                         Company c = this.Companies.FirstOrDefault(x => x.ID == e.Item);
                         if (c != null)
