@@ -259,14 +259,17 @@ namespace CMS.ViewModels.Addresses {
                     return;
                 }
                 string EmailExpression = @"^[_a-zA-Z0-9-]+(\.[_a-zA-Z0-9-]+)*@[a-zA-Z0-9-]+(\.[a-zA-Z0-9-]+)*\.(([0-9]{1,3})|([a-zA-Z]{2,3})|(aero|coop|info|museum|name))$";
-                string WebLinkExpression = @"(?i:(http\:\/\/|https\:\/\/)?([a-z0-9][a-z0-9\-]*\.)+[a-z0-9][a-z0-9\-]*$)";
+                string WebLinkExpression = @"^(?i:(http\:\/\/|https\:\/\/)?([a-z0-9][a-z0-9\-]*\.)+[a-z0-9][a-z0-9\-]*(\/\S*)?$)";
                 if (Regex.IsMatch(data, EmailExpression)) {
                     // The mailto prefix makes the shell hand the address to the default mail
                     // handler.
                     data = "mailto:" + data;
                 }
                 else if (Regex.IsMatch(data, WebLinkExpression)) {
-                    // Is already formatted as link.
+                    // A link without a scheme gets http so the shell opens it as a web page.
+                    if (!Regex.IsMatch(data, @"^(?i:https?\:\/\/)")) {
+                        data = "http://" + data;
+                    }
                 }
                 else {
                     UserNotificationService.Instance.Notify(ResX.CMS.MessageNoValidDataError, MessageType.Error, false);
