@@ -29,8 +29,8 @@ namespace CMS.ViewModels.Addresses {
             get {
                 if (allEmployees == null) {
                     var employees = manager.GetEmployees();
-                    // Until one of the setters below assigns a filter, the view is unfiltered, so
-                    // this is the full count.
+                    // Without a view to filter this is the full count; otherwise the count is taken
+                    // from the filtered view below.
                     FilteredEmployeeCount = employees.Count;
                     allEmployees = new ObservableCollection<Employee>(employees);
                     var view = allEmployees.GetView();
@@ -38,6 +38,9 @@ namespace CMS.ViewModels.Addresses {
                         // Sorting is done on the view by Name, so the collection keeps the
                         // controller's order.
                         view.SortDescriptions.Add(new SortDescription("Name", ListSortDirection.Ascending));
+                        view.Filter = EmployeeFilter;
+                        FilteredEmployeeCount = view.Count;
+                        OnPropertyChanged(() => FilteredEmployeeCount);
                     }
                 }
                 return allEmployees;
