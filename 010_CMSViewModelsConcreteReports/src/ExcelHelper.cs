@@ -27,7 +27,9 @@ namespace CMS.ViewModels.ConcreteReports
                             var stats = sl.GetWorksheetStatistics();
                             // Sized from the sheet's statistics; cells are read 1-based, so array
                             // [0,0] holds cell (1,1).
-                            var array = new string[stats.NumberOfRows, stats.NumberOfColumns];
+                            int rowCount = Math.Max(0, stats.EndRowIndex);
+                            int colCount = Math.Max(0, stats.EndColumnIndex);
+                            var array = new string[rowCount, colCount];
                             string key = name;
                             int counter = 1;
                             // Gives duplicate names a numeric suffix. The suffix is appended to
@@ -38,9 +40,9 @@ namespace CMS.ViewModels.ConcreteReports
                             }
                             result.Add(key, array);
 
-                            for (int row = 0; row < stats.NumberOfRows; row++)
+                            for (int row = 0; row < rowCount; row++)
                             {
-                                for (int col = 0; col < stats.NumberOfColumns; col++)
+                                for (int col = 0; col < colCount; col++)
                                 {
                                     var val = sl.GetCellValueAsString(row + 1, col + 1);
                                     // Blank or whitespace-only cells stay null in the array.

@@ -37,8 +37,8 @@ namespace SpreadsheetLight
         {
             return new SLWorksheetStatistics
             {
-                NumberOfRows = worksheet.LastRowUsed()?.RowNumber() ?? 0,
-                NumberOfColumns = worksheet.LastColumnUsed()?.ColumnNumber() ?? 0
+                EndRowIndex = worksheet.LastRowUsed()?.RowNumber() ?? 0,
+                EndColumnIndex = worksheet.LastColumnUsed()?.ColumnNumber() ?? 0
             };
         }
 
@@ -62,8 +62,8 @@ namespace SpreadsheetLight
     /// </summary>
     public class SLWorksheetStatistics
     {
-        public int NumberOfRows { get; set; }
+        public int EndRowIndex { get; set; }
 
-        public int NumberOfColumns { get; set; }
+        public int EndColumnIndex { get; set; }
     }
 }
