@@ -469,9 +469,9 @@ namespace CMS.ViewModels.DailyReports
                 {
                     vm.ItemSaved += (object sender, ItemEventArgs<int> e) =>
                     {
-                        // The refresh runs on a pool thread; the controller and the
-                        // PropertyChanged raise are then used off the UI thread.
-                        Task.Run(() =>
+                        // The refresh is queued on the UI thread, so the controller, the list and
+                        // the PropertyChanged raise are used there.
+                        Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
                             var dr = DailyReports.FirstOrDefault(x => x.ID == e.Item);
 
@@ -483,7 +483,7 @@ namespace CMS.ViewModels.DailyReports
                                 OnPropertyChanged(() => WorkItems);
                                 OnPropertyChanged(() => Workers);
                             }
-                        });
+                        }));
                     };
 
                     if (ViewFactory.Instance.CreateView(vm, true).ShowDialog() == true)
@@ -940,9 +940,8 @@ namespace CMS.ViewModels.DailyReports
                 return false;
             }
 
-            // Companies are matched against work items here, while the offered companies come from
-            // workers.
-            if (SelectedFilterCompanies.Count > 0 && !dailyReport.WorkItems.Any(x => SelectedFilterCompanies.Contains(x.Company)))
+            // Companies are matched against workers, where the offered companies come from.
+            if (SelectedFilterCompanies.Count > 0 && !dailyReport.Workers.Any(x => SelectedFilterCompanies.Contains(x.Company)))
             {
                 return false;
             }
