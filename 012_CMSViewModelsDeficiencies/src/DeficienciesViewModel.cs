@@ -799,7 +799,7 @@ namespace CMS.ViewModels.Deficiencies
                 }
             }
 
-            Company causer = this.SelectedFilterCausers.SingleOrDefault();
+            Company causer = this.SelectedFilterCausers.Count == 1 ? this.SelectedFilterCausers[0] : null;
 
             using (ReportsViewModel viewmodel = new ReportsViewModel(this.Module, this.CurrentProjectID, new DeficienciesReportController(this.manager, this.CurrentDeficiency, causer, deficiencies, new UserControlLetterFilter(letters))))
             {
