@@ -133,6 +133,7 @@ namespace CMS.ViewModels.Deficiencies
                 var currentOccasion = this.CurrentOccasion;
                 this.manager.DeleteOccasion(currentOccasion);
                 this.Occasions.Remove(currentOccasion);
+                this.manager.SaveChanges();
             }
         }
 
