@@ -295,8 +295,8 @@ namespace CMS.ViewModels.Deficiencies
                 {
                     this.editLocation = value;
                     // Turning editing on shows the clear caption as the starting text, and turning
-                    // it off restores the keep caption. Whatever text is in Location when values
-                    // are applied is written as is, including that caption.
+                    // it off restores the keep caption. When values are applied that caption clears
+                    // the location; any other text in Location is written as is.
                     this.Location = this.editLocation ? CMS.ResX.CMS.ClearValue : CMS.ResX.CMS.KeepValue;
                     this.OnPropertyChanged<bool>(() => this.EditLocation);
                 }
@@ -559,7 +559,7 @@ namespace CMS.ViewModels.Deficiencies
                 }
                 if (this.EditLocation)
                 {
-                    deficiency.Location = this.Location;
+                    deficiency.Location = this.Location == CMS.ResX.CMS.ClearValue ? null : this.Location;
                 }
                 if (this.EditDescription)
                 {

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using CMS.Controllers.Deficiencies;
 using CMS.Model;
+using CMS.ViewModels.Deficiencies;
 using Xunit;
 
 namespace CMS.Tests.Controllers.Deficiencies
@@ -58,6 +59,10 @@ namespace CMS.Tests.Controllers.Deficiencies
 					item.StatusComment = "checked on site";
 					controller.AddDeficiencyHistoryItem(item, "Status changed to " + finished.NameEN, DateTime.Today, item.StatusComment);
 				}
+				// Location switched on and left at its caption clears the location.
+				var multiEdit = new MultiEditDeficienciesViewModel(controller, controller.GetDeficiencies()) { EditLocation = true };
+				multiEdit.ApplyMultiEditValues();
+				Assert.All(controller.GetDeficiencies(), x => Assert.Null(x.Location));
 				Assert.True(controller.SaveChanges());
 
 				controller.DeleteDeficiency(deficiency);
