@@ -17,6 +17,8 @@ namespace CMS.ViewModels.Deficiencies
         /// </summary>
         public int CompareTo(WizardCompanyModel obj)
         {
+            if (ReferenceEquals(obj, null))
+                return 1;
             return string.Compare(this.Name, obj.Name);
         }
 
@@ -37,7 +39,7 @@ namespace CMS.ViewModels.Deficiencies
 
         public override int GetHashCode()
         {
-            return (Company?.GetHashCode() ^ 7) ?? (Deficiencies ^ 3) ;
+            return ((Company?.ID)?.GetHashCode() ^ 7) ?? 3;
         }
 
         #region Operators
