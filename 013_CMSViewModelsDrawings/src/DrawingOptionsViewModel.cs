@@ -358,9 +358,9 @@ namespace CMS.ViewModels.Drawings
             }
         }
         /// <summary>
-        /// Always enabled. No edit right is checked for the copy.
+        /// Tied to CanEditOptions, like the standard-options command.
         /// </summary>
-        bool copyDataFromProjectCommandCanExecute => true;
+        bool copyDataFromProjectCommandCanExecute => CanEditOptions;
         #endregion
 
         #region CommandRenumber
