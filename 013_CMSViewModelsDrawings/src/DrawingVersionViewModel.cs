@@ -508,9 +508,9 @@ namespace CMS.ViewModels.Drawings
         {
             get
             {
-                // Editing a change entry needs only CanEdit, not CanEditVersion, so entries of a
-                // locked version stay editable while adding and deleting entries stays blocked.
-                return this.CanEdit && this.CurrentDrawingChange != null;
+                // Editing a change entry needs CanEditVersion, so entries of a locked version stay
+                // read-only, as with adding and deleting entries.
+                return this.CanEditVersion && this.CurrentDrawingChange != null;
             }
         }
 
