@@ -407,10 +407,11 @@ namespace CMS.ViewModels.Drawings
                 {
                     foreach (var drawingVersion in drawingVersions)
                     {
-                        // Nothing in this method calls SaveChanges after these history entries are
-                        // added.
+                        // The history entries are saved once after this loop.
                         this.manager.AddHistoryItem(drawingVersion.Drawing, string.Format("Drawing {0} sent to {1}", drawingVersion.Name, viewModel.To));
                     }
+
+                    this.manager.SaveChanges();
                 }
             }
         }
