@@ -242,8 +242,8 @@ namespace CMS.Controllers
         {
             if (File.Exists(fileName))
             {
-                var image = System.Drawing.Image.FromFile(fileName);
-                image = CMS.Tools.Drawing.Images.ChangeSize(image, maxResolution, maxResolution, CMS.Tools.Drawing.Images.ImageResizeOptions.KeepRatio, CMS.Tools.Drawing.Images.ImageQualityOptions.None);
+                using var original = System.Drawing.Image.FromFile(fileName);
+                using var image = CMS.Tools.Drawing.Images.ChangeSize(original, maxResolution, maxResolution, CMS.Tools.Drawing.Images.ImageResizeOptions.KeepRatio, CMS.Tools.Drawing.Images.ImageQualityOptions.None);
                 var bitmap = CMS.WPF.Drawing.Images.ConvertImageToBitmapSource(image, System.Drawing.Imaging.ImageFormat.Jpeg);
                 var array = CMS.WPF.Drawing.Images.SaveImage(bitmap, CMS.WPF.Drawing.Images.BitmapSourceFormat.JPEG);
                 if (array != null)

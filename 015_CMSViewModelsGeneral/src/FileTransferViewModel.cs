@@ -182,10 +182,10 @@ public abstract class FileTransferViewModel : ViewModel, IFileTransferViewModel
         if (File.Exists(fileName))
         {
             // Load image
-            System.Drawing.Image image = System.Drawing.Image.FromFile(fileName);
+            using System.Drawing.Image image = System.Drawing.Image.FromFile(fileName);
 
             // Resize to max resolution
-            System.Drawing.Image resizedImage = CMS.Tools.Drawing.Images.ChangeSize(image, maxResolution, maxResolution, CMS.Tools.Drawing.Images.ImageResizeOptions.MaintainAspectRatio, CMS.Tools.Drawing.Images.ImageQualityOptions.Normal);
+            using System.Drawing.Image resizedImage = CMS.Tools.Drawing.Images.ChangeSize(image, maxResolution, maxResolution, CMS.Tools.Drawing.Images.ImageResizeOptions.MaintainAspectRatio, CMS.Tools.Drawing.Images.ImageQualityOptions.Normal);
 
             BitmapSource source = CMS.WPF.Drawing.Images.ConvertImageToBitmapSource(resizedImage, ImageFormat.Jpeg);
             byte[] array = CMS.WPF.Drawing.Images.SaveImage(source, CMS.WPF.Drawing.Images.BitmapSourceFormat.Jpeg);
