@@ -432,7 +432,13 @@ namespace CMS.ViewModels.General
 
     private void ResetColumnWidthsCommandExecute()
     {
-      UserSettingsHelper.Settings.Columns.Clear();
+      var defaults = new ColumnFactory(this.Module).GetColumns().ToList();
+      foreach (var setting in UserSettingsHelper.Settings.Columns.Where(x => x.Module == this.Module))
+      {
+        var def = defaults.FirstOrDefault(x => x.ColumnType == setting.ColumnType);
+        setting.Width = def?.Width;
+      }
+
       this.RefreshColumns();
     }
 
