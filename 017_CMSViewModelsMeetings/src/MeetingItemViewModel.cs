@@ -93,11 +93,11 @@ namespace CMS.ViewModels.Meetings
 
             // New or incomplete items get the current employee as initiator and the current time
             // as date; existing values are kept.
-            if (CurrentMeetingItem.InitiatedBy == null)
+            if (CurrentMeetingItem != null && CurrentMeetingItem.InitiatedBy == null)
             {
                 CurrentMeetingItem.InitiatedBy = manager.GetEmployee();
             }
-            if (CurrentMeetingItem.Date == null)
+            if (CurrentMeetingItem != null && CurrentMeetingItem.Date == null)
             {
                 CurrentMeetingItem.Date = DateTime.Now;
             }
