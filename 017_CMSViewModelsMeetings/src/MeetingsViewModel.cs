@@ -681,11 +681,10 @@ namespace CMS.ViewModels.Meetings
 			{
 				if(CurrentMeetingModel != null)
 				{
-					// Type and topic nodes can always be renamed. Only meeting nodes check the
-					// edit right.
+					// Type, topic and meeting nodes can only be edited with the edit right.
 					if((CurrentMeetingModel is MeetingModel && EditMeetingCommandCanExecute)
-						|| CurrentMeetingModel is MeetingTopicModel
-						|| CurrentMeetingModel is MeetingTypeModel)
+						|| (CurrentMeetingModel is MeetingTopicModel && CanEdit)
+						|| (CurrentMeetingModel is MeetingTypeModel && CanEdit))
 					{
 						return true;
 					}
