@@ -45,7 +45,7 @@ namespace CMS.ViewModels.Photos.ImageEditor
                 if (this.zoom != value)
                 {
                     this.zoom = value;
-                    this.UpdateLayout();
+                    this.InvalidateVisual();
                 }
             }
         }
@@ -64,7 +64,7 @@ namespace CMS.ViewModels.Photos.ImageEditor
             this.renderRadius = 5 / this.Zoom;
             this.points.Clear();
 
-            if (this.AdornedElement is System.Windows.Shapes.Line)
+            if (this.AdornedElement is LineElement)
             {
                 LineElement adornedElement = this.AdornedElement as LineElement;
 
@@ -82,13 +82,13 @@ namespace CMS.ViewModels.Photos.ImageEditor
                 this.points.Add("BottomLeftPoint", rect.BottomLeft);
                 this.points.Add("BottomRightPoint", rect.BottomRight);
             }
-            else if (this.AdornedElement is System.Windows.Shapes.Polygon)
+            else if (this.AdornedElement is PolygonElement)
             {
                 // Polygon handles are keyed "Point0", "Point1", and so on. The cursor logic relies
                 // on that prefix, so no other key may start with "Point".
-                for (int i = 0; i < (this.AdornedElement as System.Windows.Shapes.Polygon).Points.Count; i++)
+                for (int i = 0; i < (this.AdornedElement as PolygonElement).Points.Count; i++)
                 {
-                    this.points.Add("Point" + i, (this.AdornedElement as System.Windows.Shapes.Polygon).Points[i]);
+                    this.points.Add("Point" + i, (this.AdornedElement as PolygonElement).Points[i]);
                 }
             }
 
