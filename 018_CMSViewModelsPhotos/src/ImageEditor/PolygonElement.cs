@@ -158,13 +158,15 @@ namespace CMS.ViewModels.Photos.ImageEditor
                 geo.AddGeometry(new LineGeometry(Points[i], Points[i + 1]));
 
             // The closing segment joins the last point back to the first.
-            if (IsClosed)
+            if (IsClosed && Points.Count > 0)
             {
                 geo.AddGeometry(new LineGeometry(Points[Points.Count - 1], Points[0]));
             }
 
-            // The fill brush is applied to the combined segment geometry, and the pen draws its
-            // outline.
+            // The fill brush is applied to a closed figure through the points, and the pen draws
+            // the segment outline.
+            if (IsClosed && Points.Count > 2)
+                drawingContext.DrawGeometry(brush, null, new PathGeometry(new[] { new PathFigure(Points[0], new[] { new PolyLineSegment(Points, true) }, true) }));
             drawingContext.DrawGeometry(brush, linePen, geo);
         }
 
