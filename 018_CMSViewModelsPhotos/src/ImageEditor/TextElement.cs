@@ -192,12 +192,17 @@ namespace CMS.ViewModels.Photos.ImageEditor
                     new SolidColorBrush(this.TextColor),
                     dpi.PixelsPerDip)
                 {
-                    MaxTextWidth = Math.Max(0, this.Width - 4 - this.LineWidth),
-                    MaxTextHeight = Math.Max(0, this.Height - 4 - this.LineWidth)
+                    MaxTextWidth = Math.Max(0, this.Width - 4 - this.LineWidth)
                 };
 
-                // Draw the formatted text string to the DrawingContext of the control.
-                drawingContext.DrawText(formattedText, new Point(2 + (this.LineWidth / 2), 2 + (this.LineWidth / 2)));
+                double maxTextHeight = this.Height - 4 - this.LineWidth;
+                if (maxTextHeight > 0)
+                {
+                    formattedText.MaxTextHeight = maxTextHeight;
+
+                    // Draw the formatted text string to the DrawingContext of the control.
+                    drawingContext.DrawText(formattedText, new Point(2 + (this.LineWidth / 2), 2 + (this.LineWidth / 2)));
+                }
             }
         }
     }
