@@ -207,9 +207,9 @@ namespace CMS.ViewModels.Photos
 				if (editLocation != value)
 				{
 					editLocation = value;
-					// Unlike Header, editing starts from the ClearValue text rather than null.
-					// That text is what gets applied unless the user replaces it.
-					Location = editLocation ? CMS.ResX.CMS.ClearValue : CMS.ResX.CMS.KeepValue;
+					// Like Header, editing starts from null rather than the ClearValue text.
+					// Null is what gets applied unless the user replaces it.
+					Location = editLocation ? null : CMS.ResX.CMS.KeepValue;
 					OnPropertyChanged(() => EditLocation);
 				}
 			}
@@ -286,7 +286,7 @@ namespace CMS.ViewModels.Photos
 				if (editOccasion != value)
 				{
 					editOccasion = value;
-					Occasion = editOccasion ? CMS.ResX.CMS.ClearValue : CMS.ResX.CMS.KeepValue;
+					Occasion = editOccasion ? null : CMS.ResX.CMS.KeepValue;
 					OnPropertyChanged(() => EditOccasion);
 				}
 			}
