@@ -345,9 +345,9 @@ namespace CMS.ViewModels.Photos
                 {
                     viewModel.ItemSaved += (sender, e) =>
                     {
-                        // The handler does its refresh work on a thread-pool thread. It looks up
+                        // The handler does its refresh work on the UI thread. It looks up
                         // the saved item by ID in the full list, not only among the visible rows.
-                        Task.Run(() =>
+                        System.Windows.Application.Current.Dispatcher.Invoke(() =>
                         {
                             PhotoModel photo = this.Photos.FirstOrDefault(x => x.Photo.ID == e.Item);
                             if (photo != null)
