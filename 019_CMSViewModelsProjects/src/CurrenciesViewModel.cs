@@ -117,6 +117,7 @@ namespace CMS.ViewModels.Projects
             var currency = CurrentCurrency;
             this.manager.DeleteProjectCurrency(currency);
             this.Currencies.Remove(currency);
+            this.manager.SaveChanges();
         }
 
         private bool DeleteCurrencyCommandCanExecute
