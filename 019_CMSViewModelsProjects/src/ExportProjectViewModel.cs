@@ -551,7 +551,7 @@ namespace CMS.ViewModels.Projects
       cancelRequested = true;
     }
 
-    private bool CancelCommandCanExecute { get; set; }
+    private bool CancelCommandCanExecute { get => ExportInProgress; }
 
     public ICommand SelectAllCommand { get; }
 
