@@ -330,6 +330,7 @@ namespace CMS.ViewModels.Projects
 			    performances = null;
 
 			    PerformanceMonths.Remove(performanceMonth);
+			    CurrentPerformanceMonth = PerformanceMonths.LastOrDefault();
 				// Saved after the month has been removed from the list.
 				manager.SaveChanges();
 
