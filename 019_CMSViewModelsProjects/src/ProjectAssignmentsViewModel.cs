@@ -256,6 +256,12 @@ namespace CMS.ViewModels.Projects
                     // A company already on the project is not added twice. The notice is shown
                     // only when no employees were picked, because picking employees for an
                     // assigned company is a normal case.
+                    var existingProjectCompany = ProjectCompanies.FirstOrDefault(x => x.Company == vm.SelectedCompany);
+                    if (existingProjectCompany != null)
+                    {
+                        CurrentProjectCompany = existingProjectCompany;
+                    }
+
                     if (!ProjectCompanies.Any(x => x.Company == vm.SelectedCompany))
                     {
                         var projectCompany = manager.AddCompanyToProject(vm.SelectedCompany, CurrentProject);
