@@ -296,7 +296,7 @@ namespace CMS.ViewModels.Admin
                     // and this one is selected again. Items added to this collection are appended
                     // after the sorted ones.
                     emailListItems = new ObservableCollection<EmailListItem>(CurrentEmailList.Items.OrderBy(x => x.Name));
-                    emailListItems.GetView().SortDescriptions.Add(new SortDescription());
+                    emailListItems.GetView().SortDescriptions.Add(new SortDescription("Name", ListSortDirection.Ascending));
 
                 }
 

@@ -620,7 +620,7 @@ namespace CMS.ViewModels.Projects
         if (emailListItems == null)
         {
           emailListItems = new System.Collections.ObjectModel.ObservableCollection<EmailListItem>(CurrentEmailList.Items.OrderBy(x => x.Name));
-          emailListItems.GetView().SortDescriptions.Add(new System.ComponentModel.SortDescription());
+          emailListItems.GetView().SortDescriptions.Add(new System.ComponentModel.SortDescription("Name", System.ComponentModel.ListSortDirection.Ascending));
         }
         return emailListItems;
       }
