@@ -213,7 +213,7 @@ namespace CMS.ViewModels.Projects
 				{
 					if (displayedItems.Groups == null)
 					{
-						foreach (Project p in Projects)
+						foreach (Project p in displayedItems)
 						{
 							if (displayedItems.PassesFilter(p))
 							{
@@ -237,7 +237,7 @@ namespace CMS.ViewModels.Projects
 				GridCanvas.Width = tableWidth;
 				GridHeaderCanvas.Width = GridCanvas.Width;
 				CalendarCanvas.Width = ChartCanvas.Width;
-				ChartCanvas.Height = StandardHeight * Projects.Count;
+				ChartCanvas.Height = row;
 				GridCanvas.Height = ChartCanvas.Height;
 				GridHeaderCanvas.Height = ColumnHeaderHeight;
 				CalendarCanvas.Height = ColumnHeaderHeight;
@@ -352,7 +352,8 @@ namespace CMS.ViewModels.Projects
 
 			// End dates cover their whole day. A bar whose end falls before its start is drawn
 			// with zero width.
-			double width = DateToX(p.TotalEndDate.Value, true) - DateToX(p.ContractualStartDate.Value, false);
+			DateTime startDate = (p.ContractualStartDate ?? p.ActualStartDate).Value;
+			double width = DateToX(p.TotalEndDate.Value, true) - DateToX(startDate, false);
 			if (width < 0)
 			{
 				width = 0;
@@ -365,7 +366,7 @@ namespace CMS.ViewModels.Projects
 			double top = row + 2;
 			row += StandardHeight;
 
-			double left = DateToX(p.ContractualStartDate.Value, false);
+			double left = DateToX(startDate, false);
 			Brush fill = new SolidColorBrush(Colors.Yellow);
 			if (p.PercentComplete == 100)
 			{
@@ -395,7 +396,7 @@ namespace CMS.ViewModels.Projects
 		{
 			DpiScale dpiScale = VisualTreeHelper.GetDpi(ChartCanvas);
 
-			string txt = p.ContractualStartDate.Value.ToShortDateString();
+			string txt = (p.ContractualStartDate ?? p.ActualStartDate).Value.ToShortDateString();
 
 			TextBlock tb = new TextBlock { Text = txt };
 			// The text is measured with the TextBlock's own default font, so the width matches
