@@ -292,7 +292,7 @@ namespace CMS.ViewModels.Projects
 				{
 					viewModel.ItemSaved += (object sender, ItemEventArgs<int> e) =>
 					{
-						Task.Run(() =>
+						DispatcherWrapper.Default.InvokeIfRequired(() =>
 						{
 							Project p = this.Projects.FirstOrDefault(x => x.ID == e.Item);
 							if (p != null)
@@ -302,7 +302,7 @@ namespace CMS.ViewModels.Projects
 								if (p.InArchive != ShowArchive && Projects.Contains(p))
 									Projects.Remove(p);
 							}
-						});
+						}, DispatcherPriority.Normal);
 					};
 
 					if (ViewFactory.Instance.CreateView(viewModel, isDialog: true).ShowDialog() == true)
@@ -445,7 +445,7 @@ namespace CMS.ViewModels.Projects
 		{
 			projects = null;
 			OnPropertyChanged(() => Projects);
-			SetFilters();
+			DoFilter();
 		}
 		private bool ShowArchiveCommandCanExecute
 		{
@@ -779,8 +779,8 @@ namespace CMS.ViewModels.Projects
 		public decimal ProjectTotalAmountsTotal { get; private set; }
 
 		/// <summary>
-		/// Marshals to the dispatcher, so it can be called from the background task started in the
-		/// ItemSaved handler as well as from the UI thread.
+		/// Marshals to the dispatcher, so it can be called from a background thread as well as
+		/// from the UI thread.
 		/// </summary>
 		private void UpdateTotals()
 		{
