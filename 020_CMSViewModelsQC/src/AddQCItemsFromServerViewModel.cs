@@ -149,6 +149,7 @@ namespace CMS.ViewModels.QC
                 {
                     textFilter = value;
                     OnPropertyChanged(() => TextFilter);
+                    Items.GetView().Refresh();
                 }
             }
         }
@@ -258,8 +259,7 @@ namespace CMS.ViewModels.QC
                 else
                 {
                     var view = Items.GetView();
-                    // The filter is attached only once. Setting TextFilter does not refresh the
-                    // view by itself.
+                    // The filter is attached only once. Setting TextFilter refreshes the view.
                     if (view.Filter == null)
                     {
                         view.Filter = new Predicate<object>(FilterDelegate);
