@@ -145,7 +145,9 @@ namespace CMS.ViewModels.Reports
 
                     // update collection of available report languages
                     this.reportLanguages = null;
+                    this.currentReportLanguage = null;
                     this.OnPropertyChanged(() => this.ReportLanguages);
+                    this.OnPropertyChanged(() => this.CurrentReportLanguage);
                     this.OnPropertyChanged(() => this.MultipleLanguagesAvailable);
 
                     // update logo option
