@@ -234,6 +234,8 @@ namespace CMS.ViewModels.Todo
             // Module names that do not parse, and types not listed below, open nothing.
             if (System.Enum.TryParse(CurrentTodoItem.Module, out ModuleType module))
             {
+                if (module != ModuleType.Acknowledgement && !CurrentTodoItem.ProjectID.HasValue)
+                    return;
                 switch (module)
                 {
                     case ModuleType.OpportunityLog:
