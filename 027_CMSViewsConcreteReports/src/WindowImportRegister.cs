@@ -109,7 +109,7 @@ namespace CMS.Views.ConcreteReports
 					Grid.SetColumn(textBlock, l + 1);
 				}
 			}
-			for (int m = 0; m < length + 1; m++)
+			for (int m = 0; m < length; m++)
 			{
 				Button button = new Button
 				{
@@ -132,7 +132,7 @@ namespace CMS.Views.ConcreteReports
 				Converter = new ConcreteDataTypeConverter()
 			});
 			dataTemplate.VisualTree = frameworkElementFactory;
-			for (int n = 0; n < length2 + 1; n++)
+			for (int n = 0; n < length2; n++)
 			{
 				ComboBox comboBox = new ComboBox
 				{
