@@ -32,6 +32,15 @@ namespace CMS.Views.Drawings
         {
             InitializeComponent();
 
+            FormClosed += (sender, args) =>
+            {
+                if (fileStream != null)
+                {
+                    fileStream.Dispose();
+                    fileStream = null;
+                }
+            };
+
             // This keeps the page box in step with navigation from any source, including keyboard
             // navigation in the viewer.
             documentViewer.PageChanged += (sender, args) => { txtGoToPage.Text = args.PageNumber.ToString(); };
@@ -56,6 +65,7 @@ namespace CMS.Views.Drawings
         }
 
         private PreviewViewModel vm;
+        private Stream fileStream;
         public IViewModel ViewModel
         {
             get { return vm; }
@@ -73,17 +83,16 @@ namespace CMS.Views.Drawings
             string extension = Path.GetExtension(vm.FileName);
 
             // GetSupportedFormats entries may each list several extensions separated by commas, so
-            // they are split before matching. The == test is exact and case-sensitive, and
-            // Path.GetExtension keeps the leading dot and gives an empty string for a name without
-            // an extension.
-            if (documentViewer.GetSupportedFormats().SelectMany(x => x.Split(',')).Any(x => x == extension) == true)
+            // they are split before matching. The test ignores case, and Path.GetExtension keeps the
+            // leading dot and gives an empty string for a name without an extension.
+            if (documentViewer.GetSupportedFormats().SelectMany(x => x.Split(',')).Any(x => string.Equals(x, extension, StringComparison.OrdinalIgnoreCase)) == true)
             {
                 Stream stream;
                 // A path to an existing file takes priority over vm.Stream. The stream is used
                 // only when the path is blank or the file is missing.
                 if (string.IsNullOrWhiteSpace(vm.Path) == false && File.Exists(vm.Path) == true)
                 {
-                    stream = new FileStream(vm.Path, FileMode.Open);
+                    stream = fileStream = new FileStream(vm.Path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                     setFile(stream);
                 }
                 else if (vm.Stream != null)
