@@ -19,6 +19,7 @@ namespace mshtml
     [ComImport]
     [Guid("332C4425-26CB-11D0-B483-00C04FD90119")]
     [TypeIdentifier]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IHTMLDocument2 : IHTMLDocument
     {
         [DispId(1034)]
@@ -44,6 +45,7 @@ namespace mshtml
     [TypeIdentifier]
     [Guid("332C4427-26CB-11D0-B483-00C04FD90119")]
     [ComImport]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IHTMLWindow2 : IHTMLFramesCollection2
     {
         /// <summary>
