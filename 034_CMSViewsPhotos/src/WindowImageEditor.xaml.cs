@@ -151,10 +151,13 @@ namespace CMS.Views.Photos {
                     this.drawStartPoint = downPoint;
                 } else if (vm.AddPolygonButtonSelected) {
                     // Add new empty Polygons, start drawing
-                    tempObject = new PolygonElement();
-                    // Unlike the other shapes, a polygon is added to the canvas only, not to
-                    // Items, and stays in tempObject across clicks until it is closed.
-                    this.canvas.Children.Add(tempObject);
+                    if (!(tempObject is PolygonElement)) {
+                        tempObject = new PolygonElement();
+                        // Like the other shapes, a polygon is added to Items, and it stays in
+                        // tempObject across clicks until it is closed.
+                        vm.Items.Add(tempObject);
+                        vm.SelectedItem = null;
+                    }
                     ((PolygonElement)tempObject).Points.Add(downPoint);
                 } else if (vm.AddTextButtonSelected) {
                     // Add new Text        
@@ -184,6 +187,7 @@ namespace CMS.Views.Photos {
                     // Close Polygon
                     ((PolygonElement)tempObject).IsClosed = true;
                     ((PolygonElement)tempObject).Points.Add(downPoint);
+                    this.tempObject = null;
                 }
             }
 
@@ -327,12 +331,8 @@ namespace CMS.Views.Photos {
 
                 // Dragging above or left of the start point moves the top-left corner to the
                 // mouse, so the shape always spans both points.
-                if (eX < x) {
-                    Canvas.SetLeft(tempObject, eX);
-                }
-                if (eY < y) {
-                    Canvas.SetTop(tempObject, eY);
-                }
+                Canvas.SetLeft(tempObject, Math.Min(eX, x));
+                Canvas.SetTop(tempObject, Math.Min(eY, y));
 
                 // Size is the distance from the start point with a 5 pixel floor. Example: start
                 // (10,10), mouse (4,30) gives left 4, width 6, height 20.
