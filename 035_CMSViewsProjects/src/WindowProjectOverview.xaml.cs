@@ -43,13 +43,13 @@ namespace CMS.Views.Projects
             return;
 
          // The ScrollableHeight check avoids dividing by zero when the grid has nothing to scroll.
-         if (sv == scrollViewerGrid && scrollViewerGrid.ScrollableHeight > 0)
+         if (sv == scrollViewerGrid)
          {
             // A vertical change maps to the same fraction of the chart, e.g. offset 50 of 200
             // scrolls the chart to a quarter of its range.
-            if (e.VerticalChange != 0)
+            if (e.VerticalChange != 0 && scrollViewerGrid.ScrollableHeight > 0)
                scrollViewerChart.ScrollToVerticalOffset(sv.VerticalOffset / scrollViewerGrid.ScrollableHeight * scrollViewerChart.ScrollableHeight);
-            else if (e.HorizontalChange != 0)
+            else if (e.HorizontalChange != 0 && sv.ScrollableWidth > 0)
                scrollViewerGridHeader.ScrollToHorizontalOffset(sv.HorizontalOffset / sv.ScrollableWidth * scrollViewerGridHeader.ScrollableWidth);
          }
          else if (sv == scrollViewerChart && sv.ScrollableWidth > 0 && e.HorizontalChange != 0)
