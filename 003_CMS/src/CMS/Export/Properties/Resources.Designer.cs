@@ -11,7 +11,7 @@ namespace CMS.Export.Properties
     // -Klasse über ein Tool wie ResGen oder Visual Studio automatisch generiert.
     // Um Änderungen hinzuzufügen oder zu entfernen, bearbeiten Sie die .ResX-Datei und führen dann ResGen
     // mit der /str-Option erneut aus, oder Sie erstellen Ihr VS-Projekt neu.
-    [GeneratedCode("System.ResourcCMS.Tools.StronglyTypedResourceBuilder", "15.0.0.0")]
+    [GeneratedCode("System.Resources.Tools.StronglyTypedResourceBuilder", "15.0.0.0")]
     [DebuggerNonUserCode]
     public class Resources
     {
