@@ -41,8 +41,7 @@ namespace CMS.Views.ConcreteReports
 				importRegisterViewModel.Update += new EventHandler<ItemEventArgs<string[,]>>(this.ViewModel_Update);
 				importRegisterViewModel.PropertyChanged += ((object sender, PropertyChangedEventArgs args) =>
 				{
-					bool flag = args.PropertyName == "FirstRow";
-					if (flag)
+					if (args.PropertyName == "FirstRow")
 					{
 						(from x in this.grid.Children.OfType<Border>()
 					    where ((x.Tag != null) ? x.Tag.ToString() : null) == "RowHighlight"
@@ -57,7 +56,7 @@ namespace CMS.Views.ConcreteReports
 						border.Tag = "RowHighlight";
 						this.grid.Children.Add(border);
 						Grid.SetRow(border, importRegisterViewModel.FirstRow + 1);
-						Grid.SetColumnSpan(border, 2147483647);
+						Grid.SetColumnSpan(border, int.MaxValue);
 					}
 				});
 			}
@@ -66,8 +65,7 @@ namespace CMS.Views.ConcreteReports
 		private void WindowImportRegister_Loaded(object sender, RoutedEventArgs e)
 		{
 			base.Loaded -= new RoutedEventHandler(this.WindowImportRegister_Loaded);
-			bool flag = (this.DataContext as ImportRegisterViewModel).OpenFileCommand.CanExecute(null);
-			if (flag)
+			if ((this.DataContext as ImportRegisterViewModel).OpenFileCommand.CanExecute(null))
 			{
 				(this.DataContext as ImportRegisterViewModel).OpenFileCommand.Execute(null);
 			}
@@ -79,42 +77,42 @@ namespace CMS.Views.ConcreteReports
 			this.grid.Children.Clear();
 			this.grid.ColumnDefinitions.Clear();
 			this.grid.RowDefinitions.Clear();
-			int length = this.excel.GetLength(0);
-			int length2 = this.excel.GetLength(1);
-			for (int i = 0; i < length + 1; i++)
+			int rowCount = this.excel.GetLength(0);
+			int columnCount = this.excel.GetLength(1);
+			for (int i = 0; i < rowCount + 1; i++)
 			{
 				this.grid.RowDefinitions.Add(new RowDefinition());
 			}
-			for (int j = 0; j < length2 + 1; j++)
+			for (int j = 0; j < columnCount + 1; j++)
 			{
 				this.grid.ColumnDefinitions.Add(new ColumnDefinition
 				{
 					Width = GridLength.Auto
 				});
 			}
-			for (int k = 0; k < length; k++)
+			for (int row = 0; row < rowCount; row++)
 			{
-				for (int l = 0; l < length2; l++)
+				for (int column = 0; column < columnCount; column++)
 				{
 					TextBlock textBlock = new TextBlock
 					{
 						Margin = new Thickness(1.0),
-						Text = this.excel[k, l],
+						Text = this.excel[row, column],
 						MaxWidth = 200.0,
 						TextWrapping = TextWrapping.Wrap,
 						VerticalAlignment = VerticalAlignment.Top
 					};
 					this.grid.Children.Add(textBlock);
-					Grid.SetRow(textBlock, k + 1);
-					Grid.SetColumn(textBlock, l + 1);
+					Grid.SetRow(textBlock, row + 1);
+					Grid.SetColumn(textBlock, column + 1);
 				}
 			}
-			for (int m = 0; m < length; m++)
+			for (int row = 0; row < rowCount; row++)
 			{
 				Button button = new Button
 				{
 					Content = "->",
-					Tag = m,
+					Tag = row,
 					ToolTip = CMS.ResX.CMS.PleaseSelectFirstRow
 				};
 				button.Click += delegate(object s, RoutedEventArgs args)
@@ -122,7 +120,7 @@ namespace CMS.Views.ConcreteReports
 					(this.DataContext as ImportRegisterViewModel).FirstRow = (int)(s as Button).Tag;
 				};
 				this.grid.Children.Add(button);
-				Grid.SetRow(button, m + 1);
+				Grid.SetRow(button, row + 1);
 			}
 			(this.DataContext as ImportRegisterViewModel).ColumnDefinitions.Clear();
 			DataTemplate dataTemplate = new DataTemplate();
@@ -132,12 +130,12 @@ namespace CMS.Views.ConcreteReports
 				Converter = new ConcreteDataTypeConverter()
 			});
 			dataTemplate.VisualTree = frameworkElementFactory;
-			for (int n = 0; n < length2; n++)
+			for (int column = 0; column < columnCount; column++)
 			{
 				ComboBox comboBox = new ComboBox
 				{
 					ItemsSource = Enum.GetValues(typeof(ImportRegisterViewModel.ConcreteDataType)),
-					Tag = n,
+					Tag = column,
 					SelectedIndex = 0,
 					ItemTemplate = dataTemplate
 				};
@@ -146,21 +144,20 @@ namespace CMS.Views.ConcreteReports
 					(this.DataContext as ImportRegisterViewModel).ColumnDefinitions[(int)(s as ComboBox).Tag] = (ImportRegisterViewModel.ConcreteDataType)comboBox.SelectedValue;
 				};
 				this.grid.Children.Add(comboBox);
-				Grid.SetColumn(comboBox, n + 1);
+				Grid.SetColumn(comboBox, column + 1);
 			}
 		}
 
 		private void buttonCancel_Click(object sender, RoutedEventArgs e)
 		{
-			this.DialogResult = new bool?(false);
+			this.DialogResult = false;
 		}
 
 		private void buttonOK_Click(object sender, RoutedEventArgs e)
 		{
-			bool flag = (this.DataContext as IValidatingViewModel).Validate();
-			if (flag)
+			if ((this.DataContext as IValidatingViewModel).Validate())
 			{
-				this.DialogResult = new bool?(true);
+				this.DialogResult = true;
 			}
 		}
 

@@ -33,12 +33,12 @@ namespace CMS.Views.ConcreteReports
 
 		private void buttonCancel_Click(object sender, RoutedEventArgs e)
 		{
-			this.DialogResult = new bool?(false);
+			this.DialogResult = false;
 		}
 
 		private void buttonOK_Click(object sender, RoutedEventArgs e)
 		{
-			this.DialogResult = new bool?(true);
+			this.DialogResult = true;
 		}
 
 		private void ComboBox_KeyDown(object sender, KeyEventArgs e)

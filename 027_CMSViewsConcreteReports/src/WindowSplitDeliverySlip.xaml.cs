@@ -33,15 +33,14 @@ namespace CMS.Views.ConcreteReports
 
 		private void buttonCancel_Click(object sender, RoutedEventArgs e)
 		{
-			this.DialogResult = new bool?(false);
+			this.DialogResult = false;
 		}
 
 		private void buttonOK_Click(object sender, RoutedEventArgs e)
 		{
-			bool flag = (this.DataContext as IValidatingViewModel).Validate();
-			if (flag)
+			if ((this.DataContext as IValidatingViewModel).Validate())
 			{
-				this.DialogResult = new bool?(true);
+				this.DialogResult = true;
 			}
 		}
 

@@ -244,8 +244,7 @@ namespace CMS.Controllers.Files
                 DirectoryInfo directoryInfo = Directory.CreateDirectory(path);
                 DirectorySecurity directorySecurity = directoryInfo.GetAccessControl();
                 var rule = new FileSystemAccessRule(new SecurityIdentifier(WellKnownSidType.BuiltinUsersSid, null), FileSystemRights.Modify, AccessControlType.Allow);
-                bool flag;
-                directorySecurity.ModifyAccessRule(AccessControlModification.Add, rule, out flag);
+                directorySecurity.ModifyAccessRule(AccessControlModification.Add, rule, out _);
                 directoryInfo.SetAccessControl(directorySecurity);
             }
         }
