@@ -28,17 +28,17 @@ namespace CMS.Controllers
             int c = 0;
             
             // fix case, where company of an employee is null
-            var addedEmployees = context.ChangeTracker.Entries().Where(x => x.State == EntityState.Modified);
+            var modifiedEntries = context.ChangeTracker.Entries().Where(x => x.State == EntityState.Modified);
             // This selects Modified entries. A modified Employee whose CompanyID became null gets
             // its original value back before saving.
-            foreach(var employee in addedEmployees)
+            foreach(var entry in modifiedEntries)
             {
-                if (employee.Entity is CMS.Model.Employee)
+                if (entry.Entity is CMS.Model.Employee)
                 {
                     // Only restored when the original CompanyID is not null as well.
-                    if(employee.CurrentValues["CompanyID"] == null && employee.OriginalValues["CompanyID"] != null)
+                    if(entry.CurrentValues["CompanyID"] == null && entry.OriginalValues["CompanyID"] != null)
                     {
-                        (employee.Entity as CMS.Model.Employee).CompanyID = (int)employee.OriginalValues["CompanyID"];
+                        (entry.Entity as CMS.Model.Employee).CompanyID = (int)entry.OriginalValues["CompanyID"];
                     }
                 }
             }

@@ -548,8 +548,8 @@ namespace CMS.ViewModels.General
 
       // Only tagged columns can be matched to settings; sorting by DisplayIndex keeps the order
       // the user dragged.
-      var downloadColumns = this.Columns.OfType<ITaggableDataGridColumn>().OrderBy(x => x.DisplayIndex);
-      foreach (var column in downloadColumns)
+      var taggedColumns = this.Columns.OfType<ITaggableDataGridColumn>().OrderBy(x => x.DisplayIndex);
+      foreach (var column in taggedColumns)
       {
         var setting = thisColumns.FirstOrDefault(x => column.Tag is ColumnType && x.ColumnType == (ColumnType)column.Tag);
         if (setting != null)
