@@ -262,7 +262,7 @@ namespace CMS.ViewModels.Projects
                         CurrentProjectCompany = existingProjectCompany;
                     }
 
-                    if (!ProjectCompanies.Any(x => x.Company == vm.SelectedCompany))
+                    if (existingProjectCompany == null)
                     {
                         var projectCompany = manager.AddCompanyToProject(vm.SelectedCompany, CurrentProject);
                         if (projectCompany != null)

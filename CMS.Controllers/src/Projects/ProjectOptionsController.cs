@@ -300,7 +300,7 @@ namespace CMS.Controllers.Projects
                 target.LocationName = source.LocationName;
                 // The source's top-level WBS items are cloned into the target. CopyWBSItems then
                 // recurses into the children of each one.
-                CopyWBSItems(target, new System.Collections.ObjectModel.ObservableCollection<WBSItem>(source.WBSItems.Where(x => x.Parent == null)), target.WBSItems);
+                CopyWBSItems(target, source.WBSItems.Where(x => x.Parent == null), target.WBSItems);
                 foreach (var item in source.Letters)
                 {
                     var letter = item.Clone();
@@ -377,7 +377,7 @@ namespace CMS.Controllers.Projects
             }
         }
 
-        public void CopyWBSItems(Project targetProject, System.Collections.ObjectModel.ObservableCollection<WBSItem> source, System.Collections.ObjectModel.ObservableCollection<WBSItem> target)
+        public void CopyWBSItems(Project targetProject, IEnumerable<WBSItem> source, System.Collections.ObjectModel.ObservableCollection<WBSItem> target)
         {
             foreach (var item in source)
             {
