@@ -20,6 +20,7 @@ using CMS.ViewModels.General;
 using CMS.ViewModels.Reports;
 using CMS.WPF.Controls;
 using ES.Tools.Core.MVVM;
+using ES.Tools.UI;
 using RIBBON = CMS.ViewModels.Ribbon;
 
 namespace CMS.ViewModels.Addresses
@@ -403,7 +404,7 @@ namespace CMS.ViewModels.Addresses
                 vm.ItemSaved += (sender, e) =>
                 {
                     // Update employee collection
-                    Application.Current.Dispatcher.Invoke(() =>
+                    DispatcherWrapper.Default.InvokeIfRequired(() =>
                     {
                         Company c = this.Companies.FirstOrDefault(x => x.ID == e.Item);
                         if (c != null)
@@ -413,7 +414,7 @@ namespace CMS.ViewModels.Addresses
                             this.employees = null;
                             this.OnPropertyChanged("Employees");
                         }
-                    });
+                    }, DispatcherPriority.Normal);
                 };
                 if (ViewFactory.Instance.CreateView(vm).ShowDialog() == true)
                 {

@@ -10,6 +10,7 @@ using CMS.Views.Reports;
 using CMS.WPF.Controls;
 using CMS.WPF.Converters;
 using ES.Tools.Core.MVVM;
+using ES.Tools.UI;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -347,7 +348,7 @@ namespace CMS.ViewModels.Photos
                     {
                         // The handler does its refresh work on the UI thread. It looks up
                         // the saved item by ID in the full list, not only among the visible rows.
-                        System.Windows.Application.Current.Dispatcher.Invoke(() =>
+                        DispatcherWrapper.Default.InvokeIfRequired(() =>
                         {
                             PhotoModel photo = this.Photos.FirstOrDefault(x => x.Photo.ID == e.Item);
                             if (photo != null)
@@ -363,7 +364,7 @@ namespace CMS.ViewModels.Photos
                                 this.CurrentPhoto = photo;
                                 this.OnPropertyChanged(() => this.CurrentPhoto);
                             }
-                        });
+                        }, System.Windows.Threading.DispatcherPriority.Normal);
                     };
                     if (ViewFactory.Instance.CreateView(viewModel, true).ShowDialog() == true)
                     {
