@@ -99,13 +99,18 @@ namespace CMS.Controllers
 
         /// <summary>
         /// Queued files are deleted before the database save and whatever its outcome. Saving and
-        /// Saved are raised even when the save returns false.
+        /// Saved are raised even when the save returns false. A successful save keeps the uploads,
+        /// so a later revert no longer deletes them.
         /// </summary>
         public override bool SaveChanges()
         {
             OnSaving();
             DeleteFiles();
             var result = base.SaveChanges();
+            if (result)
+            {
+                uploadedFiles = null;
+            }
             OnSaved();
             return result;
         }
@@ -121,12 +126,14 @@ namespace CMS.Controllers
         }
 
         /// <summary>
-        /// Reverts the context's edits, then deletes every stored file recorded since the last
-        /// revert and discards the list.
+        /// Reverts the context's edits, then deletes every stored file recorded since the last save
+        /// or revert and discards the list. Files queued for deletion are kept, as their items are
+        /// restored.
         /// </summary>
         public override void RevertChanges()
         {
             base.RevertChanges();
+            filesToDelete = null;
             if (UploadedFiles.Count > 0)
             {
                 foreach (var id in UploadedFiles)
@@ -150,8 +157,8 @@ namespace CMS.Controllers
         private List<Guid> filesToDelete;
 
         /// <summary>
-        /// Lazy creation is needed because RevertChanges and DeleteFiles set the backing fields to
-        /// null.
+        /// Lazy creation is needed because SaveChanges, RevertChanges and DeleteFiles set the
+        /// backing fields to null.
         /// </summary>
         protected List<Guid> UploadedFiles
         {

@@ -121,6 +121,12 @@ namespace CMS.Tests.Controllers.Drawings
 				var file = Assert.Single(drawings.Single(x => x.Description == "A-102").Files);
 				Assert.Equal("A-102.pdf", file.FileName);
 				Assert.Equal("plan A-102", Encoding.UTF8.GetString(controller.DownloadFile(file)));
+
+				// A saved copy keeps its copied file when later edits are reverted.
+				var copy = controller.CopyDrawing(drawings[0]);
+				Assert.True(controller.SaveChanges());
+				controller.RevertChanges();
+				Assert.True(DirectoryFileServer.Holds(copy.CurrentVersion.Files.Single().GUID.Value));
 			}
 		}
 

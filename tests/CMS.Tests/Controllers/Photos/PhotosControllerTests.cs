@@ -114,6 +114,12 @@ namespace CMS.Tests.Controllers.Photos
 			Assert.Equal("Decke betoniert", photo.Headline);
 			Assert.Single(photo.Responsibles);
 
+			// A deletion that is reverted keeps the file for the next save.
+			manager.DeletePhoto(photo);
+			manager.RevertChanges();
+			Assert.True(manager.SaveChanges());
+			Assert.True(DirectoryFileServer.Holds(photo.GUID.Value));
+
 			manager.DeletePhoto(photo);
 			Assert.True(manager.SaveChanges());
 			Assert.DoesNotContain(photo.ID, manager.GetPhotos().Select(x => x.ID));
