@@ -37,16 +37,15 @@ namespace CMS.Log.Loggers
         ///<inheritdoc/>
         protected virtual void Dispose(bool disposing)
         {
-            // Repeat calls return here, so Flush and Clear run once.
+            // Repeat calls return here, so Flush runs once.
             if (_disposed)
             {
                 return;
             }
             if (disposing)
             {
-                // Flushing first writes entries before Clear discards them.
+                // Flushing writes the entries still held; the log itself is kept.
                 Flush();
-                Clear();
             }
             _disposed = true;
         }

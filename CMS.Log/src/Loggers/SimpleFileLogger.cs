@@ -18,7 +18,7 @@ namespace CMS.Log.Loggers
 		{
 			FileName = fileName;
 
-			var directoryInfo = new DirectoryInfo(Path.GetDirectoryName(FileName));
+			var directoryInfo = new DirectoryInfo(Path.GetDirectoryName(Path.GetFullPath(FileName)));
 			if (!directoryInfo.Exists)
 			{
 				try

@@ -101,8 +101,11 @@ namespace CMS.Tests.Log
 			{
 				LogBook.Instance.UnregisterLogger(fileLogger.ID);
 			}
+			fileLogger.Dispose();
 
 			Assert.Equal(new[] { "third" }, File.ReadAllLines(file));
+			// A file name without a folder is taken in the current folder.
+			Assert.Equal("cms.log", new SimpleFileLogger("cms.log", false).FileName);
 		}
 
 		[Fact]
