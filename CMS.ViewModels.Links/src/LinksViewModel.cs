@@ -250,7 +250,7 @@ namespace CMS.ViewModels.Links
         {
             // The copy is created and saved before the dialog opens, because the edit dialog loads
             // the link by its ID. If the dialog is cancelled, the copy is taken out of the list
-            // and deleted again.
+            // and deleted again; on OK the dialog's edits are saved and the listed copy reloaded.
             Link newLink = manager.AddLink();
             newLink.Area = CurrentLink.Area;
             newLink.Category = CurrentLink.Category;
@@ -267,8 +267,13 @@ namespace CMS.ViewModels.Links
                 {
                     Links.Remove(newLink);
                     manager.DeleteLink(newLink);
+                    SaveChanges();
                 }
-                vm.SaveChanges();
+                else
+                {
+                    vm.SaveChanges();
+                    manager.RefreshLink(newLink);
+                }
             }
         }
 
