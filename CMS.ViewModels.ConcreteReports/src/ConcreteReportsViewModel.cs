@@ -1029,9 +1029,9 @@ namespace CMS.ViewModels.ConcreteReports
                 text = textFilter.ToLower();
             }
 
-            // The text filter is lowercased once here. Because of operator precedence, a non-empty
-            // text requires both the construction element and the location to match.
-            if (String.IsNullOrWhiteSpace(text) || CompareText(placement.ConstructionElement, text) && CompareText(placement.Location, text))
+            // The text filter is lowercased once here. A non-empty text must match the
+            // construction element or the location.
+            if (String.IsNullOrWhiteSpace(text) || CompareText(placement.ConstructionElement, text) || CompareText(placement.Location, text))
             {
                 if (SelectedFilterWBSItems.Count <= 0 || SelectedFilterWBSItems.Contains(placement.WBSItem))
                 {
