@@ -46,11 +46,5 @@ namespace CMS.Export
             Services.RegisterService<IDBResolver>(new DefaultDBResolver());            
             Services.RegisterService<IProgressProvider>(new ProgressProvider());
         }
-
-        private void Application_Exit(object sender, ExitEventArgs e)
-        {
-            // Forces exit code 0 for every shutdown.
-            e.ApplicationExitCode = 0;
-        }
     }
 }
