@@ -100,14 +100,15 @@ namespace CMS.Controllers.Emails
                 {
                     Port = connection.SMTPPort
                 };
-                // Any protocol other than None turns on SSL; only SSL3 and TLS12 also pin the
-                // protocol, others keep the current process setting.
+                // Any protocol other than None turns on SSL; SSL3 leaves the protocol to the system
+                // (SSL 3.0 itself is broken and refused), TLS12 pins it, others keep the current
+                // process setting.
                 if (connection.SMTPEncryption != MailEncryptionProtocol.None)
                 {
                     smtp.EnableSsl = true;
                     // This sets the protocol process-wide through ServicePointManager, so it
                     // affects every later connection in the application, not just this client.
-                    if (connection.SMTPEncryption == MailEncryptionProtocol.SSL3) ServicePointManager.SecurityProtocol = SecurityProtocolType.Ssl3;
+                    if (connection.SMTPEncryption == MailEncryptionProtocol.SSL3) ServicePointManager.SecurityProtocol = SecurityProtocolType.SystemDefault;
                     else if (connection.SMTPEncryption == MailEncryptionProtocol.TLS12) ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 }
 
