@@ -454,6 +454,16 @@ namespace CMS.ViewModels.General
 
         private void Timer_Tick(object sender, EventArgs e)
         {
+            // The change check comes first, so an edit saved in the tick the editor closes counts.
+            this.fi.Refresh();
+            if (this.fi.Exists)
+            {
+                if (this.oldDate != this.fi.LastWriteTime || this.oldSize != this.fi.Length)
+                {
+                    this.fileHasChanged = true;
+                }
+            }
+
             if (this.process != null)
             {
                 this.process.Refresh();
@@ -465,15 +475,6 @@ namespace CMS.ViewModels.General
             else
             {
                 this.EndMonitoring();
-            }
-
-            this.fi.Refresh();
-            if (this.fi.Exists)
-            {
-                if (this.oldDate != this.fi.LastWriteTime || this.oldSize != this.fi.Length)
-                {
-                    this.fileHasChanged = true;
-                }
             }
         }
 
