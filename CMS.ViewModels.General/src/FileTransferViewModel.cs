@@ -29,6 +29,8 @@ public abstract class FileTransferViewModel : ViewModel, IFileTransferViewModel
     private string? currentFile;
 
     private readonly IFileManager fileManager;
+    private readonly EventHandler<CMS.Tools.General.ErrorEventArgs> fileManagerError;
+    private readonly EventHandler<ProgressEventArgs> fileManagerProgress;
 
     private int fileProgress;
     private int totalProgress;
@@ -47,14 +49,14 @@ public abstract class FileTransferViewModel : ViewModel, IFileTransferViewModel
 
         fileManager = FileManagerFactory.Instance.FileManager;
 
-        // Status window notifications
-        fileManager.Error += (sender, args) =>
+        // Status window notifications, until the transfer completes
+        fileManager.Error += fileManagerError = (sender, args) =>
         {
             LogBook.Instance.Add(new ExceptionLogProvider(args.ErrorException!));
             UserNotificationService.Instance.Notify(args.Message!, MessageType.Error);
         };
 
-        fileManager.FileProgress += (sender, args) =>
+        fileManager.FileProgress += fileManagerProgress = (sender, args) =>
         {
             FileProgress = args.Progress;
             // The file manager reads Cancel on each progress report, so a cancel request stops the
@@ -120,6 +122,8 @@ public abstract class FileTransferViewModel : ViewModel, IFileTransferViewModel
     }
     protected void OnTransferCompleted()
     {
+        fileManager.Error -= fileManagerError;
+        fileManager.FileProgress -= fileManagerProgress;
         TransferCompleted?.Invoke(this, EventArgs.Empty);
     }
 
