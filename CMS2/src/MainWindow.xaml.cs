@@ -203,7 +203,7 @@ namespace CMS2
                     {
                         // The value is read outside Invoke, then applied on the UI thread, because
                         // progress can be reported from worker threads.
-                        var visibility = !(DataContext as MainViewModel).IsProgressVisible
+                        var visibility = !(sender as MainViewModel).IsProgressVisible
                             ? Visibility.Hidden
                             : Visibility.Visible;
                         Dispatcher.Invoke(() =>
